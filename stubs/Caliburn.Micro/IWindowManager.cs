@@ -1,0 +1,22 @@
+// Stands in for Caliburn.Micro's IWindowManager (Caliburn.Micro is not served by any registry;
+// only Caliburn.Micro.Core 5 is, whose async API is not what this code calls).
+namespace Caliburn.Micro
+{
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// Shows view models in windows.
+    /// </summary>
+    public interface IWindowManager
+    {
+        /// <summary>
+        /// Shows the view of the model as a modal dialog and returns its dialog result.
+        /// </summary>
+        bool? ShowDialog(object rootModel, object context = null, IDictionary<string, object> settings = null);
+
+        /// <summary>
+        /// Shows the view of the model in a non-modal window.
+        /// </summary>
+        void ShowWindow(object rootModel, object context = null, IDictionary<string, object> settings = null);
+    }
+}
