@@ -5,7 +5,7 @@ using System.Text;
 using Ralvenor.Fennedor.Drivers.DLT645.Interfacces;
 using Ralvenor.Fennedor.Drivers.CommonPhyIO.Interfaces;
 using Ralvenor.Fennedor.Drivers.DLT645.Worker;
-using Ralvenor.Fennedor.Drivers.Trace.IOTraceData;
+using Ralvenor.Fennedor.Drivers.Trace;
 
 namespace Ralvenor.Fennedor.Drivers.DLT645.Client
 {
@@ -35,12 +35,12 @@ namespace Ralvenor.Fennedor.Drivers.DLT645.Client
             try
             {
                 _CommIO.OpenCommunication();
-                _Tracer?.Trace(_Tracer.CreateMessage(CONST_SOURCE_NAME, BitConverter.ToString(bytes), IOTraceData.Directions.TX));
+                _Tracer?.Trace(_Tracer.CreateMessage(CONST_SOURCE_NAME, BitConverter.ToString(bytes), IOTraceData.Directions.Out));
                 _CommIO.Send(bytes);
             }
             catch (Exception ex)
             {
-                _Tracer?.Trace(_Tracer.CreateMessage(CONST_SOURCE_NAME, "Exception while transmitting: " + ex.Message, IOTraceData.Directions.Info));
+                _Tracer?.Trace(_Tracer.CreateMessage(CONST_SOURCE_NAME, "Exception while transmitting: " + ex.Message, IOTraceData.Directions.None));
                 // On a send error the link is closed here, because the receive that would normally
                 // close it never runs.
                 _CommIO.CloseCommunication();
@@ -67,7 +67,7 @@ namespace Ralvenor.Fennedor.Drivers.DLT645.Client
                         if (ResponseCommandHandler.IsCompletedDLt645Response(ms))
                         {
                             var responseData = ms.ToArray();
-                            _Tracer?.Trace(_Tracer.CreateMessage(CONST_SOURCE_NAME, BitConverter.ToString(responseData), IOTraceData.Directions.RX));
+                            _Tracer?.Trace(_Tracer.CreateMessage(CONST_SOURCE_NAME, BitConverter.ToString(responseData), IOTraceData.Directions.In));
                             return responseData;
                         }
                         System.Threading.Thread.Sleep(20);

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Threading;
 using Ralvenor.Fennedor.Drivers.DLT645.Interfacces;
 using Ralvenor.Fennedor.Drivers.DLT645.Model;
-using Ralvenor.Fennedor.Drivers.Trace.IOTraceData;
+using Ralvenor.Fennedor.Drivers.Trace;
 using Ralvenor.Fennedor.Drivers.Trace.Interfaces;
 
 namespace Ralvenor.Fennedor.Drivers.DLT645.Worker
@@ -41,7 +41,7 @@ namespace Ralvenor.Fennedor.Drivers.DLT645.Worker
 			InitUpdate(driverContext, fileData);
 			long updateSum = RunUpdate(driverContext, updateFileFullPath, fileData);
 			FinishUpdate(driverContext, updateSum);
-			_Tracer?.Trace(_Tracer.CreateMessage(CONST_SOURCE_NAME, "Update finished!", IOTraceData.Directions.Info));
+			_Tracer?.Trace(_Tracer.CreateMessage(CONST_SOURCE_NAME, "Update finished!", IOTraceData.Directions.None));
 		}
 
 		private UpdateFileData CheckUpdateFile(DLT645ClientContext driverContext, string updateFileFullPath)
@@ -57,12 +57,12 @@ namespace Ralvenor.Fennedor.Drivers.DLT645.Worker
 				FileSizeBytes = fileInfo.Length,
 				FileName = Path.GetFileName(updateFileFullPath)
 			};
-			// The limit is 255 * 1024 = 261120 bytes, which is the most frames that fit a byte
-			// counter starting at 1.
-			int maxUpdateFileSizeBytes = 0xFF * CONST_MAX_UPGRADE_FRAME_SIZE_BYTES;
+			// The limit is 254 * 1024 = 260096 bytes: data frame ids run from 1 to 0xFE, because
+			// 0xFF is the end frame's id.
+			int maxUpdateFileSizeBytes = 0xFE * CONST_MAX_UPGRADE_FRAME_SIZE_BYTES;
 			if (fileData.FileSizeBytes > maxUpdateFileSizeBytes)
 			{
-				throw new System.ApplicationException($"The max. allowed file size '{maxUpdateFileSizeBytes} bytes' (255 frames with {CONST_MAX_UPGRADE_FRAME_SIZE_BYTES} bytes) was exceeded (file size = {fileData.FileSizeBytes} bytes)!");
+				throw new System.ApplicationException($"The max. allowed file size '{maxUpdateFileSizeBytes} bytes' (254 frames with {CONST_MAX_UPGRADE_FRAME_SIZE_BYTES} bytes) was exceeded (file size = {fileData.FileSizeBytes} bytes)!");
 			}
 
 			return fileData;
@@ -70,7 +70,7 @@ namespace Ralvenor.Fennedor.Drivers.DLT645.Worker
 
 		private void InitUpdate(DLT645ClientContext driverContext, UpdateFileData fileData)
 		{
-			_Tracer?.Trace(_Tracer.CreateMessage(CONST_SOURCE_NAME, "Send Upgrade Init command", IOTraceData.Directions.Info));
+			_Tracer?.Trace(_Tracer.CreateMessage(CONST_SOURCE_NAME, "Send Upgrade Init command", IOTraceData.Directions.None));
 			var cmd = _CmdHandler.GetCmdUpgradeInit(driverContext.ProtSettings, fileData.FileSizeBytes, fileData.FileName);
 			driverContext.Transport.TransmitData(cmd);
 			ReceiveAndCheckResponse(driverContext.Transport, CONST_RECEIVE_TIMEOUT_AT_FW_UPDATE_MS);
@@ -81,7 +81,7 @@ namespace Ralvenor.Fennedor.Drivers.DLT645.Worker
 			long updateSum = 0;
 			bool completed;
 			byte frameCounter = 1;
-			_Tracer?.Trace(_Tracer.CreateMessage(CONST_SOURCE_NAME, "Send Upgrade Write Data commands", IOTraceData.Directions.Info));
+			_Tracer?.Trace(_Tracer.CreateMessage(CONST_SOURCE_NAME, "Send Upgrade Write Data commands", IOTraceData.Directions.None));
 			// This pause gives the meter time after the init reply before the first data frame
 			// arrives.
 			Thread.Sleep(500);
@@ -125,7 +125,7 @@ namespace Ralvenor.Fennedor.Drivers.DLT645.Worker
 
 		private void FinishUpdate(DLT645ClientContext driverContext, long dataSum)
 		{
-			_Tracer?.Trace(_Tracer.CreateMessage(CONST_SOURCE_NAME, "Send Upgrade End command", IOTraceData.Directions.Info));
+			_Tracer?.Trace(_Tracer.CreateMessage(CONST_SOURCE_NAME, "Send Upgrade End command", IOTraceData.Directions.None));
 			Thread.Sleep(100);
 			var cmd = _CmdHandler.GetCmdUpgradeEnd(driverContext.ProtSettings, dataSum);
 			driverContext.Transport.TransmitData(cmd);
@@ -144,7 +144,7 @@ namespace Ralvenor.Fennedor.Drivers.DLT645.Worker
 			}
 			catch (System.Exception ex)
 			{
-				_Tracer?.Trace(_Tracer.CreateMessage(CONST_SOURCE_NAME, "Error while receiving response: " + ex.Message, IOTraceData.Directions.Info));
+				_Tracer?.Trace(_Tracer.CreateMessage(CONST_SOURCE_NAME, "Error while receiving response: " + ex.Message, IOTraceData.Directions.None));
 				if (throwsException)
 				{
 					throw;

@@ -56,7 +56,7 @@ namespace Ralvenor.Fennedor.Drivers.DLT645.Worker
 
         /// <summary>
         /// The end frame always carries frame id 0xFF, which data frames never reach because the
-        /// updater stops at 255 frames.
+        /// updater stops at 254 frames.
         /// </summary>
         public byte[] GetCmdUpgradeEnd(ProtocolSettings protSettings, long cumulativeFileSum)
         {
