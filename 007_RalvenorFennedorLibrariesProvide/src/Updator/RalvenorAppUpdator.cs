@@ -69,7 +69,7 @@ namespace Ralvenor.Fennedor.Libraries.Providers.Updator
 
         public void OpenWeb()
         {
-            Process.Start(ConstWebInfoUrl);
+            Process.Start(new ProcessStartInfo(ConstWebInfoUrl) { UseShellExecute = true });
         }
 
         public bool ProcessUpdateInfoDefault(RalvenorLicenseRunTime license)
