@@ -2,6 +2,7 @@ using System;
 using System.IO.Ports;
 using Ralvenor.Fennedor.Drivers.CommonPhyIO.Context;
 using Ralvenor.Fennedor.Drivers.CommonPhyIO.Interfaces;
+using Ralvenor.Fennedor.Drivers.Trace;
 using Ralvenor.Fennedor.Drivers.Trace.Interfaces;
 
 namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
@@ -157,7 +158,7 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
         public void Send(byte[] bytes)
         {
             CheckPort(true);
-            _Tracer.Trace(_Tracer.CreateHexMessage(PhysicalName, bytes), 4);
+            _Tracer.Trace(_Tracer.CreateHexMessage(PhysicalName, bytes, IOTraceData.Directions.Out), 4);
             // Die Buffer immer vor dem schreiben löschen
             serialIO.ReadExisting();
             serialIO.Write(bytes, 0, bytes.Length);
@@ -177,7 +178,7 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
             if (buffer.Length != 0)
             {
                 var dataRead = serialIO.Read(buffer, 0, buffer.Length);
-                _Tracer.Trace(_Tracer.CreateHexMessage(PhysicalName, buffer, IOTraceData.Directions.Rx), 4);
+                _Tracer.Trace(_Tracer.CreateHexMessage(PhysicalName, buffer, IOTraceData.Directions.In), 4);
             }
 
             return buffer;
@@ -220,7 +221,7 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
 
                 if (buffer.Length != 0)
                 {
-                    _Tracer.Trace(_Tracer.CreateHexMessage(PhysicalName, buffer, IOTraceData.Directions.Rx), 4);
+                    _Tracer.Trace(_Tracer.CreateHexMessage(PhysicalName, buffer, IOTraceData.Directions.In), 4);
                 }
             }
 

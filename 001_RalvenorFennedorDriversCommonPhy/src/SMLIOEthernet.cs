@@ -8,6 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Ralvenor.Fennedor.Drivers.CommonPhyIO.Context;
 using Ralvenor.Fennedor.Drivers.CommonPhyIO.Interfaces;
+using Ralvenor.Fennedor.Drivers.Trace;
 using Ralvenor.Fennedor.Drivers.Trace.Interfaces;
 
 namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
@@ -141,7 +142,7 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
             {
                 ServerTcp.Start();
 
-                _Tracer.Trace( _Tracer.CreateMessage(SourceName, $"TCP server running"));
+                _Tracer.Trace( _Tracer.CreateMessage(SourceName, $"TCP server running", IOTraceData.Directions.None));
                 // Accept incoming connections
                 while (true)
                 {
@@ -234,10 +235,10 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
                 ClientTcpStream = ClientTcp.GetStream();
                 ClientTcpStream.ReadTimeout = _Context.ReceiveTimeout;
                 CheckConnection(true);
-                _Tracer.Trace( _Tracer.CreateMessage(SourceName, $"TCP client connected"));
+                _Tracer.Trace( _Tracer.CreateMessage(SourceName, $"TCP client connected", IOTraceData.Directions.None));
             }
             else
-                _Tracer.Trace(_Tracer.CreateMessage(SourceName, $"TCP client already connected"));
+                _Tracer.Trace(_Tracer.CreateMessage(SourceName, $"TCP client already connected", IOTraceData.Directions.None));
         }
 
         public void CloseCommunication()
@@ -254,7 +255,7 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
             if (ServerMode)
             {
                 StopServer();
-                _Tracer.Trace(_Tracer.CreateMessage(SourceName, $"TCP server stopped"));
+                _Tracer.Trace(_Tracer.CreateMessage(SourceName, $"TCP server stopped", IOTraceData.Directions.None));
                 return;
             }
 
@@ -263,7 +264,7 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
             if (ClientTcp != null)
                 ClientTcp.Close();
             ClientTcpStream = null;
-            _Tracer.Trace(_Tracer.CreateMessage(SourceName, $"TCP client closed"));
+            _Tracer.Trace(_Tracer.CreateMessage(SourceName, $"TCP client closed", IOTraceData.Directions.None));
 
         }
 
@@ -300,7 +301,7 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
             var trBytes = receivedBytes.ToArray();
             if (trBytes.Length != 0)
             {
-                _Tracer.Trace(_Tracer.CreateHexMessage(SourceName, trBytes, IOTraceData.Directions.Rx), 4);
+                _Tracer.Trace(_Tracer.CreateHexMessage(SourceName, trBytes, IOTraceData.Directions.In), 4);
             }
 
             return trBytes;
@@ -332,7 +333,7 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
                 buffer = new byte[0];
             }
 
-            _Tracer.Trace( _Tracer.CreateHexMessage(SourceName, buffer, IOTraceData.Directions.Rx), 4);
+            _Tracer.Trace( _Tracer.CreateHexMessage(SourceName, buffer, IOTraceData.Directions.In), 4);
             return buffer;
         }
 
@@ -347,7 +348,7 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
         {
             CheckConnection(true);
             ReceiveExisting();
-            _Tracer.Trace(_Tracer.CreateHexMessage(SourceName, bytes), 4);
+            _Tracer.Trace(_Tracer.CreateHexMessage(SourceName, bytes, IOTraceData.Directions.Out), 4);
             TicksLastWriteMS = GetTicksMs();
             try
             {

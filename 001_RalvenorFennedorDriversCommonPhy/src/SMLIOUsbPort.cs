@@ -3,6 +3,7 @@ using System.IO.Ports;
 using Ralvenor.Fennedor.Drivers.CommonPhyIO.Context;
 using Ralvenor.Fennedor.Drivers.CommonPhyIO.Interfaces;
 using Ralvenor.Fennedor.Drivers.FTDI;
+using Ralvenor.Fennedor.Drivers.Trace;
 using Ralvenor.Fennedor.Drivers.Trace.Interfaces;
 
 namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
@@ -100,7 +101,7 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
             }
 
             // Clears the receiver buffer on every open so stale bytes are not read as an answer.
-            serialIO.Purge(DriverFTDI.FTPurgeFlags.Receiver);
+            serialIO.Purge(DriverFTDI.FTPurgeFlags.FT_PURGE_RX);
         }
 
         public void CloseCommunication()
@@ -122,13 +123,13 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
         {
             CheckPort(true);
             // Clean serial buffer
-            serialIO.Purge(DriverFTDI.FTPurgeFlags.Receiver);
+            serialIO.Purge(DriverFTDI.FTPurgeFlags.FT_PURGE_RX);
         }
 
         public void Send(byte[] bytes)
         {
             CheckPort(true);
-            _Tracer.Trace(_Tracer.CreateHexMessage(PhysicalName, bytes), 4);
+            _Tracer.Trace(_Tracer.CreateHexMessage(PhysicalName, bytes, IOTraceData.Directions.Out), 4);
             // Die Buffer immer vor dem schreiben löschen
             serialIO.ReadExisting();
             serialIO.Write(bytes);
@@ -143,7 +144,7 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
             byte[] buffer = serialIO.ReadExisting();
             if (buffer.Length != 0)
             {
-                _Tracer.Trace(_Tracer.CreateHexMessage(PhysicalName, buffer, IOTraceData.Directions.Rx), 4);
+                _Tracer.Trace(_Tracer.CreateHexMessage(PhysicalName, buffer, IOTraceData.Directions.In), 4);
             }
 
             return buffer;
@@ -187,7 +188,7 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
 
                 if (buffer.Length != 0)
                 {
-                    _Tracer.Trace(_Tracer.CreateHexMessage(PhysicalName, buffer, IOTraceData.Directions.Rx), 4);
+                    _Tracer.Trace(_Tracer.CreateHexMessage(PhysicalName, buffer, IOTraceData.Directions.In), 4);
                 }
             }
 
@@ -239,7 +240,7 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
                 if (disposing)
                 {
                     if (serialIO != null)
-                        serialIO.Dispose();
+                        serialIO.Close(false);
                 }
 
                 disposedValue = true;

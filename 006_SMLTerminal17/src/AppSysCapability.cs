@@ -93,7 +93,7 @@ namespace SMLTerminal17
 						DriverFTDIWrapper.CreateDeviceInfoList();
 						foreach( DriverFTDIWrapper.FTDeviceInfoListItem devItem in DriverFTDIWrapper.DeviceInfoList )
 						{
-							if( devItem.Flags == DriverFTDI.DeviceInofListItemFlags.NOT_CONNECTED )
+							if( devItem.Flags == DriverFTDI.DeviceInofListItemFlags.DeviceAvailable )
 							{
 								// For USB devices the FTDI serial number is used as the port name.
 								list.Add(new SerialItem() { Portname = (devItem.SerialNumber) , Description = string.Format("{0} ({1})",devItem.SerialNumber , devItem.Description), SerialNumber = devItem.SerialNumber });
