@@ -19,5 +19,6 @@ namespace Ralvenor.Fennedor.Drivers.SML.Cosem.Models
         w, // Write 
         rw,  // read and write
         x, // exec
+        NONE, // no access
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using Ralvenor.Fennedor.Drivers.SML.Helper;
 using System.ComponentModel;
 using System.Xml.Serialization;
 

@@ -50,5 +50,36 @@ namespace Ralvenor.Fennedor.Drivers.SML.Cosem.Models
 
         /// <remarks/>
         valAnyDataType = 12, // as variant jede beliebige Komponente
+
+        /// <summary>
+        /// The following kinds are octet strings, written and shown as hex text.
+        /// </summary>
+        OBIS = 13,
+
+        /// <remarks/>
+        LogicalName = 14,
+
+        /// <remarks/>
+        Seconds = 15,
+
+        /// <remarks/>
+        CosemDate = 16,
+
+        /// <remarks/>
+        CosemDateTime = 17,
+
+        /// <remarks/>
+        CosemTime = 18,
+
+        /// <remarks/>
+        CosemMeterId = 19,
+
+        /// <remarks/>
+        ServerId = 20,
+
+        /// <summary>
+        /// An unsigned integer of FieldSize bytes.
+        /// </summary>
+        SMLTypeUnsigned = 21,
     }
 }
