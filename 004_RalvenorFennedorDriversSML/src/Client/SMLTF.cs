@@ -568,10 +568,10 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
         public static SMLGetProfilePackRes ToData(SML_GetProfilePackRes msg)
         {
             var data = new SMLGetProfilePackRes();
-            // regPeriod and the status are not read back here.
             data.serverId = SMLTF.ToData(msg.ServerId);
 
             data.actTime = new SMLTime(){ Item = ToChoiceDataSMLTime(msg.ActTime.ChoiceObject) };
+            data.regPeriod = SMLTF.ToData(msg.RegPeriod);
             data.parameterTreePath = ToDataSMLTreePath(msg.ParameterTreePath);
             data.header_List = SMLTF.ToData(msg.Header_List);
             data.period_List = SMLTF.ToData(msg.Period_List);
@@ -706,10 +706,10 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
             data.serverId = SMLTF.ToData(msg.ServerId);
 
             data.actTime = new SMLTime(){ Item = ToChoiceDataSMLTime(msg.ActTime.ChoiceObject) };
-            // Unlike the profile-pack reader, regPeriod is read back here.
             data.regPeriod = SMLTF.ToData(msg.RegPeriod);
             data.parameterTreePath = ToDataSMLTreePath(msg.ParameterTreePath);
             data.valTime = new SMLTime(){ Item = ToChoiceDataSMLTime(msg.ValTime.ChoiceObject) };
+            data.status = SMLTF.ToData(msg.Status);
             data.period_List = SMLTF.ToData(msg.PeriodList);
             data.rawdata = SMLTF.ToData(msg.Rawdata);
             data.periodSignature = SMLTF.ToData(msg.PeriodSignature);
@@ -1426,6 +1426,8 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
                 msg.Scaler = new Integer8((sbyte)data.scaler);
             }
 
+            msg.Value.SetChoiceObject(ToChoiceMsgSMLValue(data.GetImplValueChoice()));
+
             if (!IsNullOrEmpty(data.valueSignature))
             {
                 // Here the signature array is shared rather than copied through ToSMLSignature.
@@ -1615,6 +1617,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
         {
             var data = new SMLProfObjPeriodEntry();
             data.valTime = new SMLTime() { Item = ToChoiceDataSMLTime(msg.ValTime.ChoiceObject) };
+            data.status = SMLTF.ToData(msg.Status);
             data.value_List = ToData(msg.ValueList);
             data.periodSignature = SMLTF.ToData(msg.PeriodSignature);
 
@@ -1661,9 +1664,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
         public static SMLValueEntry ToData(SML_ValueEntry msg)
         {
             var data = new SMLValueEntry();
-            // The raw wire choice object is stored as is, not converted back through
-            // ToChoiceDataSMLValue.
-            data.SetImplValueChoice(msg.Value.ChoiceObject);
+            data.SetImplValueChoice(ToChoiceDataSMLValue(msg.Value.ChoiceObject));
             data.valueSignature = SMLTF.ToData(msg.ValueSignature); ;
 
             return (data);

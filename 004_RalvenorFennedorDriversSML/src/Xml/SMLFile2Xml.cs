@@ -1,12 +1,10 @@
 using System;
 using System.ComponentModel.Composition;
 using System.IO;
-using System.Runtime.Remoting.Contexts;
 using System.Xml;
 using System.Xml.Serialization;
 
 using Ralvenor.Fennedor.Drivers.SML.Data.Models;
-using Ralvenor.Fennedor.Drivers.SML.Exceptions;
 using Ralvenor.Fennedor.Drivers.SML.Xml.Interfaces;
 using Ralvenor.Fennedor.Drivers.Trace;
 using Ralvenor.Fennedor.Drivers.Trace.Interfaces;
@@ -46,12 +44,12 @@ namespace Ralvenor.Fennedor.Drivers.SML.Xml
                 SMLXML104 xmlFile = new SMLXML104(new SMLXMLBodyV104(file));
                 xmlText = this.SerializeData(xmlFile);
                 // Successful output is traced at Debug level as transmit data.
-                _Tracer.Trace(_Tracer.CreateMessage("SMLFile2Xml", xmlText, IOTraceData.Directions.Tx), IOTraceData.Levels.Debug);
+                _Tracer.Trace(_Tracer.CreateMessage("SMLFile2Xml", xmlText, IOTraceData.Directions.Out), IOTraceDataDefinition.Debug);
 
             }
             catch (Exception ex)
             {
-                _Tracer.Trace(_Tracer.CreateMessage("SMLFile2Xml", ex.Message, IOTraceData.Directions.Tx), IOTraceData.Levels.Debug);
+                _Tracer.Trace(_Tracer.CreateMessage("SMLFile2Xml", ex.Message, IOTraceData.Directions.Out), IOTraceDataDefinition.Debug);
                 // Every failure is rethrown as SML104XmlException carrying only the inner message,
                 // so its stack trace and type are lost.
                 throw new SML104XmlException(ex.Message);

@@ -9,7 +9,6 @@ using System.Xml.Serialization;
 using Ralvenor.Fennedor.Drivers.SML.Client;
 using Ralvenor.Fennedor.Drivers.SML.Client.Interfaces;
 using Ralvenor.Fennedor.Drivers.SML.Data.Models;
-using Ralvenor.Fennedor.Drivers.SML.Exceptions;
 using Ralvenor.Fennedor.Drivers.SML.Utilities;
 
 using Ralvenor.Fennedor.Drivers.SML.Xml.Interfaces;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using vzctrl_namespace;
 using Ralvenor.Fennedor.Drivers.SML.Properties;
 
 namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models

@@ -22,6 +22,8 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         public const byte ConstTLBoolean = 0x40;
         public const byte ConstTLListOf = 0x70;
         public const byte ConstTLOctetString = 0x00;
+        public const byte ConstOptionalMarker = ConstTLOptional;
+        public const int ConstLengthMask = 0x0F;
 
         public bool IsOptional { get; set; }
         public bool IsAnyValueSet { get; protected set; }
