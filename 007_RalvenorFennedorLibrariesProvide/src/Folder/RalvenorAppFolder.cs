@@ -18,7 +18,7 @@ namespace Ralvenor.Fennedor.Libraries.Providers.Folder
         /// </summary>
         public static string BuildFullMainAppFolderName()
         {
-            return BuildAppFolderName(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
+            return BuildAppFolderName(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify));
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace Ralvenor.Fennedor.Libraries.Providers.Folder
         /// </summary>
         public static string BuildFullCommonAppFolderName()
         {
-            return BuildAppFolderName(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData));
+            return BuildAppFolderName(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData, Environment.SpecialFolderOption.DoNotVerify));
         }
 
         /// <summary>
