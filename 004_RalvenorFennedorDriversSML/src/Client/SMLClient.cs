@@ -6,7 +6,7 @@ using Ralvenor.Fennedor.Drivers.SML.Msg.Models;
 using System.IO;
 using System.Net.Sockets;
 using Ralvenor.Fennedor.Drivers.SML.Data.Models;
-using Ralvenor.Fennedor.Drivers.Trace.IOTraceData;
+using Ralvenor.Fennedor.Drivers.Trace;
 using Ralvenor.Fennedor.Drivers.SML.Hdlc;
 using Ralvenor.Fennedor.Drivers.SML.Data;
 using System.ComponentModel.Composition;
@@ -117,7 +117,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
             MemoryStream mStream = _file.Encode();
 
 
-            PhysicalIO.Tracer.Trace(PhysicalIO.Tracer.CreateMessage(SourceName, _file.ToString(), IOTraceData.Directions.Tx), IOTraceDataDefinition.Information);
+            PhysicalIO.Tracer.Trace(PhysicalIO.Tracer.CreateMessage(SourceName, _file.ToString(), IOTraceData.Directions.Out), IOTraceDataDefinition.Information);
 
             // CRC16 zurück in TFModel übergeben:
             for (int i = 0; i < msgs.Count; i++)
@@ -126,7 +126,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
             }
 
             byte[] bytes = mStream.ToArray();
-            PhysicalIO.Tracer.Trace(PhysicalIO.Tracer.CreateHexMessage(SourceName, bytes, IOTraceData.Directions.Tx), IOTraceDataDefinition.Verbose);
+            PhysicalIO.Tracer.Trace(PhysicalIO.Tracer.CreateHexMessage(SourceName, bytes, IOTraceData.Directions.Out), IOTraceDataDefinition.Verbose);
 
             byte[] TransferV1Message = null;
 
@@ -273,11 +273,11 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
         {
             byte[] recArray = context.PDUReceived;
 
-            PhysicalIO.Tracer.Trace(PhysicalIO.Tracer.CreateHexMessage(SourceName, recArray, IOTraceData.Directions.Rx), IOTraceDataDefinition.Verbose);
+            PhysicalIO.Tracer.Trace(PhysicalIO.Tracer.CreateHexMessage(SourceName, recArray, IOTraceData.Directions.In), IOTraceDataDefinition.Verbose);
             Msg.Models.SML_File msg = new Msg.Models.SML_File();
             msg.Decode(new MemoryStream(recArray));
 
-            PhysicalIO.Tracer.Trace(PhysicalIO.Tracer.CreateMessage(SourceName, msg.ToString(), IOTraceData.Directions.Rx), IOTraceDataDefinition.Information);
+            PhysicalIO.Tracer.Trace(PhysicalIO.Tracer.CreateMessage(SourceName, msg.ToString(), IOTraceData.Directions.In), IOTraceDataDefinition.Information);
 
             List<SMLMessage> fileMessages = new List<SMLMessage>();
             foreach (var message in msg.SmlMessages)

@@ -8,7 +8,7 @@ using System.IO;
 using System.Threading;
 using System.Xml.Serialization;
 using System.Net.Sockets;
-using Ralvenor.Fennedor.Drivers.Trace.IOTraceData;
+using Ralvenor.Fennedor.Drivers.Trace;
 using Ralvenor.Fennedor.Drivers.SML.Data;
 
 namespace Ralvenor.Fennedor.Drivers.SML.Client
@@ -102,12 +102,12 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
                     }
                     if (!(data == null || data.Length == 0))
                     {
-                        CommIO.Tracer.Trace(CommIO.Tracer.CreateHexMessage(SourceName, data, IOTraceData.Directions.Rx), IOTraceDataDefinition.Verbose);
+                        CommIO.Tracer.Trace(CommIO.Tracer.CreateHexMessage(SourceName, data, IOTraceData.Directions.In), IOTraceDataDefinition.Verbose);
                         Msg.Models.SML_File msg = new Msg.Models.SML_File();
 
                         msg.Decode(new MemoryStream(data));
 
-                        CommIO.Tracer.Trace(CommIO.Tracer.CreateMessage(SourceName, msg.ToString(), IOTraceData.Directions.Rx), IOTraceDataDefinition.Information);
+                        CommIO.Tracer.Trace(CommIO.Tracer.CreateMessage(SourceName, msg.ToString(), IOTraceData.Directions.In), IOTraceDataDefinition.Information);
 
                         // A file with no messages is traced but not passed on.
                         if (msg.SmlMessages.Count == 0) continue;

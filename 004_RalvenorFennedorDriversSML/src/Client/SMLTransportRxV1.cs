@@ -41,6 +41,23 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
 
         #endregion constructor
 
+        #region properties
+
+        /// <summary>
+        /// Receive timeout of the physical link in ms.
+        /// </summary>
+        public uint RxTimeout
+        {
+            get { return (uint)_CommIO.ReceiveTimeout; }
+        }
+
+        /// <summary>
+        /// Time in ms that Read waits for the first bytes to arrive.
+        /// </summary>
+        public uint ReadTimeout { get; set; }
+
+        #endregion properties
+
         #region public methods
 
         /// <summary>
@@ -99,7 +116,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
             }
 
             // trace the message buffer before adjustments
-            _CommIO.Tracer.Trace(_CommIO.Tracer.CreateHexMessage("SMLTransport", byteSteam.ToArray(), IOTraceData.Directions.Rx));
+            _CommIO.Tracer.Trace(_CommIO.Tracer.CreateHexMessage("SMLTransport", byteSteam.ToArray(), IOTraceData.Directions.In));
 
             // here we have the whole received message buffer
             return context.MessageBuffer.ToArray();
@@ -265,6 +282,51 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
                 // tells whether this byte completed a 1B run.
                 context.IncOrResetEscCounter(currentByte);
             }
+        }
+
+        /// <summary>
+        /// Discards whatever the physical link has buffered so far.
+        /// </summary>
+        public void ClearBuffer()
+        {
+            _CommIO.Flush();
+        }
+
+        /// <summary>
+        /// Receives one V1 frame from the link's ReceiveExisting. A receive timeout (nothing or
+        /// only part of a frame within ReceiveTimeout) is thrown as ArgumentException, which a
+        /// caller that keeps listening takes as "no frame yet"; other errors throw as in
+        /// ReceiveV1(getByteDelegate).
+        /// </summary>
+        public byte[] ReceiveV1()
+        {
+            try
+            {
+                return ReceiveV1(new SMLTransportRxV1Context.GetByteDelegate(_CommIO.ReceiveExisting));
+            }
+            catch (ApplicationException ex) when (ex.Message == Resources.SMLTransport_ReceiveV1_Timeout)
+            {
+                throw new ArgumentException(ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Reads up to count received bytes into buffer at offset, waiting up to ReadTimeout ms
+        /// for the first ones; returns the number of bytes read (0 on timeout). Bytes beyond count
+        /// are dropped.
+        /// </summary>
+        public int Read(byte[] buffer, int offset, int count)
+        {
+            long readTicksEnd = GetTicksMs() + ReadTimeout;
+            byte[] bytes = _CommIO.ReceiveExisting();
+            while (bytes.Length == 0 && readTicksEnd > GetTicksMs())
+            {
+                Thread.Sleep(50);
+                bytes = _CommIO.ReceiveExisting();
+            }
+            int length = Math.Min(count, bytes.Length);
+            Array.Copy(bytes, 0, buffer, offset, length);
+            return length;
         }
 
         #endregion public methods

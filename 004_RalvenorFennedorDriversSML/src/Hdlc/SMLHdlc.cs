@@ -1,7 +1,8 @@
 using System;
 using Ralvenor.Fennedor.Drivers.SML.Hdlc.Frames;
 using Ralvenor.Fennedor.Drivers.Trace.Interfaces;
-using Ralvenor.Fennedor.Drivers.Trace.IOTraceData;
+using Ralvenor.Fennedor.Drivers.Trace;
+using static Ralvenor.Fennedor.Drivers.Trace.IOTraceData;
 using Ralvenor.Fennedor.Drivers.CommonPhyIO.Interfaces;
 using System.Threading;
 using Ralvenor.Fennedor.Drivers.SML.Properties;
@@ -64,11 +65,11 @@ namespace Ralvenor.Fennedor.Drivers.SML.Hdlc
             // Broadcast UI frame with an empty info field; the reply's source address becomes the
             // destination for every later frame.
             HdlcFrmUI SNRM_UI_Frm = new HdlcFrmUI(HdlcFrmAdr.ConstBroadcastAddr, 1, new byte[] { } );
-            _Tracer.Trace(_Tracer.CreateMessage(HdlcName, SNRM_UI_Frm.ToString(), Directions.None), (int)Verbose.Debug);
+            _Tracer.Trace(_Tracer.CreateMessage(HdlcName, SNRM_UI_Frm.ToString(), Directions.None), IOTraceDataDefinition.Debug);
             Transmit(SNRM_UI_Frm.Bytes.ToArray());
 
             HdlcFrmBase UA_UI_Frm = HdlcFrmBase.Create(Receive());
-            _Tracer.Trace(_Tracer.CreateMessage(HdlcName, UA_UI_Frm.ToString(), Directions.None), (int)Verbose.Debug);
+            _Tracer.Trace(_Tracer.CreateMessage(HdlcName, UA_UI_Frm.ToString(), Directions.None), IOTraceDataDefinition.Debug);
             if (UA_UI_Frm is HdlcFrmUI)
             {
                 // A new address assignment starts a fresh sequence, so both counters restart
@@ -79,13 +80,13 @@ namespace Ralvenor.Fennedor.Drivers.SML.Hdlc
                 // sessions.
                 context.DstAddress = UA_UI_Frm.SRC.Address;
                 HdlcFrmSNRM SNRM_Frm = new HdlcFrmSNRM(DstAddress, 0x0003);
-                _Tracer.Trace(_Tracer.CreateMessage(HdlcName, SNRM_Frm.ToString(), Directions.None), (int)Verbose.Debug);
+                _Tracer.Trace(_Tracer.CreateMessage(HdlcName, SNRM_Frm.ToString(), Directions.None), IOTraceDataDefinition.Debug);
                 Transmit(SNRM_Frm.Bytes.ToArray());
 
                 HdlcFrmBase UA_Frm = HdlcFrmBase.Create(Receive());
                 if (UA_Frm is HdlcFrmUA)
                 {
-                    _Tracer.Trace(_Tracer.CreateMessage(HdlcName, UA_Frm.ToString(), Directions.None), (int)Verbose.Debug);
+                    _Tracer.Trace(_Tracer.CreateMessage(HdlcName, UA_Frm.ToString(), Directions.None), IOTraceDataDefinition.Debug);
                     // Negotiated limits must be applied before the payload size check below, which
                     // compares against MaxInfoFieldTx.
                     ExtractHdlcParameters(((HdlcFrmUA)UA_Frm).Info.ToArray());
@@ -98,7 +99,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Hdlc
                 }
                 else if (UA_Frm is HdlcFrmFRMR)
                 {
-                    _Tracer.Trace(_Tracer.CreateMessage(HdlcName, UA_Frm.ToString(), Directions.None), (int)Verbose.Errors);
+                    _Tracer.Trace(_Tracer.CreateMessage(HdlcName, UA_Frm.ToString(), Directions.None), IOTraceDataDefinition.Errors);
                     throw new SMLHdlcFRMRException(Resources.SMLHdlc_OpenChannel_SNRM_RejectedFromSecondary);
                 }
                 else
@@ -111,18 +112,18 @@ namespace Ralvenor.Fennedor.Drivers.SML.Hdlc
         public void CloseChannel()
         {
             HdlcFrmDISC DISC_Frm = new HdlcFrmDISC(DstAddress, ProtOrPort);
-            _Tracer.Trace(_Tracer.CreateMessage(HdlcName, DISC_Frm.ToString(), Directions.None), (int)Verbose.Debug);
+            _Tracer.Trace(_Tracer.CreateMessage(HdlcName, DISC_Frm.ToString(), Directions.None), IOTraceDataDefinition.Debug);
             Transmit(DISC_Frm.Bytes.ToArray());
             // The reply is only parsed and traced; a response other than UA is not treated as an
             // error.
             HdlcFrmBase ReceivedFrm = HdlcFrmBase.Create(Receive());
-            _Tracer.Trace(_Tracer.CreateMessage(HdlcName, ReceivedFrm.ToString(), Directions.None), (int)Verbose.Debug);
+            _Tracer.Trace(_Tracer.CreateMessage(HdlcName, ReceivedFrm.ToString(), Directions.None), IOTraceDataDefinition.Debug);
         }
 
         public int TransmitRequest(byte[] pduToSend)
         {
             _IfrmTX = new HdlcFrmI(DstAddress, ProtOrPort, _RRR, _SSS++, pduToSend);
-            _Tracer.Trace(_Tracer.CreateMessage(HdlcName, _IfrmTX.ToString(), Directions.None), (int)Verbose.Debug);
+            _Tracer.Trace(_Tracer.CreateMessage(HdlcName, _IfrmTX.ToString(), Directions.None), IOTraceDataDefinition.Debug);
             Transmit(_IfrmTX.Bytes.ToArray());
             return 0;
         }
@@ -130,7 +131,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Hdlc
         public Byte[] ReceiveResponse()
         {
             HdlcFrmBase ResponseFrm = HdlcFrmBase.Create(Receive());
-            _Tracer.Trace(_Tracer.CreateMessage(HdlcName, ResponseFrm.ToString(), Directions.None), (int)Verbose.Debug);
+            _Tracer.Trace(_Tracer.CreateMessage(HdlcName, ResponseFrm.ToString(), Directions.None), IOTraceDataDefinition.Debug);
             int retryCnt = 5;
             int cnt = 0;
             // Up to 5 RR polls while the meter answers RNR; cnt++ < retryCnt stops after the
@@ -138,14 +139,14 @@ namespace Ralvenor.Fennedor.Drivers.SML.Hdlc
             while (ResponseFrm is HdlcFrmRNR && cnt++ < retryCnt)
             {
                 HdlcFrmRR RRfrm = new HdlcFrmRR(DstAddress, ProtOrPort, _RRR);
-                _Tracer.Trace(_Tracer.CreateMessage(HdlcName, RRfrm.ToString(), Directions.None), (int)Verbose.Debug);
+                _Tracer.Trace(_Tracer.CreateMessage(HdlcName, RRfrm.ToString(), Directions.None), IOTraceDataDefinition.Debug);
                 Transmit(RRfrm.Bytes.ToArray());
                 Byte[] bytes = Receive();
                 // Checks the frame from before the poll, so the 10 ms pause always happens inside
                 // this loop.
                 if (ResponseFrm is HdlcFrmRNR) { Thread.Sleep(10); }
                 ResponseFrm = HdlcFrmBase.Create(bytes);
-                _Tracer.Trace(_Tracer.CreateMessage(HdlcName, ResponseFrm.ToString(), Directions.None), (int)Verbose.Debug);
+                _Tracer.Trace(_Tracer.CreateMessage(HdlcName, ResponseFrm.ToString(), Directions.None), IOTraceDataDefinition.Debug);
             }
             if (ResponseFrm is HdlcFrmRNR)
                 throw new SMLHdlcException(Resources.SMLHdlc_ReceiveResponse_TooManyRNRFramesError);
@@ -164,7 +165,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Hdlc
 
         private int Transmit(byte[] bytes)
         {
-            _Tracer.Trace(_Tracer.CreateHexMessage(HdlcName, bytes, Directions.Transmitted),(int)Verbose.Debug);
+            _Tracer.Trace(_Tracer.CreateHexMessage(HdlcName, bytes, Directions.Out),IOTraceDataDefinition.Debug);
             CommIO.Send(bytes);
             return bytes.Length;
         }
@@ -191,7 +192,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Hdlc
             Buffer.BlockCopy(tmp, 0, bytes, 0, tmp.Length);
             tmp = balBytes;
             Buffer.BlockCopy(tmp, 0, bytes, 3, tmp.Length);
-            _Tracer.Trace(_Tracer.CreateHexMessage(HdlcName, bytes, Directions.Received), (int)Verbose.Debug);
+            _Tracer.Trace(_Tracer.CreateHexMessage(HdlcName, bytes, Directions.In), IOTraceDataDefinition.Debug);
             return bytes; 
         }
 
@@ -265,7 +266,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Hdlc
                         throw new SMLHdlcException("Invalid hdlc parameter information received."); 
                 }   
             }
-            _Tracer.Trace(_Tracer.CreateMessage(HdlcName, HdlcParameters.ToString(), Directions.Received), (int)Verbose.Debug);
+            _Tracer.Trace(_Tracer.CreateMessage(HdlcName, HdlcParameters.ToString(), Directions.In), IOTraceDataDefinition.Debug);
             return;
         }
     }

@@ -376,7 +376,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Hdlc.Frames
                 if ((ctrl & 0x0F) == 0x05) // RNR-frame - understood
                     return new HdlcFrmRNR(bytes);
                 else if ((ctrl & 0x0F) == 0x01) // RR-frame - expected
-                    return new HdlcFrmRNR(bytes);
+                    return new HdlcFrmRR(bytes);
             }
             else if (msb == 0x03) // U-frame - expected
             {
