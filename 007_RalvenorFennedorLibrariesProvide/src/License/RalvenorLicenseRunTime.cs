@@ -1,5 +1,3 @@
-using System;
-
 namespace Ralvenor.Fennedor.Libraries.Providers.License
 {
     /// <summary>
@@ -42,9 +40,11 @@ namespace Ralvenor.Fennedor.Libraries.Providers.License
 
         #region IDisposable
 
+        /// <summary>
+        /// The licence holds no resources.
+        /// </summary>
         public override void Dispose()
         {
-            GC.SuppressFinalize(this);
         }
 
         #endregion
