@@ -15,6 +15,11 @@ namespace SMLTerminal17.Views
     {
         private CosemValidation _Validation;
 
+        public CommandTreeView()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// The double-click arguments don't carry the clicked item, so the selected allowed value
         /// is cached here; any other node clears it so a later double-click does nothing.
