@@ -486,6 +486,12 @@ namespace Ralvenor.Fennedor.Drivers.SML.Cosem
                 else
                 {
                     value.Value = GetValueText(item);
+                    // A byte string carries no unit; its Tag is the hex text too, which 006
+                    // reformats for the server id object (SMLData.FormatServerID).
+                    if (item is byte[])
+                    {
+                        value.Tag = value.Value;
+                    }
                 }
                 values.Add(value);
             }
