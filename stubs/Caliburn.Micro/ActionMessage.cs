@@ -180,21 +180,38 @@ namespace Caliburn.Micro
         }
 
         /// <summary>
-        /// The value of one argument text.
+        /// The value of one argument text; a special value may be followed by a property path
+        /// ($dataContext.ListNo).
         /// </summary>
         private object ResolveParameter(string text, object eventArgs)
         {
-            switch (text.ToLowerInvariant())
+            if (text.StartsWith("$"))
             {
-                case "$eventargs":
-                    return eventArgs;
-                case "$datacontext":
-                    return AssociatedObject.DataContext;
-                case "$source":
-                    return AssociatedObject;
-                case "$this":
-                    // The element's default property (its convention's parameter property).
-                    return AssociatedObject.GetValue(ConventionManager.GetElementConvention(AssociatedObject.GetType()).ParameterProperty);
+                string[] path = text.Split('.');
+                object value;
+                switch (path[0].ToLowerInvariant())
+                {
+                    case "$eventargs":
+                        value = eventArgs;
+                        break;
+                    case "$datacontext":
+                        value = AssociatedObject.DataContext;
+                        break;
+                    case "$source":
+                        value = AssociatedObject;
+                        break;
+                    case "$this":
+                        // The element's default property (its convention's parameter property).
+                        value = AssociatedObject.GetValue(ConventionManager.GetElementConvention(AssociatedObject.GetType()).ParameterProperty);
+                        break;
+                    default:
+                        return text;
+                }
+                for (int i = 1; i < path.Length && value != null; i++)
+                {
+                    value = value.GetType().GetProperty(path[i]).GetValue(value);
+                }
+                return value;
             }
             if (text.Length >= 2 && text.StartsWith("'") && text.EndsWith("'"))
             {
