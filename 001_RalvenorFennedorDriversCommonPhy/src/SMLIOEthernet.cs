@@ -248,7 +248,7 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
 
         /// <summary>
         /// In server mode this only stops the listener loop. In client mode the TcpClient is closed
-        /// but its reference is kept, so it cannot connect again.
+        /// and replaced by a new one, so OpenCommunication can connect again.
         /// </summary>
         public void Close()
         {
@@ -263,6 +263,8 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
                 ClientTcpStream.Close();
             if (ClientTcp != null)
                 ClientTcp.Close();
+            if (ClientTcp != null)
+                ClientTcp = new TcpClient();
             ClientTcpStream = null;
             _Tracer.Trace(_Tracer.CreateMessage(SourceName, $"TCP client closed", IOTraceData.Directions.None));
 
@@ -308,8 +310,8 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
         }
 
         /// <summary>
-        /// A single Read is issued, so fewer than bytesToRead bytes may be filled with the rest
-        /// left zero. discardLeadingNullBytes is not used here.
+        /// Reads until bytesToRead bytes have arrived; a read timeout gives back an empty buffer.
+        /// discardLeadingNullBytes is not used here.
         /// </summary>
         public byte[] ReceiveExact(int bytesToRead, int timeout, bool discardLeadingNullBytes)
         {
@@ -322,12 +324,12 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
                 {
                  
                     ClientTcpStream.ReadTimeout = timeout;
-                    ClientTcpStream.Read(buffer, 0, buffer.Length);
+                    ClientTcpStream.ReadExactly(buffer, 0, buffer.Length);
                     TicksLastReadMS = GetTicksMs();
                 }
             }
 
-            catch (TimeoutException)
+            catch (System.IO.IOException e) when (e.InnerException is SocketException { SocketErrorCode: SocketError.TimedOut })
             {
                 // Give back an empty buffer to check it all
                 buffer = new byte[0];

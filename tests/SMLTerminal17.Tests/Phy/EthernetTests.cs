@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
+using Ralvenor.Fennedor.Drivers.CommonPhyIO;
+using Ralvenor.Fennedor.Drivers.CommonPhyIO.Context;
+using Ralvenor.Fennedor.Drivers.CommonPhyIO.Interfaces;
+using Xunit;
+
+namespace SMLTerminal17.Tests.Phy
+{
+    public class EthernetTests
+    {
+        private static IPhysicalIO CreateClient(int port, int receiveTimeout, List<string> seen)
+        {
+            // As CommandService builds it for the Ethernet channel.
+            IPhysicalIO io = new SMLIOEthernet(PhyTracer.Create(seen));
+            io.Setup(new SMLIOContextEthernet() { Server = "127.0.0.1", Port = port, ReceiveTimeout = receiveTimeout, ServerMode = false });
+            return io;
+        }
+
+        [Fact]
+        public void Ethernet_CarriesBytesBothWays_AndOpensAgainAfterClose()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                var seen = new List<string>();
+                IPhysicalIO io = CreateClient(((IPEndPoint)listener.LocalEndpoint).Port, 2000, seen);
+                // One instance serves a whole command list and is closed after every exchange.
+                for (int round = 0; round < 2; round++)
+                {
+                    io.OpenCommunication();
+                    using TcpClient peer = listener.AcceptTcpClient();
+                    NetworkStream stream = peer.GetStream();
+                    stream.ReadTimeout = 5000;
+
+                    io.Send(new byte[] { 0x01, 0x02, 0x03 });
+                    var request = new byte[3];
+                    stream.ReadExactly(request);
+                    Assert.Equal(new byte[] { 0x01, 0x02, 0x03 }, request);
+
+                    // The answer arrives in two parts; ReceiveExact waits for all of it.
+                    stream.Write(new byte[] { 0x7E, 0xA0 });
+                    Task rest = Task.Run(() => { Thread.Sleep(200); stream.Write(new byte[] { 0x0B }); });
+                    Assert.Equal(new byte[] { 0x7E, 0xA0, 0x0B }, io.ReceiveExact(3, 2000, true));
+                    rest.Wait();
+
+                    io.CloseCommunication();
+                    Assert.False(io.IsOpen);
+                }
+                Assert.Contains("-> 01 02 03", seen);
+                Assert.Contains("<- 7E A0 0B", seen);
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        [Fact]
+        public void Ethernet_ReceiveExact_GivesEmptyBufferOnTimeout()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                IPhysicalIO io = CreateClient(((IPEndPoint)listener.LocalEndpoint).Port, 2000, new List<string>());
+                io.OpenCommunication();
+                using TcpClient peer = listener.AcceptTcpClient();
+
+                var watch = Stopwatch.StartNew();
+                Assert.Empty(io.ReceiveExact(3, 300, false));
+                Assert.InRange(watch.ElapsedMilliseconds, 200, 5000);
+                io.Close();
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+    }
+}
