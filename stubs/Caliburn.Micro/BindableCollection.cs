@@ -1,4 +1,5 @@
-// Stands in for Caliburn.Micro's BindableCollection<T> (Caliburn.Micro is not served by any registry; only Caliburn.Micro.Core 5 is, whose async API is not what this code calls).
+// Stands in for Caliburn.Micro's BindableCollection<T> (Caliburn.Micro is not served by any
+// registry; only Caliburn.Micro.Core 5 is, whose async API is not what this code calls).
 namespace Caliburn.Micro
 {
     using System.Collections.ObjectModel;

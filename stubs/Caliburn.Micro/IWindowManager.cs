@@ -2,8 +2,6 @@
 // only Caliburn.Micro.Core 5 is, whose async API is not what this code calls).
 namespace Caliburn.Micro
 {
-    using System.Collections.Generic;
-
     /// <summary>
     /// Shows view models in windows.
     /// </summary>
@@ -12,11 +10,11 @@ namespace Caliburn.Micro
         /// <summary>
         /// Shows the view of the model as a modal dialog and returns its dialog result.
         /// </summary>
-        bool? ShowDialog(object rootModel, object context = null, IDictionary<string, object> settings = null);
+        bool? ShowDialog(object rootModel);
 
         /// <summary>
         /// Shows the view of the model in a non-modal window.
         /// </summary>
-        void ShowWindow(object rootModel, object context = null, IDictionary<string, object> settings = null);
+        void ShowWindow(object rootModel);
     }
 }

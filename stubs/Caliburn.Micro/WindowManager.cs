@@ -1,7 +1,7 @@
-// Stands in for Caliburn.Micro's WindowManager (Caliburn.Micro is not served by any registry; only Caliburn.Micro.Core 5 is, whose async API is not what this code calls).
+// Stands in for Caliburn.Micro's WindowManager (Caliburn.Micro is not served by any registry; only
+// Caliburn.Micro.Core 5 is, whose async API is not what this code calls).
 namespace Caliburn.Micro
 {
-    using System.Collections.Generic;
     using System.Linq;
     using System.Windows;
     using System.Windows.Data;
@@ -14,12 +14,12 @@ namespace Caliburn.Micro
     {
         #region Public Methods
 
-        public virtual bool? ShowDialog(object rootModel, object context = null, IDictionary<string, object> settings = null)
+        public virtual bool? ShowDialog(object rootModel)
         {
             return CreateWindow(rootModel, true).ShowDialog();
         }
 
-        public virtual void ShowWindow(object rootModel, object context = null, IDictionary<string, object> settings = null)
+        public virtual void ShowWindow(object rootModel)
         {
             CreateWindow(rootModel, false).Show();
         }

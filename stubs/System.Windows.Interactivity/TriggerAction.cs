@@ -1,4 +1,5 @@
-// Stands in for System.Windows.Interactivity's TriggerAction (Blend SDK; not served by any registry).
+// Stands in for System.Windows.Interactivity's TriggerAction (Blend SDK; not served by any
+// registry).
 namespace System.Windows.Interactivity
 {
     /// <summary>

@@ -1,4 +1,5 @@
-// Stands in for Caliburn.Micro's KeyBinding sample KeyTrigger (Caliburn.Micro is not served by any registry; the KeyBinding sample classes were never a package).
+// Stands in for Caliburn.Micro's KeyBinding sample KeyTrigger (Caliburn.Micro is not served by any
+// registry; the KeyBinding sample classes were never a package).
 namespace Caliburn.Micro.KeyBinding.Input
 {
     using System.Windows;
