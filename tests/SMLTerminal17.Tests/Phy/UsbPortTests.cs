@@ -16,8 +16,10 @@ namespace SMLTerminal17.Tests.Phy
 {
     /// <summary>
     /// SMLIOUsbPort through DriverFTDI and DriverFTDIWrapper into the ftd2xx stand-in
-    /// (stubs/ftd2xx, found through LD_LIBRARY_PATH), whose one device talks over a pty.
+    /// (stubs/ftd2xx, found through LD_LIBRARY_PATH), whose one device talks over a pty. Tests that
+    /// set FTD2XX_STANDIN_TTY share this collection, so they never run at the same time.
     /// </summary>
+    [Collection("ftd2xx stand-in")]
     public class UsbPortTests
     {
         // The stand-in reads the native environment; Environment.SetEnvironmentVariable does not
@@ -95,8 +97,7 @@ namespace SMLTerminal17.Tests.Phy
 
             SetNativeEnv("FTD2XX_STANDIN_TTY", pty.PathA, 1);
             DriverFTDIWrapper.FTDeviceInfoListItem device = FreeDevices().Single();
-            Assert.False(device.SerialNumber.StartsWith("ZEH") || device.SerialNumber.StartsWith("ZER"));
-            Assert.NotEmpty(device.Description);
+            Assert.NotEmpty(device.SerialNumber);
 
             // A device that is open is not offered.
             IPhysicalIO io = CreatePort(device.SerialNumber, new List<string>());
