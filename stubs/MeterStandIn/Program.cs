@@ -22,8 +22,8 @@ namespace MeterStandIn
         #region Const
 
         private const string Usage =
-            "usage: MeterStandIn sml (--tcp PORT | --tty PATH [--baud N]) [--server-id HEX] [--value PATH[@ATTR]=TYPE:VALUE]... [--values FILE] [--push MS]\n" +
-            "  TYPE: bool hex str i8 i16 i32 i64 u8 u16 u32 u64; PATH: hex path entries joined by '/'";
+            "usage: MeterStandIn sml (--tcp PORT | --tty PATH [--baud N]) [--server-id HEX] [--value KEY=TYPE:VALUE]... [--values FILE] [--push MS] [--hdlc-address N]\n" +
+            "  KEY: PATH[@ATTR][/CHILD]... in hex, PATH entries joined by '/'; TYPE: bool hex str i8 i16 i32 i64 u8 u16 u32 u64";
 
         #endregion
 

@@ -22,8 +22,9 @@ using Ralvenor.Fennedor.Drivers.SML.Msg.Models;
 namespace MeterStandIn
 {
     /// <summary>
-    /// The meter's SML application and link layer. Values are kept by key "PATH[@ATTR]": the
-    /// parameter tree path entries in hex joined by '/', plus the attribute in hex if one is given.
+    /// The meter's SML application and link layer. Values are kept by key "PATH[@ATTR][/CHILD]...":
+    /// the parameter tree path entries in hex joined by '/', the attribute in hex if one is given,
+    /// then the names of tree children below it.
     /// </summary>
     public class SmlMeter
     {
@@ -64,7 +65,7 @@ namespace MeterStandIn
         #region Constructor
 
         /// <summary>
-        /// Options: --server-id HEX, --value PATH[@ATTR]=TYPE:VALUE (repeatable), --values FILE
+        /// Options: --server-id HEX, --value KEY=TYPE:VALUE (repeatable), --values FILE
         /// (one such assignment a line, '#' starts a comment), --push MS, --hdlc-address N.
         /// </summary>
         public SmlMeter(Options options, TextWriter log)
@@ -193,7 +194,7 @@ namespace MeterStandIn
                 var get = (SMLGetProcParameterReq)request;
                 string path = PathKey(get.parameterTreePath);
                 string attribute = (get.attribute == null || get.attribute.Length == 0) ? "" : "@" + Convert.ToHexString(get.attribute);
-                SMLTree tree = BuildTree(path, attribute);
+                SMLTree tree = BuildTree(path + attribute);
                 if (tree == null)
                     return Attention(AttentionNotReadable, "nothing stored for " + path + attribute);
                 return new SMLGetProcParameterRes() { serverId = _ServerId, parameterTreePath = get.parameterTreePath, parameterTree = tree };
@@ -201,7 +202,14 @@ namespace MeterStandIn
             if (request is SMLSetProcParameterReq)
             {
                 var set = (SMLSetProcParameterReq)request;
-                StoreTree(PathKey(set.parameterTreePath), set.parameterTree);
+                string path = PathKey(set.parameterTreePath);
+                // A tree root named other than the path's last entry names an attribute below it
+                // (as a COSEM attribute descriptor does); a GetProcParameter with that attribute
+                // reads it back.
+                string root = Convert.ToHexString(set.parameterTree.parameterName);
+                if (root != Convert.ToHexString(LastEntry(path)))
+                    path += "@" + root;
+                StoreTree(path, set.parameterTree);
                 return Attention(AttentionOk, null);
             }
             if (request is SMLGetListReq)
@@ -222,26 +230,26 @@ namespace MeterStandIn
         }
 
         /// <summary>
-        /// The tree for a path: the value stored for path+attribute, with the values stored one
-        /// level below the path as children; null if there is neither.
+        /// The tree for a key: the value stored for it, with the values stored one level below it
+        /// (key/NAME) as children; null if there is neither.
         /// </summary>
-        private SMLTree BuildTree(string path, string attribute)
+        private SMLTree BuildTree(string key)
         {
             SMLProcParValue value;
-            _Values.TryGetValue(path + attribute, out value);
+            _Values.TryGetValue(key, out value);
 
             var children = new List<SMLTree>();
-            foreach (string key in _Keys)
+            foreach (string childKey in _Keys)
             {
-                if (key.StartsWith(path + "/") && key.IndexOf('/', path.Length + 1) < 0 && key.IndexOf('@') < 0)
-                    children.Add(BuildTree(key, ""));
+                if (childKey.StartsWith(key + "/") && childKey.IndexOf('/', key.Length + 1) < 0)
+                    children.Add(BuildTree(childKey));
             }
             if (value == null && children.Count == 0)
                 return null;
 
             return new SMLTree()
             {
-                parameterName = LastEntry(path),
+                parameterName = LastEntry(key),
                 parameterValue = value,
                 child_List = children.Count > 0 ? children.ToArray() : null,
             };
@@ -307,14 +315,14 @@ namespace MeterStandIn
         #region Values
 
         /// <summary>
-        /// PATH[@ATTR]=TYPE:VALUE, e.g. 0100010800FF=u64:1234 or 8181C78203FF=str:STANDIN.
+        /// KEY=TYPE:VALUE, e.g. 0100010800FF=u64:1234 or 8181C78203FF=str:STANDIN.
         /// </summary>
         private void StoreAssignment(string assignment)
         {
             int eq = assignment.IndexOf('=');
             int colon = assignment.IndexOf(':', eq + 1);
             if (eq <= 0 || colon < 0)
-                throw new ArgumentException("value '" + assignment + "' is not PATH[@ATTR]=TYPE:VALUE");
+                throw new ArgumentException("value '" + assignment + "' is not KEY=TYPE:VALUE");
 
             string key = assignment.Substring(0, eq).Trim().ToUpperInvariant();
             object value = ParseTyped(assignment.Substring(eq + 1, colon - eq - 1).Trim(), assignment.Substring(colon + 1));
@@ -361,7 +369,9 @@ namespace MeterStandIn
             if (!_Values.ContainsKey(key))
                 _Keys.Add(key);
             _Values[key] = value;
-            _Log.WriteLine("stored " + key + " = " + value);
+            var single = value.Item as SMLProcParValueSmlValue;
+            object shown = single == null ? value.Item : single.Item;
+            _Log.WriteLine("stored " + key + " = " + (shown is byte[] ? Convert.ToHexString((byte[])shown) : shown));
         }
 
         private static string PathKey(byte[][] path)
@@ -374,11 +384,14 @@ namespace MeterStandIn
             return string.Join("/", entries);
         }
 
+        /// <summary>
+        /// The last path entry of a key, e.g. C for A/B@D/C and B for A/B@D.
+        /// </summary>
         private static byte[] LastEntry(string key)
         {
-            int at = key.IndexOf('@');
-            string path = at < 0 ? key : key.Substring(0, at);
-            return Convert.FromHexString(path.Substring(path.LastIndexOf('/') + 1));
+            string entry = key.Substring(key.LastIndexOf('/') + 1);
+            int at = entry.IndexOf('@');
+            return Convert.FromHexString(at < 0 ? entry : entry.Substring(0, at));
         }
 
         #endregion
