@@ -43,7 +43,7 @@ namespace SMLTerminal17.Views
                 CosemField fieldParent = _Validation.Parent as CosemField;
                 // Only list-valued fields take the allowed value's Id; otherwise the field stays
                 // unchanged and the click is left unhandled.
-                if (fieldParent.Validation == FieldValidationTypes.EXPR_CTest)
+                if (fieldParent.Validation == FieldValidationTypes.list)
                 {
                     fieldParent.Value = _Validation.Id.ToString();
                     // Marks the click handled so outer handlers don't act on it too.
