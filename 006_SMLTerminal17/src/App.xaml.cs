@@ -9,6 +9,7 @@ namespace SMLTerminal17
     using System.Runtime.InteropServices;
     using System.ComponentModel;
     using System.Linq;
+    using Caliburn.Micro;
 	using Ralvenor.Fennedor.Libraries.Providers.License;
 
 
@@ -98,9 +99,9 @@ namespace SMLTerminal17
 			// Errors are traced with level argument 1; all other states use the tracer's default
 			// level.
 			if( state == AppStatus.States.Error )
-				_Tracer.Trace( _Tracer.CreateMessage( "SMLTerminal" , message , Ralvenor.Fennedor.Drivers.Trace.IOTraceData.Directions.Internal ) , 1 );
+				_Tracer.Trace( _Tracer.CreateMessage( "SMLTerminal" , message , Ralvenor.Fennedor.Drivers.Trace.IOTraceData.Directions.None ) , 1 );
 			else
-				_Tracer.Trace( _Tracer.CreateMessage( "SMLTerminal" , message , Ralvenor.Fennedor.Drivers.Trace.IOTraceData.Directions.Internal ) );
+				_Tracer.Trace( _Tracer.CreateMessage( "SMLTerminal" , message , Ralvenor.Fennedor.Drivers.Trace.IOTraceData.Directions.None ) );
 
 			// Published on the UI thread so subscribers may update views directly.
 			_EventAggregator.PublishOnUIThread( new Messages.AppStatusMessage() { Kind = Messages.AppStatusMessage.Kinds.Application , Status = state , Message = message } );

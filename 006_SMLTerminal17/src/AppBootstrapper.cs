@@ -134,7 +134,7 @@ namespace SMLTerminal17
 			// The tracer is set up only after the folders exist, because it writes into
 			// LoggingFolder.
 			tracer.Setup(folderService.LoggingFolder, Settings.Default.AppLogFileName, Settings.Default.AppLogLevel, Settings.Default.AppLogLevelFile);
-			tracer.Trace(tracer.CreateMessage("SMLTerminal", "Start application", IOTraceData.Directions.Internal), 1);
+			tracer.Trace(tracer.CreateMessage("SMLTerminal", "Start application", IOTraceData.Directions.None), 1);
 			DisplayRootViewFor<IShell>();
 		}
 		protected override IEnumerable<Assembly> SelectAssemblies()

@@ -95,12 +95,12 @@ namespace SMLTerminal17.Models
         {
             get
             {
-                if (this.AccessType == CosemAccessTypes.READ)
+                if (this.AccessType == CosemAccessTypes.Read)
                 {
                     return Resources.CommandIOItem_AccessString_Read;
                 }
 
-                if (this.AccessType == CosemAccessTypes.WRITE)
+                if (this.AccessType == CosemAccessTypes.Write)
                 {
                     return Resources.CommandIOItem_AccessString_Write;
                 }

@@ -140,9 +140,9 @@ namespace SMLTerminal17.Models
         {
             if (this.IsHeader)
             {
-                // Header rows carry raw OBIS bytes in Name; a non-byte Name reaches ToVisible as
+                // Header rows carry raw OBIS bytes in Name; a non-byte Name reaches ToObis as
                 // null.
-                return string.Format("{0} {1} {2}", SMLObis.ToVisible(this.Name as byte[]), this.Value, this.Tag);
+                return string.Format("{0} {1} {2}", Ralvenor.Fennedor.Drivers.SML.Data.Models.SMLDataBase.ToObis(this.Name as byte[]), this.Value, this.Tag);
             }
             else
             {

@@ -37,10 +37,10 @@ namespace SMLTerminal17.Models
 
         private void ValueChangedHandler(object sender, CosemFieldEventArgs e)
         {
-            // The second argument marks boolean fields, the third the types edited as raw bytes in
-            // hex.
-            this.EditableField.Setup(e.NewValue, e.FieldType == SMLTypes.BOOLEAN,
-                                     e.FieldType == SMLTypes.OCTET_STRING
+            // The second argument marks the types edited as raw bytes in hex, the third boolean
+            // fields.
+            this.EditableField.Setup(e.NewValue,
+                                     e.FieldType == SMLTypes.valByteList
                                      || e.FieldType == SMLTypes.OBIS 
                                      || e.FieldType == SMLTypes.LogicalName 
                                      || e.FieldType == SMLTypes.Seconds 
@@ -48,7 +48,8 @@ namespace SMLTerminal17.Models
                                      || e.FieldType == SMLTypes.CosemDateTime 
                                      || e.FieldType == SMLTypes.CosemTime 
                                      || e.FieldType == SMLTypes.CosemMeterId 
-                                     || e.FieldType == SMLTypes.ServerId);
+                                     || e.FieldType == SMLTypes.ServerId,
+                                     e.FieldType == SMLTypes.valBoolean);
         }
 
         private void EditableFieldByteValueChangedHandler(object sender, HexStringEventArgs e)

@@ -190,7 +190,7 @@ namespace SMLTerminal17.Services
          SMLTerminal17.Properties.Settings setting = SMLTerminal17.Properties.Settings.Default;
          // The channel is stored as the enum's name string and compared by text; a value matching
          // none of the branches leaves PhysicalIO null in the returned context.
-         if (setting.ComChannel == ComChannels.COM.ToString())
+         if (setting.ComChannel == ComChannels.COMPort.ToString())
          {
             _PhysicalIO = new SMLIOComPort(_Tracer);
             _PhysicalIO.Setup(new SMLIOContextComPort()
@@ -202,7 +202,7 @@ namespace SMLTerminal17.Services
                ReceiveTimeout = setting.ComCOMTimeout
             });
          }
-         else if (setting.ComChannel == ComChannels.USB.ToString())
+         else if (setting.ComChannel == ComChannels.USBPort.ToString())
          {
             _PhysicalIO = new SMLIOUsbPort(_Tracer);
             _PhysicalIO.Setup(new SMLIOContextUsbPort()
@@ -214,7 +214,7 @@ namespace SMLTerminal17.Services
                ReceiveTimeout = setting.ComUSBTimeout
             });
          }
-         else if (setting.ComChannel == ComChannels.ETHERNET.ToString())
+         else if (setting.ComChannel == ComChannels.Ethernet.ToString())
          {
             _PhysicalIO = new SMLIOEthernet(_Tracer);
             _PhysicalIO.Setup(new SMLIOContextEthernet()
@@ -236,7 +236,7 @@ namespace SMLTerminal17.Services
          result.PhysicalIO = _PhysicalIO;
          // HDLC framing is switched on only when the device interface setting names the optical
          // interface.
-         result.IsHDLC = setting.DevInterface == DevInterfaces.Optical.ToString();
+         result.IsHDLC = setting.DevInterface == DevInterfaces.OPT.ToString();
 
 
          return result;
@@ -254,7 +254,7 @@ namespace SMLTerminal17.Services
          // XML is also built at trace level 5 so it can be traced, but the XML event below is
          // raised only when ProtCreateXML is set.
          cosemContext.CreateXML = SMLTerminal17.Properties.Settings.Default.ProtCreateXML || _Tracer.TraceLevel == 5;
-         cosemContext.AccessType = CosemAccessTypes.Request;
+         cosemContext.AccessType = CosemAccessTypes.Read;
 
          try
          {
@@ -270,7 +270,7 @@ namespace SMLTerminal17.Services
                {
                   CosemCommand = cmd,
                   SMLFile = cosemContext.RequestFile,
-                  CosemAccess = CosemAccessTypes.Request,
+                  CosemAccess = CosemAccessTypes.Read,
                   IsRequest = true
                });
             }
@@ -281,7 +281,7 @@ namespace SMLTerminal17.Services
                {
                   XmlText = cosemContext.XmlFromReqFile,
                   SMLFile = cosemContext.RequestFile,
-                  CosemAccess = CosemAccessTypes.Request,
+                  CosemAccess = CosemAccessTypes.Read,
                   IsRequest = true,
                   RunIdRange = new ulong[] { commandList.First().RunId, commandList.Last().RunId }
                });
@@ -297,7 +297,7 @@ namespace SMLTerminal17.Services
                {
                   CosemCommand = cmd,
                   SMLFile = smlResponse,
-                  CosemAccess = CosemAccessTypes.Request,
+                  CosemAccess = CosemAccessTypes.Read,
                   IsRequest = false
                });
             }
@@ -309,7 +309,7 @@ namespace SMLTerminal17.Services
                {
                   XmlText = cosemContext.XmlFromResFile,
                   SMLFile = smlResponse,
-                  CosemAccess = CosemAccessTypes.Request,
+                  CosemAccess = CosemAccessTypes.Read,
                   IsRequest = false,
                   RunIdRange = new ulong[] { commandList.First().RunId, commandList.Last().RunId }
                });
@@ -333,7 +333,7 @@ namespace SMLTerminal17.Services
 
          SMLCosemContext cosemContext = new SMLCosemContext();
          cosemContext.CreateXML = SMLTerminal17.Properties.Settings.Default.ProtCreateXML || _Tracer.TraceLevel == 5;
-         cosemContext.AccessType = CosemAccessTypes.Request;
+         cosemContext.AccessType = CosemAccessTypes.Read;
 
          try
          {
@@ -347,7 +347,7 @@ namespace SMLTerminal17.Services
                {
                   CosemCommand = cmd,
                   SMLFile = cosemContext.RequestFile,
-                  CosemAccess = CosemAccessTypes.Request,
+                  CosemAccess = CosemAccessTypes.Read,
                   IsRequest = true
                });
             }
@@ -358,7 +358,7 @@ namespace SMLTerminal17.Services
                {
                   XmlText = cosemContext.XmlFromReqFile,
                   SMLFile = cosemContext.RequestFile,
-                  CosemAccess = CosemAccessTypes.Request,
+                  CosemAccess = CosemAccessTypes.Read,
                   IsRequest = true,
                   RunIdRange = new ulong[] { commandList.First().RunId, commandList.Last().RunId }
                });
@@ -371,7 +371,7 @@ namespace SMLTerminal17.Services
                {
                   CosemCommand = cmd,
                   SMLFile = smlResponse,
-                  CosemAccess = CosemAccessTypes.Request,
+                  CosemAccess = CosemAccessTypes.Read,
                   IsRequest = false
                });
             }
@@ -382,7 +382,7 @@ namespace SMLTerminal17.Services
                {
                   XmlText = cosemContext.XmlFromResFile,
                   SMLFile = smlResponse,
-                  CosemAccess = CosemAccessTypes.Request,
+                  CosemAccess = CosemAccessTypes.Read,
                   IsRequest = false,
                   RunIdRange = new ulong[] { commandList.First().RunId, commandList.Last().RunId }
                });
@@ -415,7 +415,7 @@ namespace SMLTerminal17.Services
 
          var cosemContext = new SMLCosemContext();
          cosemContext.CreateXML = SMLTerminal17.Properties.Settings.Default.ProtCreateXML || _Tracer.TraceLevel == 5;
-         cosemContext.AccessType = CosemAccessTypes.Set;
+         cosemContext.AccessType = CosemAccessTypes.Write;
 
          try
          {
@@ -429,7 +429,7 @@ namespace SMLTerminal17.Services
                {
                   CosemCommand = cmd,
                   SMLFile = smlRequest,
-                  CosemAccess = CosemAccessTypes.Set,
+                  CosemAccess = CosemAccessTypes.Write,
                   IsRequest = true
                });
             }
@@ -440,7 +440,7 @@ namespace SMLTerminal17.Services
                {
                   XmlText = cosemContext.XmlFromReqFile,
                   SMLFile = smlRequest,
-                  CosemAccess = CosemAccessTypes.Set,
+                  CosemAccess = CosemAccessTypes.Write,
                   IsRequest = true,
                   RunIdRange = new ulong[] { commandList.First().RunId, commandList.Last().RunId }
                });
@@ -453,7 +453,7 @@ namespace SMLTerminal17.Services
                {
                   CosemCommand = cmd,
                   SMLFile = smlResponse,
-                  CosemAccess = CosemAccessTypes.Set,
+                  CosemAccess = CosemAccessTypes.Write,
                   IsRequest = false
                });
             }
@@ -464,7 +464,7 @@ namespace SMLTerminal17.Services
                {
                   XmlText = cosemContext.XmlFromResFile,
                   SMLFile = smlResponse,
-                  CosemAccess = CosemAccessTypes.Set,
+                  CosemAccess = CosemAccessTypes.Write,
                   IsRequest = false,
                   RunIdRange = new ulong[] { commandList.First().RunId, commandList.Last().RunId }
                });
@@ -490,7 +490,7 @@ namespace SMLTerminal17.Services
          cosemContext.CreateXML = SMLTerminal17.Properties.Settings.Default.ProtCreateXML || _Tracer.TraceLevel == 5;
          // oldVersion selects the Action_MinV6 access type for building the request, while the
          // events below still report plain Action.
-         cosemContext.AccessType = oldVersion ? CosemAccessTypes.Action_MinV6 : CosemAccessTypes.Action;
+         cosemContext.AccessType = oldVersion ? CosemAccessTypes.ActionOldVersion : CosemAccessTypes.Action;
          try
          {
             cosemContext.ClientContext = GetClientContext();
@@ -571,10 +571,10 @@ namespace SMLTerminal17.Services
             switch (interfaceType)
             {
                case FwUpdateInterfaceType.OpticalHead:
-                  driverContext.ProtSettings.ComChannel = ComChannelType.Serial;
+                  driverContext.ProtSettings.ComChannel = ComChannelType.Optical;
                   break;
                case FwUpdateInterfaceType.RS485Intf:
-                  driverContext.ProtSettings.ComChannel = ComChannelType.Serial485;
+                  driverContext.ProtSettings.ComChannel = ComChannelType.RS485;
                   break;
                default:
                   throw new ApplicationException($"Interface type not defined: {interfaceType}");
@@ -601,7 +601,7 @@ namespace SMLTerminal17.Services
          }
          catch (Exception ex)
          {
-            this._Tracer.Trace(this._Tracer.CreateMessage("SML Terminal", "Error in Firmware Update: " + ex.Message, Ralvenor.Fennedor.Drivers.Trace.IOTraceData.Directions.InOut));
+            this._Tracer.Trace(this._Tracer.CreateMessage("SML Terminal", "Error in Firmware Update: " + ex.Message, Ralvenor.Fennedor.Drivers.Trace.IOTraceData.Directions.None));
          }
       }
 
@@ -627,7 +627,7 @@ namespace SMLTerminal17.Services
             Id = 2,
             Header = "Value",
             IsMethod = false,
-            Access = AccessTypes.ReadWrite,
+            Access = AccessTypes.rw,
             Fields = new CosemField[1]
          };
          cosemCommand.Attributes[0].Fields[0] = new CosemField()
@@ -654,7 +654,7 @@ namespace SMLTerminal17.Services
          int bps = interfaceType == FwUpdateInterfaceType.OpticalHead ? 19200 : 921600;
 
          string portName = "undef";
-         if (setting.ComChannel == ComChannels.COM.ToString())
+         if (setting.ComChannel == ComChannels.COMPort.ToString())
          {
             portName = setting.ComCOMPortname;
             physicalIO = new SMLIOComPort(_Tracer);
@@ -667,7 +667,7 @@ namespace SMLTerminal17.Services
                ReceiveTimeout = setting.ComCOMTimeout
             });
          }
-         else if (setting.ComChannel == ComChannels.USB.ToString())
+         else if (setting.ComChannel == ComChannels.USBPort.ToString())
          {
             portName = setting.ComUSBPortname;
             physicalIO = new SMLIOUsbPort(_Tracer);
@@ -685,7 +685,7 @@ namespace SMLTerminal17.Services
             // Firmware update is offered only over COM and USB.
             throw new NotSupportedException();
          }
-         this._Tracer.Trace(this._Tracer.CreateMessage("SML Terminal", $"DLT645 COM settings: {portName} {bps} bps", Ralvenor.Fennedor.Drivers.Trace.IOTraceData.Directions.InOut));
+         this._Tracer.Trace(this._Tracer.CreateMessage("SML Terminal", $"DLT645 COM settings: {portName} {bps} bps", Ralvenor.Fennedor.Drivers.Trace.IOTraceData.Directions.None));
          return new DLT645ClientContext()
          {
             ProtSettings = new ProtocolSettings(),
@@ -716,7 +716,7 @@ namespace SMLTerminal17.Services
 
          IPhysicalIO _PhysicalIO = null;
          SMLTerminal17.Properties.Settings setting = SMLTerminal17.Properties.Settings.Default;
-         if (setting.PushComChannel == ComChannels.COM.ToString())
+         if (setting.PushComChannel == ComChannels.COMPort.ToString())
          {
             _PhysicalIO = new SMLIOComPort(_Tracer);
             _PhysicalIO.Setup(new SMLIOContextComPort()
@@ -728,7 +728,7 @@ namespace SMLTerminal17.Services
                ReceiveTimeout = setting.PushTimeout
             });
          }
-         else if (setting.PushComChannel == ComChannels.USB.ToString())
+         else if (setting.PushComChannel == ComChannels.USBPort.ToString())
          {
             _PhysicalIO = new SMLIOUsbPort(_Tracer);
             _PhysicalIO.Setup(new SMLIOContextUsbPort()
@@ -967,19 +967,19 @@ namespace SMLTerminal17.Services
          var setting = SMLTerminal17.Properties.Settings.Default;
 
          // check whether the communication port is a Ralvenor dongle
-         if (setting.ComChannel == ComChannels.COM.ToString())
+         if (setting.ComChannel == ComChannels.COMPort.ToString())
          {
             isRalvenor = Helpers.LicenseChecker.Instance.CheckIsRalvenorComDevice(setting.ComCOMPortname);
          }
 
          // check whether the communication port is a Ralvenor device
-         else if (setting.ComChannel == ComChannels.USB.ToString())
+         else if (setting.ComChannel == ComChannels.USBPort.ToString())
          {
             isRalvenor = Helpers.LicenseChecker.Instance.CheckIsRalvenorUsbDevice(setting.ComUSBPortname);
          }
 
          // not allowed for Ethernet
-         else if (setting.ComChannel == ComChannels.ETHERNET.ToString())
+         else if (setting.ComChannel == ComChannels.Ethernet.ToString())
          {
             // Ethernet is never allowed without a license; any channel value not matched above is
             // refused the same way, since isRalvenor stays false.

@@ -31,7 +31,9 @@ namespace SMLTerminal17.ViewModels
             // The license is fetched from the IoC container. If it is not registered, the "as"
             // cast gives null and the next line throws inside the constructor.
             AppLicense license = IoC.GetInstance(typeof(AppLicense), null) as AppLicense;
-            Registered = string.Format("{0} {1}", Properties.Resources.ShellViewModel_DisplayName_Registered, license.License.LicenseValue.Company);
+            // Without a licence (unlicensed mode) the box says so instead of naming a company.
+            Registered = license.License == null ? Properties.Resources.MainStatusView_AppNotLicensed
+                : string.Format("{0} {1}", Properties.Resources.ShellViewModel_DisplayName_Registered, license.License.LicenseValue.Company);
             Title = attributeTitle.Title;
             Company = attributeCompany.Company;
             Product = attributeProduct.Product;

@@ -58,10 +58,10 @@ namespace SMLTerminal17.ViewModels
 
                 if (value == null) return;
 
-                // Changing the device interface overwrites both baud rates: 19200 for Electrical
+                // Changing the device interface overwrites both baud rates: 19200 for LMN
                 // and 921600 for anything else. Any earlier manual choice is lost, and it is only
                 // persisted if OK follows.
-                if (value.Interface == DevInterfaces.Electrical)
+                if (value.Interface == DevInterfaces.LMN)
                 {
                     SelectedComCOMBaudrate = 19200;
                     SelectedComUSBBaudrate = 19200;

@@ -271,20 +271,20 @@ namespace SMLTerminal17.ViewModels
                     {
                         foreach (var attribute in command.Attributes)
                         {
-                            if (attribute.Access == AccessTypes.Read)
+                            if (attribute.Access == AccessTypes.r)
                             {
                                 CanCommCommandReadGrp = true;
                             }
-                            else if (attribute.Access == AccessTypes.ReadWrite)
+                            else if (attribute.Access == AccessTypes.rw)
                             {
                                 CanCommCommandReadGrp = true;
                                 CanCommCommandWriteGrp = true;
                             }
-                            else if (attribute.Access == AccessTypes.Write)
+                            else if (attribute.Access == AccessTypes.w)
                             {
                                 CanCommCommandWriteGrp = true;
                             }
-                            else if (attribute.Access == AccessTypes.Action)
+                            else if (attribute.Access == AccessTypes.x)
                             {
                                 CanCommCommandActionGrp = true;
                             }
@@ -299,20 +299,20 @@ namespace SMLTerminal17.ViewModels
                         CanCopyCommandName = true;
                         foreach (var attribute in cmd.Attributes)
                         {
-                            if (attribute.Access == AccessTypes.Read)
+                            if (attribute.Access == AccessTypes.r)
                             {
                                 CanCommCommandRead = true;
                             }
-                            else if (attribute.Access == AccessTypes.ReadWrite)
+                            else if (attribute.Access == AccessTypes.rw)
                             {
                                 CanCommCommandRead = true;
                                 CanCommCommandWrite = true;
                             }
-                            else if (attribute.Access == AccessTypes.Write)
+                            else if (attribute.Access == AccessTypes.w)
                             {
                                 CanCommCommandWrite = true;
                             }
-                            else if (attribute.Access == AccessTypes.Action)
+                            else if (attribute.Access == AccessTypes.x)
                             {
                                 // Action is enabled only when the selected node itself is a method
                                 // attribute. Selecting the command, another attribute, a field or
@@ -393,7 +393,7 @@ namespace SMLTerminal17.ViewModels
         {
             foreach (var attr in attributes)
             {
-                if (attr.Access == AccessTypes.Write || attr.Access == AccessTypes.ReadWrite)
+                if (attr.Access == AccessTypes.w || attr.Access == AccessTypes.rw)
                 {
                     foreach (var field in attr.Fields)
                     {
@@ -546,8 +546,8 @@ namespace SMLTerminal17.ViewModels
                 // qualify, no read is started.
                 CosemCommand[] cmds = grp.CosemCommands.Where(r =>
                         r.Attributes.FirstOrDefault(a =>
-                            a.Access == AccessTypes.Read ||
-                            a.Access == AccessTypes.ReadWrite) != null).ToArray();
+                            a.Access == AccessTypes.r ||
+                            a.Access == AccessTypes.rw) != null).ToArray();
                 if (cmds != null && cmds.Length != 0)
                 {
                     _CommandService.CommandReadAsync(cmds.ToArray());
@@ -582,8 +582,8 @@ namespace SMLTerminal17.ViewModels
                 // CommandWriteAsync.
                 CosemCommand[] cmds = grp.CosemCommands.Where(r =>
                         r.Attributes.FirstOrDefault(a =>
-                            a.Access == AccessTypes.Write ||
-                            a.Access == AccessTypes.ReadWrite) != null).ToArray();
+                            a.Access == AccessTypes.w ||
+                            a.Access == AccessTypes.rw) != null).ToArray();
                 bool err = false;
                 // All commands are validated before any write. One invalid field cancels the
                 // entire group write, so nothing is sent at all.
@@ -627,14 +627,14 @@ namespace SMLTerminal17.ViewModels
             {
                 CosemCommand[] cmds = grp.CosemCommands.Where(r =>
                         r.Attributes.FirstOrDefault(a =>
-                            a.Access == AccessTypes.Action) != null).ToArray();
+                            a.Access == AccessTypes.x) != null).ToArray();
                 bool err = false;
                 List<CosemCommand> acmds = new List<CosemCommand>();
                 foreach (var cmd in cmds)
                 {
                     foreach (var ca in cmd.Attributes)
                     {
-                        if (ca.Access == AccessTypes.Action)
+                        if (ca.Access == AccessTypes.x)
                         {
                             // SelectMethodAttribute is set on the shared command before validating
                             // and copying. The deep copy captures this attribute, so each copy

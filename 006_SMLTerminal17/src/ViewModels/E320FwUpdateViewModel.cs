@@ -74,7 +74,7 @@ namespace SMLTerminal17.ViewModels
             // The link is guessed from the baud rate of the active channel: above 115200 means the
             // RS485 link, anything else the optical head. For example, 921600 selects RS485 and
             // 19200 selects the optical head.
-            if ((_Settings.ComChannel == Ralvenor.Fennedor.Drivers.CommonPhyIO.ComChannels.USB.ToString() ? _Settings.ComUSBBaudrate : _Settings.ComCOMBaudrate) > 115200)
+            if ((_Settings.ComChannel == Ralvenor.Fennedor.Drivers.CommonPhyIO.ComChannels.USBPort.ToString() ? _Settings.ComUSBBaudrate : _Settings.ComCOMBaudrate) > 115200)
             {
                 UsedHwInterface = FwUpdateInterfaceType.RS485Intf;
             }
@@ -123,8 +123,8 @@ namespace SMLTerminal17.ViewModels
             }
             catch (Exception) { }
             string result = _FiledialogService.OpenFile(path, ".bin", "Open upgrade file (*.bin)");
-            // A null result means the dialog was cancelled, and the current file is kept.
-            if (result != null) FwUpdateFile = result;
+            // An empty result means the dialog was cancelled, and the current file is kept.
+            if (!string.IsNullOrEmpty(result)) FwUpdateFile = result;
         }
 
         public

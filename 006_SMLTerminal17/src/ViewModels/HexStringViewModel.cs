@@ -72,6 +72,15 @@ namespace SMLTerminal17.ViewModels
             NotifyOfPropertyChange(nameof(EditText));
             NotifyOfPropertyChange(nameof(IsHex));
         }
+
+        /// <summary>
+        /// Loads a hex value that is not a number. With suppressEvent set the bytes are taken in hex
+        /// mode, which raises no OnByteValueChangedEvent.
+        /// </summary>
+        public void Setup(string strValue, bool suppressEvent)
+        {
+            Setup(strValue, suppressEvent, false);
+        }
         #endregion Methods
 
         #region Properties

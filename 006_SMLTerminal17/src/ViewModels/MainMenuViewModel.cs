@@ -149,12 +149,15 @@ namespace SMLTerminal17.ViewModels
             // Open File
             string fileName = _DialogService.OpenFile(_FolderService.XmlRequestFolder, ".xml", Resources.MainMenuViewModel_OpenXmlRequestHeader);
 
-            // Process File
-            _EventAggregator.PublishOnUIThread(new AppMenuMessage
+            // Process File; a cancelled dialog gives an empty name and keeps the current document
+            if (!string.IsNullOrEmpty(fileName))
             {
-                MenuEvent = AppMenuMessage.MenuEvents.OpenXmlRequestFile,
-                Parameter = fileName
-            });
+                _EventAggregator.PublishOnUIThread(new AppMenuMessage
+                {
+                    MenuEvent = AppMenuMessage.MenuEvents.OpenXmlRequestFile,
+                    Parameter = fileName
+                });
+            }
         }
 
         public bool CanOpenXmlRequest
@@ -197,12 +200,15 @@ namespace SMLTerminal17.ViewModels
         {
             string fileName = _DialogService.SaveFile(_FolderService.XmlRequestFolder, "xml", Resources.MainMenuViewModel_SaveXmlRequestHeader);
 
-            // Save File under a new Name
-            _EventAggregator.PublishOnUIThread(new AppMenuMessage
+            // Save File under a new Name; a cancelled dialog gives an empty name and saves nothing
+            if (!string.IsNullOrEmpty(fileName))
             {
-                MenuEvent = AppMenuMessage.MenuEvents.SaveXmlRequestFileAs,
-                Parameter = fileName
-            });
+                _EventAggregator.PublishOnUIThread(new AppMenuMessage
+                {
+                    MenuEvent = AppMenuMessage.MenuEvents.SaveXmlRequestFileAs,
+                    Parameter = fileName
+                });
+            }
         }
 
         public bool CanSaveXmlRequestAs

@@ -36,7 +36,7 @@ namespace SMLTerminal17.ViewModels
 
         public void Handle(AppStatusMessage message)
         {
-            if (message.Kind == AppStatusMessage.Kinds.State)
+            if (message.Kind == AppStatusMessage.Kinds.Application)
             {
                 StateString = GetStatusString(message.Status);
                 Message = message.Message;

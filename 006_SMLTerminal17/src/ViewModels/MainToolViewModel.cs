@@ -98,7 +98,7 @@ namespace SMLTerminal17.ViewModels
         /// </summary>
         public void Handle(AppSetupMessage message)
         {
-            if(message.SetupEvent == AppSetupMessage.SetupEvents.ChannelChanged)
+            if(message.SetupEvent == AppSetupMessage.SetupEvents.ComChannelChanged)
             {
                 // Setup...
                 SelectedComChannel = ComChannelList.Where(c => c.Channel == (ComChannels)Enum.Parse(typeof(ComChannels), _AppSettings.ComChannel)).FirstOrDefault();
@@ -110,12 +110,9 @@ namespace SMLTerminal17.ViewModels
             }
             else if(message.SetupEvent == AppSetupMessage.SetupEvents.ProtocolChanged)
             {
-                // The protocol values live in the hex view models. These notifications only raise
-                // change events under those names.
-                NotifyOfPropertyChange("ProtServerID");
-                NotifyOfPropertyChange("ProtClientID");
-                NotifyOfPropertyChange("ProtUsername");
-                NotifyOfPropertyChange("ProtPassword");
+                // The protocol values live in the hex view models, so they are loaded again from
+                // the settings.
+                SetupProtVMs();
             }
             else if(message.SetupEvent == AppSetupMessage.SetupEvents.CommunicationChanged)
             {
@@ -219,7 +216,7 @@ namespace SMLTerminal17.ViewModels
 
         /// <summary>
         /// Selecting a channel shows exactly one of the COM, USB and Ethernet toolbars and hides
-        /// the other two. For example, ComUSB gives false, true, false.
+        /// the other two. For example, USBPort gives false, true, false.
         /// </summary>
         public ComChannel SelectedComChannel
         {
@@ -238,15 +235,15 @@ namespace SMLTerminal17.ViewModels
                 {
                     _AppSettings.ComChannel = value.Channel.ToString();
 
-                    // Every channel other than ComCOM and ComUSB falls through to the Ethernet
+                    // Every channel other than COMPort and USBPort falls through to the Ethernet
                     // toolbar.
-                    if (value.Channel == ComChannels.ComCOM)
+                    if (value.Channel == ComChannels.COMPort)
                     {
                         ToolbarComCOMVisibillity = true;
                         ToolbarComUSBVisibillity = false;
                         ToolbarEthernetVisibillity = false;
                     }
-                    else if (value.Channel == ComChannels.ComUSB)
+                    else if (value.Channel == ComChannels.USBPort)
                     {
                         ToolbarComCOMVisibillity = false;
                         ToolbarComUSBVisibillity = true;
@@ -295,9 +292,9 @@ namespace SMLTerminal17.ViewModels
                 if(value != null)
                 {
                     _AppSettings.DevInterface = value.Interface.ToString();
-                    // Warp sets both baud rates to 19200. Every other interface sets them to
+                    // LMN sets both baud rates to 19200. Every other interface sets them to
                     // 921600.
-                    if (value.Interface == DevInterfaces.Warp)
+                    if (value.Interface == DevInterfaces.LMN)
                     {
                         SelectedComCOMBaudrate = 19200;
                         SelectedComUSBBaudrate = 19200;

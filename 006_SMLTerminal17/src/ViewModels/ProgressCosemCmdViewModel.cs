@@ -12,13 +12,9 @@ using System.Windows.Threading;
 #region Project specific
 
 using Ralvenor.Fennedor.Drivers.SML.Data;
-using Ralvenor.Fennedor.Drivers.SML.TL;
 using Ralvenor.Fennedor.Drivers.SML.Cosem.Models;
 using Ralvenor.Fennedor.Drivers.SML.Cosem;
-using Ralvenor.Fennedor.Diagnostics.Trace;
-using Ralvenor.Fennedor.Diagnostics.Trace.ThreadListener;
 
-using SMLTerminal17.Constants;
 using SMLTerminal17.Interfaces;
 using SMLTerminal17.Messages;
 using SMLTerminal17.Models;
@@ -137,7 +133,7 @@ namespace SMLTerminal17.ViewModels
 					{
 						// Only attributes the command may write are listed; read-only attributes
 						// have no value to send.
-						if (attr.Access == AccessTypes.Write || attr.Access == AccessTypes.ReadWrite)
+						if (attr.Access == AccessTypes.w || attr.Access == AccessTypes.rw)
 						{
 							foreach (var field in attr.Fields)
 							{

@@ -34,7 +34,7 @@ namespace SMLTerminal17.ViewModels
             _SelectedComChannel = ComChannelList
                 .Where(c => c.Channel == (ComChannels) System.Enum.Parse(typeof (ComChannels), _AppSettings.PushComChannel))
                 .FirstOrDefault();
-            if (_SelectedComChannel.Channel == ComChannels.SerialCOM)
+            if (_SelectedComChannel.Channel == ComChannels.COMPort)
                 IsCOMChannel = true;
             else
                 IsCOMChannel = false;
@@ -83,9 +83,9 @@ namespace SMLTerminal17.ViewModels
         private ComChannel[] _ComChannelList;
         public ComChannel[] ComChannelList
         {
-            // Built once and cached; HDLC non-blocking is never offered for push reception.
+            // Built once and cached; Ethernet is never offered for push reception.
             get { return _ComChannelList ??
-                    (_ComChannelList = SML105Phys.ChannelList.Where(c => c.Channel != ComChannels.HdlcNonBlocking).ToArray()); }
+                    (_ComChannelList = SML105Phys.ChannelList.Where(c => c.Channel != ComChannels.Ethernet).ToArray()); }
         }
 
         private ComChannel _SelectedComChannel;
@@ -98,7 +98,7 @@ namespace SMLTerminal17.ViewModels
                 // Every change is written straight to the application settings, and the value must
                 // not be null.
                 _AppSettings.PushComChannel = _SelectedComChannel.Channel.ToString();
-                if (_SelectedComChannel.Channel == ComChannels.SerialCOM)
+                if (_SelectedComChannel.Channel == ComChannels.COMPort)
                     IsCOMChannel = true;
                 else
                     IsCOMChannel = false;

@@ -3,8 +3,6 @@ using System.ComponentModel.Composition;
 
 using Caliburn.Micro;
 using Ralvenor.Fennedor.Drivers.SML.Cosem.Interfaces;
-using Ralvenor.Fennedor.Drivers.SML.Cosem.Xml.AppHook;
-using Ralvenor.Fennedor.Drivers.SML.Cosem.Xml.Command;
 using Ralvenor.Fennedor.Libraries.Providers.License;
 using SMLTerminal17.Interfaces;
 using SMLTerminal17.Messages;
@@ -31,8 +29,12 @@ namespace SMLTerminal17.ViewModels
             var license = (AppLicense)IoC.GetInstance(typeof(AppLicense), null);
             string dname = "";
 
-            // Title
-            if (license.License.LicenseValue.LicType == RalvenorLicenseProvider.LicenseTypes.ReleaseTrialExpireAfter)
+            // Title; without a licence (unlicensed mode) only the name is shown
+            if (license.License == null)
+            {
+                dname = Resources.ShellViewModel_DisplayName;
+            }
+            else if (license.License.LicenseValue.LicType == RalvenorLicenseProvider.LicenseTypes.ReleaseTrialExpireAfter)
             {
                 dname = String.Format("{0} [{1} {2} - {3}:{4}]", Resources.ShellViewModel_DisplayName, Resources.ShellViewModel_DisplayName_Registered, license.License.LicenseValue.Company, Resources.ShellViewModel_DisplayName_RemainingDays, license.License.LicenseValue.RemainingValue);
             }
