@@ -37,8 +37,8 @@ namespace SMLTerminal17.Models
 
         private void ValueChangedHandler(object sender, CosemFieldEventArgs e)
         {
-            // The second argument marks the types edited as raw bytes in hex, the third boolean
-            // fields.
+            // The second argument marks the types edited as raw bytes in hex. No type is edited
+            // as a number: a boolean is the text true or false.
             this.EditableField.Setup(e.NewValue,
                                      e.FieldType == SMLTypes.valByteList
                                      || e.FieldType == SMLTypes.OBIS 
@@ -49,7 +49,7 @@ namespace SMLTerminal17.Models
                                      || e.FieldType == SMLTypes.CosemTime 
                                      || e.FieldType == SMLTypes.CosemMeterId 
                                      || e.FieldType == SMLTypes.ServerId,
-                                     e.FieldType == SMLTypes.valBoolean);
+                                     false);
         }
 
         private void EditableFieldByteValueChangedHandler(object sender, HexStringEventArgs e)
