@@ -534,6 +534,11 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
 
             data.parameterTreePath = ToDataSMLTreePath(msg.ParameterTreePath);
 
+            if (msg.Object_List.IsAnyValueSet)
+            {
+                data.object_List = SMLTF.ToDataListofSMLObjReqEntry(msg.Object_List);
+            }
+
             if (msg.DasDetails.IsAnyValueSet)
             {
                 data.dasDetails = SMLTF.ToData(msg.DasDetails);
@@ -669,6 +674,11 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
             }
 
             data.parameterTreePath = ToDataSMLTreePath(msg.ParameterTreePath);
+
+            if (msg.Object_List.IsAnyValueSet)
+            {
+                data.object_List = SMLTF.ToDataListofSMLObjReqEntry(msg.Object_List);
+            }
 
             if (msg.DasDetails.IsAnyValueSet)
             {
