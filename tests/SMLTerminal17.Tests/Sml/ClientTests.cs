@@ -75,7 +75,7 @@ namespace SMLTerminal17.Tests.Sml
             var mef = new Mef();
             using var pty = new PtyPair();
             using var meter = new ClientMeter("sml", "--tty", pty.PathB, "--value", "0100010800FF=u64:123456");
-            SMLClientContext ctx = mef.Context(ComPort(mef.Tracer, pty.PathA));
+            SMLClientContext ctx = mef.Context(ComPort(mef.Tracer, pty.PathA, 3000));
             ctx.RequestFile = File(new SMLPublicOpenReq { clientId = ClientId },
                 new SMLGetProcParameterReq { parameterTreePath = new[] { Energy } },
                 new SMLPublicCloseReq());
@@ -97,7 +97,7 @@ namespace SMLTerminal17.Tests.Sml
             mef.Tracer.IOTraceDataEvent += (s, e) => traced.Enqueue(e.TraceData.Source + " " + e.TraceData.Message);
             using var pty = new PtyPair();
             using var meter = new ClientMeter("sml", "--tty", pty.PathB, "--value", "0100010800FF=i32:-5");
-            SMLClientContext ctx = mef.Context(ComPort(mef.Tracer, pty.PathA));
+            SMLClientContext ctx = mef.Context(ComPort(mef.Tracer, pty.PathA, 3000));
             ctx.IsHDLC = true;
             ctx.RequestFile = File(new SMLPublicOpenReq { clientId = ClientId },
                 new SMLGetProcParameterReq { parameterTreePath = new[] { Energy } },
@@ -139,12 +139,13 @@ namespace SMLTerminal17.Tests.Sml
         }
 
         [Fact]
-        public void Push_StartRaisesListEvents_StopEndsThem()
+        public void Push_StartRaisesListEventsAcrossIdleTimeouts_StopEndsThem()
         {
             var mef = new Mef();
             using var pty = new PtyPair();
-            using var meter = new ClientMeter("sml", "--tty", pty.PathB, "--push", "200", "--value", "0100010800FF=u64:77");
-            var push = new SMLPushContext { PhysicalIO = ComPort(mef.Tracer, pty.PathA) };
+            using var meter = new ClientMeter("sml", "--tty", pty.PathB, "--push", "700", "--value", "0100010800FF=u64:77");
+            // Frames come less often than the receive timeout, so the loop sees idle timeouts.
+            var push = new SMLPushContext { PhysicalIO = ComPort(mef.Tracer, pty.PathA, 250) };
             var events = new BlockingCollection<SMLPushMessageEventArgs>();
             push.PushMessageReceivedEvent += (s, e) => events.Add(e);
 
@@ -248,10 +249,10 @@ namespace SMLTerminal17.Tests.Sml
             return io;
         }
 
-        private static IPhysicalIO ComPort(IIOTracer tracer, string path)
+        private static IPhysicalIO ComPort(IIOTracer tracer, string path, int timeout)
         {
             var io = new SMLIOComPort(tracer);
-            io.Setup(new SMLIOContextComPort { PortName = path, Baudrate = 9600, DataBits = 8, Parity = Parity.None, ReceiveTimeout = 3000 });
+            io.Setup(new SMLIOContextComPort { PortName = path, Baudrate = 9600, DataBits = 8, Parity = Parity.None, ReceiveTimeout = timeout });
             return io;
         }
 
