@@ -1,11 +1,7 @@
 using System;
-using System.Collections.Concurrent;
 using System.ComponentModel.Composition.Hosting;
 using System.IO;
-using System.Linq;
 using System.Resources;
-using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 using Ralvenor.Fennedor.Drivers.CommonPhyIO;
 using Ralvenor.Fennedor.Drivers.CommonPhyIO.Context;
@@ -22,6 +18,7 @@ using Ralvenor.Fennedor.Drivers.SML.Xml;
 using Ralvenor.Fennedor.Drivers.SML.Xml.Interfaces;
 using Ralvenor.Fennedor.Drivers.Trace;
 using Ralvenor.Fennedor.Drivers.Trace.Interfaces;
+using SMLTerminal17.Tests.Sml;
 using Xunit;
 
 namespace SMLTerminal17.Tests.Cosem
@@ -49,7 +46,7 @@ namespace SMLTerminal17.Tests.Cosem
             CosemCommand serverId = list.CosemCommandGroups[0].CosemCommands[2];
             boot.Attributes[0].Fields[0].Value = "0";
 
-            using (var meter = new StandInMeter("--value", "0100600100FF@000102=hex:0A0153544E0000000001"))
+            using (var meter = new ClientMeter("sml", "--tcp", "0", "--value", "0100600100FF@000102=hex:0A0153544E0000000001"))
             {
                 SMLCosemContext write = NewContext(container, CosemAccessTypes.Write, meter.Port, boot);
                 SMLFile request = cosem.ProcessCosemRequest(write);
@@ -87,7 +84,7 @@ namespace SMLTerminal17.Tests.Cosem
             CosemCommand reset = cosem.GetCosemCmdListFile(CmdListPath).CosemCommandGroups[0].CosemCommands[1];
             reset.SelectMethodAttribute = reset.Attributes[0];
 
-            using (var meter = new StandInMeter())
+            using (var meter = new ClientMeter("sml", "--tcp", "0"))
             {
                 SMLCosemContext action = NewContext(container, CosemAccessTypes.Action, meter.Port, reset);
                 SMLFile request = await cosem.ProcessCosemRequestAsync(action);
@@ -264,55 +261,6 @@ namespace SMLTerminal17.Tests.Cosem
                 ClientContext = client,
                 CosemCommandList = commands,
             };
-        }
-
-        /// <summary>
-        /// The stand-in meter's SML mode on a free loopback port, run in-process until disposed.
-        /// </summary>
-        private sealed class StandInMeter : IDisposable
-        {
-            private readonly CancellationTokenSource _Cancel = new CancellationTokenSource();
-            private readonly Task _Run;
-
-            public int Port { get; }
-
-            public StandInMeter(params string[] options)
-            {
-                var log = new LineLog();
-                string[] args = new[] { "sml", "--tcp", "0" }.Concat(options).ToArray();
-                _Run = Task.Run(() => MeterStandIn.Program.Run(args, log, _Cancel.Token));
-                string line;
-                do
-                {
-                    if (!log.Lines.TryTake(out line, 10000))
-                    {
-                        throw new TimeoutException("the stand-in meter did not start");
-                    }
-                }
-                while (!line.StartsWith("listening on 127.0.0.1:"));
-                Port = int.Parse(line.Substring(line.LastIndexOf(':') + 1));
-            }
-
-            public void Dispose()
-            {
-                _Cancel.Cancel();
-                _Run.Wait(5000);
-            }
-        }
-
-        private sealed class LineLog : TextWriter
-        {
-            public BlockingCollection<string> Lines { get; } = new BlockingCollection<string>();
-
-            public override Encoding Encoding
-            {
-                get { return Encoding.UTF8; }
-            }
-
-            public override void WriteLine(string value)
-            {
-                Lines.Add(value);
-            }
         }
 
         #endregion
