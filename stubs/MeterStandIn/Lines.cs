@@ -176,7 +176,15 @@ namespace MeterStandIn
                         }
                         using (var line = new SocketLine(client))
                         {
-                            serve(line, token);
+                            try
+                            {
+                                serve(line, token);
+                            }
+                            catch (Exception ex) when (ex is IOException || ex is SocketException)
+                            {
+                                // The client went away mid-exchange; wait for the next one.
+                                log.WriteLine("connection lost: " + ex.Message);
+                            }
                         }
                     }
                 }
