@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 
 namespace MeterStandIn
 {
@@ -35,6 +36,20 @@ namespace MeterStandIn
         }
 
         #region Public methods
+
+        /// <summary>
+        /// Answers the frames that arrive on the line until it closes or the token is cancelled.
+        /// </summary>
+        public void Serve(Line line, CancellationToken token)
+        {
+            while (line.IsOpen && !token.IsCancellationRequested)
+            {
+                byte[] data = line.Read();
+                byte[] reply = Receive(data, data.Length);
+                if (reply.Length > 0)
+                    line.Write(reply);
+            }
+        }
 
         /// <summary>
         /// Takes the bytes read from the line and returns the reply to every frame they complete.

@@ -2,6 +2,7 @@
 // Entry point: the first argument is the mode word, which picks the device part to play; the
 // line options (--tcp PORT | --tty PATH [--baud N]) are shared by all modes (see Lines.cs).
 //   sml : the meter's SML side, plain V1 or inside HDLC, answers from its stored values (SmlMeter.cs)
+//   dlt645 : the meter's boot loader, takes a firmware update and writes the file to --out (Dlt645BootLoader.cs)
 
 #region Using Directives
 
@@ -53,6 +54,10 @@ namespace MeterStandIn
                     case "sml":
                         var meter = new SmlMeter(options, log);
                         LineHost.Run(options, meter.Serve, log, token);
+                        return 0;
+                    case "dlt645":
+                        var bootLoader = new Dlt645BootLoader(options.Get("out", null) ?? throw new ArgumentException("--out FILE is missing"));
+                        LineHost.Run(options, bootLoader.Serve, log, token);
                         return 0;
                     default:
                         throw new ArgumentException("unknown mode '" + options.Mode + "'");
