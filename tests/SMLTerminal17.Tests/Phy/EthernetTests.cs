@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
-using System.Threading.Tasks;
 using Ralvenor.Fennedor.Drivers.CommonPhyIO;
 using Ralvenor.Fennedor.Drivers.CommonPhyIO.Context;
 using Ralvenor.Fennedor.Drivers.CommonPhyIO.Interfaces;
@@ -45,9 +44,10 @@ namespace SMLTerminal17.Tests.Phy
 
                     // The answer arrives in two parts; ReceiveExact waits for all of it.
                     stream.Write(new byte[] { 0x7E, 0xA0 });
-                    Task rest = Task.Run(() => { Thread.Sleep(200); stream.Write(new byte[] { 0x0B }); });
+                    var rest = new Thread(() => { Thread.Sleep(200); stream.Write(new byte[] { 0x0B }); });
+                    rest.Start();
                     Assert.Equal(new byte[] { 0x7E, 0xA0, 0x0B }, io.ReceiveExact(3, 2000, true));
-                    rest.Wait();
+                    rest.Join();
 
                     io.CloseCommunication();
                     Assert.False(io.IsOpen);
