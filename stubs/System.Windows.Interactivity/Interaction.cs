@@ -2,7 +2,7 @@
 namespace System.Windows.Interactivity
 {
     /// <summary>
-    /// Holds the attached Triggers collection of an element (XAML: i:Interaction.Triggers).
+    /// Holds the triggers of an element (Message.Attach adds its triggers through GetTriggers).
     /// </summary>
     public static class Interaction
     {
