@@ -5,7 +5,8 @@ namespace System.Windows.Interactivity
     using System.Collections.ObjectModel;
 
     /// <summary>
-    /// The triggers of one element (Interaction.Triggers); added triggers are attached to it.
+    /// The triggers of one element (Interaction.GetTriggers); added triggers are attached to it,
+    /// removed ones detached.
     /// </summary>
     public sealed class TriggerCollection : Collection<TriggerBase>
     {
@@ -38,41 +39,18 @@ namespace System.Windows.Interactivity
             base.RemoveItem(index);
         }
 
-        protected override void SetItem(int index, TriggerBase item)
-        {
-            this[index].Detach();
-            base.SetItem(index, item);
-            item.Attach(_AssociatedObject);
-        }
-
-        protected override void ClearItems()
-        {
-            foreach (TriggerBase trigger in this)
-            {
-                trigger.Detach();
-            }
-            base.ClearItems();
-        }
-
         #endregion
     }
 
     /// <summary>
-    /// The actions of one trigger; they are attached to the trigger's element.
+    /// The actions of one trigger; they are attached to the trigger's element with it.
     /// </summary>
     public sealed class TriggerActionCollection : Collection<TriggerAction>
     {
-        #region Fields
-
-        private DependencyObject _AssociatedObject;
-
-        #endregion
-
         #region Internal Methods
 
         internal void Attach(DependencyObject associatedObject)
         {
-            _AssociatedObject = associatedObject;
             foreach (TriggerAction action in this)
             {
                 action.Attach(associatedObject);
@@ -85,54 +63,6 @@ namespace System.Windows.Interactivity
             {
                 action.Detach();
             }
-            _AssociatedObject = null;
-        }
-
-        #endregion
-
-        #region Protected Methods
-
-        protected override void InsertItem(int index, TriggerAction item)
-        {
-            base.InsertItem(index, item);
-            if (_AssociatedObject != null)
-            {
-                item.Attach(_AssociatedObject);
-            }
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            if (_AssociatedObject != null)
-            {
-                this[index].Detach();
-            }
-            base.RemoveItem(index);
-        }
-
-        protected override void SetItem(int index, TriggerAction item)
-        {
-            if (_AssociatedObject != null)
-            {
-                this[index].Detach();
-            }
-            base.SetItem(index, item);
-            if (_AssociatedObject != null)
-            {
-                item.Attach(_AssociatedObject);
-            }
-        }
-
-        protected override void ClearItems()
-        {
-            if (_AssociatedObject != null)
-            {
-                foreach (TriggerAction action in this)
-                {
-                    action.Detach();
-                }
-            }
-            base.ClearItems();
         }
 
         #endregion
