@@ -19,8 +19,6 @@ namespace Caliburn.Micro
     {
         #region Fields
 
-        public Type ElementType;
-
         /// <summary>
         /// The property whose value $this passes.
         /// </summary>
@@ -51,11 +49,7 @@ namespace Caliburn.Micro
         {
             AddElementConvention<FrameworkElement>(FrameworkElement.DataContextProperty, "Loaded");
             AddElementConvention<ButtonBase>(FrameworkElement.DataContextProperty, "Click");
-            AddElementConvention<ToggleButton>(ToggleButton.IsCheckedProperty, "Click");
             AddElementConvention<MenuItem>(FrameworkElement.DataContextProperty, "Click");
-            AddElementConvention<TextBox>(TextBox.TextProperty, "TextChanged");
-            AddElementConvention<Selector>(Selector.SelectedItemProperty, "SelectionChanged");
-            AddElementConvention<TreeView>(TreeView.SelectedItemProperty, "SelectedItemChanged");
         }
 
         #endregion
@@ -87,7 +81,6 @@ namespace Caliburn.Micro
         {
             _ElementConventions[typeof(T)] = new ElementConvention
             {
-                ElementType = typeof(T),
                 ParameterProperty = parameterProperty,
                 CreateTrigger = () => new System.Windows.Interactivity.EventTrigger { EventName = eventName }
             };
