@@ -198,9 +198,6 @@ namespace Caliburn.Micro
                     case "$datacontext":
                         value = AssociatedObject.DataContext;
                         break;
-                    case "$source":
-                        value = AssociatedObject;
-                        break;
                     case "$this":
                         // The element's default property (its convention's parameter property).
                         value = AssociatedObject.GetValue(ConventionManager.GetElementConvention(AssociatedObject.GetType()).ParameterProperty);

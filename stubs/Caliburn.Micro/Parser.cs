@@ -13,8 +13,8 @@ namespace Caliburn.Micro
     /// <summary>
     /// Parses Message.Attach texts: messages separated by ';', each "[Event E] = [Action M(args)]"
     /// or just the action ("[Action M(args)]" or "M(args)"), which fires on the element's default
-    /// event. Arguments are separated by ',': $eventArgs, $dataContext, $source, $this (each may go
-    /// on with a property path, $dataContext.ListNo), 'text' or a literal such as a number.
+    /// event. Arguments are separated by ',': $eventArgs, $dataContext, $this (each may go on with a
+    /// property path, $dataContext.ListNo), 'text' or a literal such as a number.
     /// </summary>
     public static class Parser
     {
