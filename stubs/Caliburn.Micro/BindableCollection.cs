@@ -5,8 +5,8 @@ namespace Caliburn.Micro
     using System.Collections.ObjectModel;
 
     /// <summary>
-    /// An ObservableCollection whose changes are made on the UI thread, so background threads can
-    /// add to a bound list.
+    /// An ObservableCollection whose adds, removes and clears are made on the UI thread, so
+    /// background threads can add to a bound list.
     /// </summary>
     public class BindableCollection<T> : ObservableCollection<T>, IObservableCollection<T>
     {
@@ -17,19 +17,9 @@ namespace Caliburn.Micro
             Execute.OnUIThread(() => base.InsertItem(index, item));
         }
 
-        protected override void SetItem(int index, T item)
-        {
-            Execute.OnUIThread(() => base.SetItem(index, item));
-        }
-
         protected override void RemoveItem(int index)
         {
             Execute.OnUIThread(() => base.RemoveItem(index));
-        }
-
-        protected override void MoveItem(int oldIndex, int newIndex)
-        {
-            Execute.OnUIThread(() => base.MoveItem(oldIndex, newIndex));
         }
 
         protected override void ClearItems()
