@@ -2,7 +2,6 @@
 // served by any registry; the KeyBinding sample classes were never a package).
 namespace Caliburn.Micro.KeyBinding.Input
 {
-    using System;
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Globalization;
@@ -21,11 +20,6 @@ namespace Caliburn.Micro.KeyBinding.Input
         #endregion
 
         #region Public Methods
-
-        public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
-        {
-            return sourceType == typeof(string) || base.CanConvertFrom(context, sourceType);
-        }
 
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
