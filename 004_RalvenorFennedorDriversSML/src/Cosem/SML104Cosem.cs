@@ -207,9 +207,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Cosem
         /// <returns></returns>
         public SMLFile ReceiveClientResponse(SMLCosemContext context)
         {
-            SMLFile response = _ClientService.ProcessResponse(context.ClientContext);
-            context.ResponseFile = response;
-            return response;
+            return _ClientService.ProcessResponse(context.ClientContext);
         }
 
         /// <summary>
@@ -219,9 +217,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Cosem
         /// <returns></returns>
         public async Task<SMLFile> ReceiveClientResponseAsync(SMLCosemContext context)
         {
-            SMLFile response = await _ClientService.ProcessResponseAsync(context.ClientContext);
-            context.ResponseFile = response;
-            return response;
+            return await _ClientService.ProcessResponseAsync(context.ClientContext);
         }
 
         /// <summary>
@@ -239,7 +235,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Cosem
                 values[i] = new List<CosemConsolidatedValue>();
             }
 
-            foreach (SMLMessage message in context.ResponseFile.SmlMessage)
+            foreach (SMLMessage message in context.ClientContext.ResponseFile.SmlMessage)
             {
                 SMLMessage req = context.RequestFile.SmlMessage.Where(r => SMLUtilities.CompareByteArry(r.transactionId, message.transactionId)).FirstOrDefault();
                 if (req == null)
@@ -281,7 +277,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Cosem
 
             if (context.CreateXML)
             {
-                context.XmlFromResFile = _XmlSerializer.Serialize(context.ResponseFile);
+                context.XmlFromResFile = _XmlSerializer.Serialize(context.ClientContext.ResponseFile);
             }
         }
 

@@ -38,12 +38,6 @@ namespace Ralvenor.Fennedor.Drivers.SML.Cosem
         public SMLFile RequestFile { get; set; }
 
         /// <summary>
-        /// Gets or sets the response.
-        /// This is a data model
-        /// </summary>
-        public SMLFile ResponseFile { get; set; }
-
-        /// <summary>
         /// Gets or sets the XML text of the request (only when CreateXML is set).
         /// </summary>
         public string XmlFromReqFile { get; set; }

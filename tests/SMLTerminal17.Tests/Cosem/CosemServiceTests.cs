@@ -151,7 +151,7 @@ namespace SMLTerminal17.Tests.Cosem
             CosemCommand boot = cosem.GetCosemCmdListFile(CmdListPath).CosemCommandGroups[0].CosemCommands[0];
             SMLCosemContext context = NewContext(container, CosemAccessTypes.Read, 1, boot);
             cosem.CreateClientRequest(context);
-            context.ResponseFile = new SMLFile()
+            context.ClientContext.ResponseFile = new SMLFile()
             {
                 SmlMessage = new[] { new SMLMessage() { transactionId = SMLStringEncoding.GetBytes("X99999"), Item = new SMLPublicOpenRes() } }
             };
@@ -169,7 +169,7 @@ namespace SMLTerminal17.Tests.Cosem
             CosemCommand boot = cosem.GetCosemCmdListFile(CmdListPath).CosemCommandGroups[0].CosemCommands[0];
             SMLCosemContext context = NewContext(container, CosemAccessTypes.Read, 1, boot);
             SMLFile request = cosem.CreateClientRequest(context);
-            context.ResponseFile = new SMLFile()
+            context.ClientContext.ResponseFile = new SMLFile()
             {
                 SmlMessage = new[]
                 {
