@@ -45,11 +45,6 @@ namespace Caliburn.Micro
 
         private static void OnAttachChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (e.NewValue == e.OldValue)
-            {
-                return;
-            }
-
             TriggerCollection allTriggers = Interaction.GetTriggers(d);
             TriggerBase[] oldTriggers = (TriggerBase[])d.GetValue(MessageTriggersProperty);
             if (oldTriggers != null)

@@ -36,10 +36,6 @@ namespace Caliburn.Micro
 
         private static void OnModelChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (e.OldValue == e.NewValue)
-            {
-                return;
-            }
             ContentControl host = (ContentControl)d;
             host.Content = (e.NewValue == null) ? null : ViewLocator.LocateForModel(e.NewValue);
         }
