@@ -18,8 +18,6 @@ namespace Caliburn.Micro
 
         private readonly bool _UseApplication;
 
-        private bool _IsInitialized;
-
         #endregion
 
         #region Constructors
@@ -37,16 +35,10 @@ namespace Caliburn.Micro
         #region Public Methods
 
         /// <summary>
-        /// Initializes the framework once (call it from the constructor).
+        /// Initializes the framework (call it once, from the constructor).
         /// </summary>
         public void Initialize()
         {
-            if (_IsInitialized)
-            {
-                return;
-            }
-            _IsInitialized = true;
-
             foreach (Assembly assembly in SelectAssemblies())
             {
                 if (!AssemblySource.Instance.Contains(assembly))
