@@ -88,15 +88,15 @@ namespace MeterStandIn
     }
 
     /// <summary>
-    /// A tty (serial port or pty), 8N1.
+    /// A tty (serial port or pty), 9600 8N1.
     /// </summary>
     public class SerialLine : Line
     {
         private readonly SerialPort _Port;
 
-        public SerialLine(string path, int baudrate)
+        public SerialLine(string path)
         {
-            _Port = new SerialPort(path, baudrate, Parity.None, 8, StopBits.One) { ReadTimeout = ReadWaitMs };
+            _Port = new SerialPort(path, 9600, Parity.None, 8, StopBits.One) { ReadTimeout = ReadWaitMs };
             _Port.Open();
         }
 
@@ -150,7 +150,7 @@ namespace MeterStandIn
             string tcp = options.Get("tcp", null);
             if (tty != null)
             {
-                using (var line = new SerialLine(tty, options.GetInt("baud", 9600)))
+                using (var line = new SerialLine(tty))
                 {
                     log.WriteLine("listening on " + tty);
                     serve(line, token);

@@ -1,6 +1,6 @@
 // Stand-in for the electricity meter that SMLTerminal17 talks to (a device this machine lacks).
 // Entry point: the first argument is the mode word, which picks the device part to play; the
-// line options (--tcp PORT | --tty PATH [--baud N]) are shared by all modes (see Lines.cs).
+// line options (--tcp PORT | --tty PATH) are shared by all modes (see Lines.cs).
 //   sml : the meter's SML side, plain V1 or inside HDLC, answers from its stored values (SmlMeter.cs)
 //   dlt645 : the meter's boot loader, takes a firmware update and writes the file to --out (Dlt645BootLoader.cs)
 
@@ -23,7 +23,7 @@ namespace MeterStandIn
         #region Const
 
         private const string Usage =
-            "usage: MeterStandIn sml (--tcp PORT | --tty PATH [--baud N]) [--server-id HEX] [--value KEY=TYPE:VALUE]... [--values FILE] [--push MS] [--hdlc-address N]\n" +
+            "usage: MeterStandIn sml (--tcp PORT | --tty PATH) [--value KEY=TYPE:VALUE]... [--values FILE] [--push MS]\n" +
             "  KEY: PATH[@ATTR][/CHILD]... in hex, PATH entries joined by '/'; TYPE: bool hex str i8 i16 i32 i64 u8 u16 u32 u64";
 
         #endregion

@@ -35,8 +35,8 @@ namespace MeterStandIn
         private const string AttentionNotReadable = "8181C7C7FE06";
         private const string AttentionUnexpectedMessage = "8181C7C7FE0D";
 
-        /// <summary> Server id used when none is given (no vendor prefix) </summary>
-        private const string DefaultServerId = "0A0153544E0000000001";
+        /// <summary> HDLC address of the stand-in </summary>
+        private const int HdlcAddress = 0x10;
 
         private const byte HdlcFlag = 0x7E;
         private const byte HdlcPFbit = 0x10;
@@ -46,9 +46,9 @@ namespace MeterStandIn
         #region Fields
 
         private readonly TextWriter _Log;
-        private readonly byte[] _ServerId;
+        /// <summary> Server id of the stand-in (no vendor prefix) </summary>
+        private static readonly byte[] _ServerId = Convert.FromHexString("0A0153544E0000000001");
         private readonly int _PushMs;
-        private readonly int _HdlcAddress;
         private readonly Stopwatch _Uptime = Stopwatch.StartNew();
         private readonly SMLTransport _Transport = new SMLTransport();
 
@@ -65,15 +65,13 @@ namespace MeterStandIn
         #region Constructor
 
         /// <summary>
-        /// Options: --server-id HEX, --value KEY=TYPE:VALUE (repeatable), --values FILE
-        /// (one such assignment a line, '#' starts a comment), --push MS, --hdlc-address N.
+        /// Options: --value KEY=TYPE:VALUE (repeatable), --values FILE (one such assignment a
+        /// line, '#' starts a comment), --push MS.
         /// </summary>
         public SmlMeter(Options options, TextWriter log)
         {
             _Log = log;
-            _ServerId = Convert.FromHexString(options.Get("server-id", DefaultServerId));
             _PushMs = options.GetInt("push", 0);
-            _HdlcAddress = options.GetInt("hdlc-address", 0x10);
 
             string file = options.Get("values", null);
             if (file != null)
@@ -415,13 +413,13 @@ namespace MeterStandIn
             }
 
             int dstAddress = frame[3] >> 1;
-            if (dstAddress != _HdlcAddress && dstAddress != HdlcFrmAdr.ConstBroadcastAddr)
+            if (dstAddress != HdlcAddress && dstAddress != HdlcFrmAdr.ConstBroadcastAddr)
                 return;
 
             // Answers go back to the sender's address, from this meter's address and the
             // protocol/port the client asked for.
             byte[] client = new byte[] { frame[5], frame[6] };
-            byte[] meter = new byte[] { (byte)(_HdlcAddress << 1), frame[4] };
+            byte[] meter = new byte[] { (byte)(HdlcAddress << 1), frame[4] };
             int ctrl = frame[7] & ~HdlcPFbit;
 
             if ((ctrl & 0x01) == 0)
