@@ -44,19 +44,22 @@ namespace MeterStandIn
         {
             while (line.IsOpen && !token.IsCancellationRequested)
             {
-                byte[] data = line.Read();
-                byte[] reply = Receive(data, data.Length);
+                byte[] reply = Receive(line.Read());
                 if (reply.Length > 0)
                     line.Write(reply);
             }
         }
 
+        #endregion
+
+        #region private methods
+
         /// <summary>
         /// Takes the bytes read from the line and returns the reply to every frame they complete.
         /// </summary>
-        public byte[] Receive(byte[] data, int count)
+        private byte[] Receive(byte[] data)
         {
-            _Buffer.AddRange(data.Take(count));
+            _Buffer.AddRange(data);
             var reply = new List<byte>();
             while (true)
             {
@@ -84,10 +87,6 @@ namespace MeterStandIn
             }
             return reply.ToArray();
         }
-
-        #endregion
-
-        #region private methods
 
         private bool ProcessFrame(byte[] frame)
         {
