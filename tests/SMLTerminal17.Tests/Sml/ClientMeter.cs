@@ -29,8 +29,6 @@ namespace SMLTerminal17.Tests.Sml
                 Port = int.Parse(log.Substring(colon + 23).Split('\n')[0].Trim());
         }
 
-        public string Log => _Log.ToString();
-
         public void Dispose()
         {
             _Cancel.Cancel();
