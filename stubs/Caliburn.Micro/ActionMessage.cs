@@ -60,14 +60,6 @@ namespace Caliburn.Micro
             UpdateTarget();
         }
 
-        protected override void OnDetaching()
-        {
-            AssociatedObject.Loaded -= OnElementLoaded;
-            AssociatedObject.Unloaded -= OnElementUnloaded;
-            AssociatedObject.DataContextChanged -= OnElementDataContextChanged;
-            ReleaseTarget();
-        }
-
         protected override void Invoke(object parameter)
         {
             if (_Method == null)

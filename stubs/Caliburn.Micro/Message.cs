@@ -2,7 +2,6 @@
 // registry; only Caliburn.Micro.Core 5 is, whose async API is not what this code calls).
 namespace Caliburn.Micro
 {
-    using System.Linq;
     using System.Windows;
     using System.Windows.Interactivity;
     using TriggerBase = System.Windows.Interactivity.TriggerBase;
@@ -18,12 +17,6 @@ namespace Caliburn.Micro
 
         public static readonly DependencyProperty AttachProperty = DependencyProperty.RegisterAttached(
             "Attach", typeof(string), typeof(Message), new PropertyMetadata(null, OnAttachChanged));
-
-        /// <summary>
-        /// The triggers the current Attach text made, so a new text replaces them.
-        /// </summary>
-        private static readonly DependencyProperty MessageTriggersProperty = DependencyProperty.RegisterAttached(
-            "MessageTriggers", typeof(TriggerBase[]), typeof(Message), new PropertyMetadata(null));
 
         #endregion
 
@@ -43,24 +36,16 @@ namespace Caliburn.Micro
 
         #region Private Methods
 
+        /// <summary>
+        /// Attaches the triggers of the text; the views set it once per element.
+        /// </summary>
         private static void OnAttachChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             TriggerCollection allTriggers = Interaction.GetTriggers(d);
-            TriggerBase[] oldTriggers = (TriggerBase[])d.GetValue(MessageTriggersProperty);
-            if (oldTriggers != null)
-            {
-                foreach (TriggerBase trigger in oldTriggers)
-                {
-                    allTriggers.Remove(trigger);
-                }
-            }
-
-            TriggerBase[] newTriggers = Parser.Parse(d, (string)e.NewValue).ToArray();
-            foreach (TriggerBase trigger in newTriggers)
+            foreach (TriggerBase trigger in Parser.Parse(d, (string)e.NewValue))
             {
                 allTriggers.Add(trigger);
             }
-            d.SetValue(MessageTriggersProperty, newTriggers);
         }
 
         #endregion

@@ -5,8 +5,7 @@ namespace System.Windows.Interactivity
     using System.Collections.ObjectModel;
 
     /// <summary>
-    /// The triggers of one element (Interaction.GetTriggers); added triggers are attached to it,
-    /// removed ones detached.
+    /// The triggers of one element (Interaction.GetTriggers); added triggers are attached to it.
     /// </summary>
     public sealed class TriggerCollection : Collection<TriggerBase>
     {
@@ -33,12 +32,6 @@ namespace System.Windows.Interactivity
             item.Attach(_AssociatedObject);
         }
 
-        protected override void RemoveItem(int index)
-        {
-            this[index].Detach();
-            base.RemoveItem(index);
-        }
-
         #endregion
     }
 
@@ -54,14 +47,6 @@ namespace System.Windows.Interactivity
             foreach (TriggerAction action in this)
             {
                 action.Attach(associatedObject);
-            }
-        }
-
-        internal void Detach()
-        {
-            foreach (TriggerAction action in this)
-            {
-                action.Detach();
             }
         }
 

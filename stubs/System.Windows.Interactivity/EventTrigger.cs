@@ -9,14 +9,6 @@ namespace System.Windows.Interactivity
     /// </summary>
     public class EventTrigger : TriggerBase
     {
-        #region Fields
-
-        private EventInfo _Event;
-
-        private Delegate _Handler;
-
-        #endregion
-
         #region Properties
 
         /// <summary>
@@ -30,24 +22,13 @@ namespace System.Windows.Interactivity
 
         protected override void OnAttached()
         {
-            _Event = AssociatedObject.GetType().GetEvent(EventName);
-            if (_Event == null)
+            EventInfo eventInfo = AssociatedObject.GetType().GetEvent(EventName);
+            if (eventInfo == null)
             {
                 throw new ArgumentException(string.Format("Cannot find an event named \"{0}\" on type \"{1}\".", EventName, AssociatedObject.GetType().Name));
             }
             MethodInfo onEvent = typeof(EventTrigger).GetMethod("OnEvent", BindingFlags.NonPublic | BindingFlags.Instance);
-            _Handler = Delegate.CreateDelegate(_Event.EventHandlerType, this, onEvent);
-            _Event.AddEventHandler(AssociatedObject, _Handler);
-        }
-
-        protected override void OnDetaching()
-        {
-            if (_Event != null)
-            {
-                _Event.RemoveEventHandler(AssociatedObject, _Handler);
-                _Event = null;
-                _Handler = null;
-            }
+            eventInfo.AddEventHandler(AssociatedObject, Delegate.CreateDelegate(eventInfo.EventHandlerType, this, onEvent));
         }
 
         #endregion

@@ -33,12 +33,6 @@ namespace System.Windows.Interactivity
             OnAttached();
         }
 
-        public void Detach()
-        {
-            OnDetaching();
-            _AssociatedObject = null;
-        }
-
         #endregion
 
         #region Internal Methods
@@ -58,10 +52,6 @@ namespace System.Windows.Interactivity
         protected abstract void Invoke(object parameter);
 
         protected virtual void OnAttached()
-        {
-        }
-
-        protected virtual void OnDetaching()
         {
         }
 

@@ -46,16 +46,6 @@ namespace System.Windows.Interactivity
             OnAttached();
         }
 
-        /// <summary>
-        /// Detaches the trigger and its actions from their element.
-        /// </summary>
-        public void Detach()
-        {
-            OnDetaching();
-            _Actions.Detach();
-            _AssociatedObject = null;
-        }
-
         #endregion
 
         #region Protected Methods
@@ -75,13 +65,6 @@ namespace System.Windows.Interactivity
         /// Called after the trigger is attached; hook the element's events here.
         /// </summary>
         protected virtual void OnAttached()
-        {
-        }
-
-        /// <summary>
-        /// Called before the trigger is detached; unhook the element's events here.
-        /// </summary>
-        protected virtual void OnDetaching()
         {
         }
 

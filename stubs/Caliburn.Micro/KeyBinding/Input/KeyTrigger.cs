@@ -27,11 +27,6 @@ namespace Caliburn.Micro.KeyBinding.Input
             AssociatedObject.KeyDown += OnKeyDown;
         }
 
-        protected override void OnDetaching()
-        {
-            AssociatedObject.KeyDown -= OnKeyDown;
-        }
-
         #endregion
 
         #region Private Methods
