@@ -74,8 +74,7 @@ static struct
     int fd;            /* -1 while closed */
     DWORD readTimeout; /* ms, 0 = wait forever */
     DWORD writeTimeout;
-    UCHAR latency;
-} device = { -1, 0, 0, 16 };
+} device = { -1, 0, 0 };
 
 static DWORD listedDevices;
 
@@ -133,7 +132,6 @@ static FT_STATUS openDevice(FT_HANDLE *pHandle)
     device.fd = fd;
     device.readTimeout = 0;
     device.writeTimeout = 0;
-    device.latency = 16;
     *pHandle = (FT_HANDLE)&device;
     return FT_OK;
 }
@@ -256,12 +254,11 @@ FT_STATUS FT_ResetDevice(FT_HANDLE ftHandle)
     return tcflush(device.fd, TCIOFLUSH) == 0 ? FT_OK : FT_IO_ERROR;
 }
 
+/* A pty has no latency timer: only the handle is checked. */
 FT_STATUS FT_SetLatencyTimer(FT_HANDLE ftHandle, UCHAR ucLatency)
 {
-    if (!validHandle(ftHandle))
-        return FT_INVALID_HANDLE;
-    device.latency = ucLatency;
-    return FT_OK;
+    (void)ucLatency;
+    return validHandle(ftHandle) ? FT_OK : FT_INVALID_HANDLE;
 }
 
 FT_STATUS FT_SetBaudRate(FT_HANDLE ftHandle, ULONG BaudRate)
