@@ -105,7 +105,7 @@ namespace SMLTerminal17.Models
                     return Resources.CommandIOItem_AccessString_Write;
                 }
 
-                // Any access type other than READ and WRITE is shown as an action.
+                // Any access type other than Read and Write is shown as an action.
                 return Resources.CommandIOItem_AccessString_Action;
             }
         }

@@ -488,7 +488,7 @@ namespace SMLTerminal17.Services
 
          var cosemContext = new SMLCosemContext();
          cosemContext.CreateXML = SMLTerminal17.Properties.Settings.Default.ProtCreateXML || _Tracer.TraceLevel == 5;
-         // oldVersion selects the Action_MinV6 access type for building the request, while the
+         // oldVersion selects the ActionOldVersion access type for building the request, while the
          // events below still report plain Action.
          cosemContext.AccessType = oldVersion ? CosemAccessTypes.ActionOldVersion : CosemAccessTypes.Action;
          try
