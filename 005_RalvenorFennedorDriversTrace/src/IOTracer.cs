@@ -41,7 +41,7 @@ namespace Ralvenor.Fennedor.Drivers.Trace
             {
                 _TraceLevelUI = traceLevelUI;
                 _TraceLevelLOG = traceLevelLOG;
-                _TraceFile = Path.Combine(Path.GetFullPath(traceFilePath ?? ""), traceFileName);
+                _TraceFile = Path.Combine(Path.GetFullPath(traceFilePath), traceFileName);
             }
         }
 
