@@ -146,8 +146,8 @@ namespace MeterStandIn
     {
         public static void Run(Options options, Action<Line, CancellationToken> serve, TextWriter log, CancellationToken token)
         {
-            string tty = options.Get("tty", null);
-            string tcp = options.Get("tcp", null);
+            string tty = options.Get("tty");
+            string tcp = options.Get("tcp");
             if (tty != null)
             {
                 using (var line = new SerialLine(tty))
@@ -158,7 +158,7 @@ namespace MeterStandIn
             }
             else if (tcp != null)
             {
-                var listener = new TcpListener(IPAddress.Loopback, options.GetInt("tcp", 0));
+                var listener = new TcpListener(IPAddress.Loopback, options.GetInt("tcp"));
                 listener.Start();
                 try
                 {

@@ -47,12 +47,12 @@ namespace MeterStandIn
         }
 
         /// <summary>
-        /// The last value given for name, or fallback.
+        /// The last value given for name, or null.
         /// </summary>
-        public string Get(string name, string fallback)
+        public string Get(string name)
         {
             List<string> values;
-            return _Values.TryGetValue(name, out values) ? values[values.Count - 1] : fallback;
+            return _Values.TryGetValue(name, out values) ? values[values.Count - 1] : null;
         }
 
         public IList<string> GetAll(string name)
@@ -61,12 +61,15 @@ namespace MeterStandIn
             return _Values.TryGetValue(name, out values) ? values : new List<string>();
         }
 
-        public int GetInt(string name, int fallback)
+        /// <summary>
+        /// The last number given for name, or 0.
+        /// </summary>
+        public int GetInt(string name)
         {
-            string text = Get(name, null);
+            string text = Get(name);
             int value;
             if (text == null)
-                return fallback;
+                return 0;
             if (!int.TryParse(text, out value))
                 throw new ArgumentException("--" + name + " needs a number");
             return value;

@@ -56,7 +56,7 @@ namespace MeterStandIn
                         LineHost.Run(options, meter.Serve, log, token);
                         return 0;
                     case "dlt645":
-                        var bootLoader = new Dlt645BootLoader(options.Get("out", null) ?? throw new ArgumentException("--out FILE is missing"));
+                        var bootLoader = new Dlt645BootLoader(options.Get("out") ?? throw new ArgumentException("--out FILE is missing"));
                         LineHost.Run(options, bootLoader.Serve, log, token);
                         return 0;
                     default:

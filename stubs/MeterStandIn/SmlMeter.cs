@@ -71,9 +71,9 @@ namespace MeterStandIn
         public SmlMeter(Options options, TextWriter log)
         {
             _Log = log;
-            _PushMs = options.GetInt("push", 0);
+            _PushMs = options.GetInt("push");
 
-            string file = options.Get("values", null);
+            string file = options.Get("values");
             if (file != null)
             {
                 foreach (string line in File.ReadAllLines(file))
