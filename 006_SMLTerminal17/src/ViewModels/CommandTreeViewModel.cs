@@ -77,6 +77,9 @@ namespace SMLTerminal17.ViewModels
 
         public void Handle(AppMenuMessage message)
         {
+            // Menu and toolbar act on the selected tree only, whose flags they show.
+            if (!IsSelected)
+                return;
             if (message.MenuEvent == AppMenuMessage.MenuEvents.CommCommandRead)
             {
                 CommCommandRead();

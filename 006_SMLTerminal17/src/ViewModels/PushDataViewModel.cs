@@ -55,7 +55,7 @@ namespace SMLTerminal17.ViewModels
                 if (m.Item is SMLGetListRes)
                 {
                     _Header = new PushDataHeader(new string[] { "Name", "Value", "Unit", "Sec-Idx", "Status" });
-                    PushDataList.Add(_Header);
+                    AddToPushDataList(_Header);
                     NotifyOfPropertyChange(() => PushDataList);
                     // Moving the selection to each new row keeps the latest value in view.
                     SelectedListItem = _Header;
@@ -66,7 +66,7 @@ namespace SMLTerminal17.ViewModels
                         // listed as received.
                         if (entry.NValObjName.Value == "1-0:96.1.0.255")
                             entry.NValVal.Value = SMLData.FormatServerID(entry.NValVal.Value);
-                        PushDataList.Add(entry);
+                        AddToPushDataList(entry);
                         NotifyOfPropertyChange(() => PushDataList);
                         SelectedListItem = entry;
                     }
