@@ -52,6 +52,8 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
 
             // Settings are copied once here, so later changes to the context have no effect until
             // Setup is called again.
+            if (serialIO != null)
+                serialIO.Dispose();
             serialIO = new SerialPort
             {
                 PortName = _Context.PortName,
