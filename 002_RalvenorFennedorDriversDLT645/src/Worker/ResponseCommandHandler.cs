@@ -61,9 +61,15 @@ namespace Ralvenor.Fennedor.Drivers.DLT645.Worker
                 throw new ApplicationException("Response has wrong length! Expected: " + exceptionMsg);
             for (int i = 0; i < response.Length; ++i)
             {
-                // Only index 1 is skipped. The other address bytes must still match 0xAA.
-                if (i == 1) //skip address fields...
+                // Address bytes 1 to 6 are skipped. The checksum is computed from the received bytes.
+                if (i >= 1 && i <= 6) //skip address fields...
                     continue;
+                if (i == response.Length - 2)
+                {
+                    if ((byte)response.Take(i).Sum(b => (int)b) != response[i])
+                        throw new ApplicationException("Response received which is not a SUCCESS response! Expected: " + exceptionMsg);
+                    continue;
+                }
                 if (expectedResponse[i] != response[i])
                     throw new ApplicationException("Response received which is not a SUCCESS response! Expected: " + exceptionMsg);
             }
