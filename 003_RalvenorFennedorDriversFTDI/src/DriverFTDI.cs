@@ -425,17 +425,32 @@ namespace Ralvenor.Fennedor.Drivers.FTDI
             {
                 ptrDeviceHandle = DriverFTDIWrapper.OpenEx((uint)flag, toOpen);
             }
-            // These run with checkEnv false because the device is not yet marked open. They use
-            // the values cached in the properties before opening.
-            this.SetDataCharacteristics(this.FTDataBits, this.FTStopBits, this.FTParity, false);
-            this.SetBaudRate(this.BaudRate, false);
-            this.SetTimeouts(this.ReadTimeout, this.WriteTimeout, false);
+            try
+            {
+                // These run with checkEnv false because the device is not yet marked open. They use
+                // the values cached in the properties before opening.
+                this.SetDataCharacteristics(this.FTDataBits, this.FTStopBits, this.FTParity, false);
+                this.SetBaudRate(this.BaudRate, false);
+                this.SetTimeouts(this.ReadTimeout, this.WriteTimeout, false);
 
-            // Get and store some device type details.
-            currentDeviceInfo = DriverFTDIWrapper.GetDeviceInfo(ptrDeviceHandle);
-            // Sets the latency timer to 2 ms so small packets reach the host soon after arrival.
-            // Use SetLatencyTimer to change it after Open.
-            DriverFTDIWrapper.SetLatencyTimer(ptrDeviceHandle, 2);
+                // Get and store some device type details.
+                currentDeviceInfo = DriverFTDIWrapper.GetDeviceInfo(ptrDeviceHandle);
+                // Sets the latency timer to 2 ms so small packets reach the host soon after arrival.
+                // Use SetLatencyTimer to change it after Open.
+                DriverFTDIWrapper.SetLatencyTimer(ptrDeviceHandle, 2);
+            }
+            catch
+            {
+                try
+                {
+                    DriverFTDIWrapper.Close(ptrDeviceHandle);
+                }
+                catch
+                {
+                }
+                ptrDeviceHandle = IntPtr.Zero;
+                throw;
+            }
             // Set only after configuration has succeeded. If any earlier step throws, IsOpen stays
             // false and the property setters do not push values to the device.
             _IsDeviceOpen = true;
@@ -464,6 +479,7 @@ namespace Ralvenor.Fennedor.Drivers.FTDI
             Thread.Sleep(100);
             if (receiveDataEvent != null)
                 receiveDataEvent.Close();
+            receiveDataEvent = null;
             // Handlers are dropped. After reopening, InitializeReceiveEventHandler must be called
             // again to get events.
             receivedHandler = null;
