@@ -71,7 +71,14 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
         public async void ProcessRequestAsync(SMLClientContext context)
         {
             EncodeRequest(context);
-            await TransmitRequestAsync(context);
+            try
+            {
+                await TransmitRequestAsync(context);
+            }
+            catch (SMLClientException ex)
+            {
+                PhysicalIO.Tracer.Trace(PhysicalIO.Tracer.CreateMessage(SourceName, ex.Message, IOTraceData.Directions.Out), IOTraceDataDefinition.Information);
+            }
         }
 
         /// <summary>
