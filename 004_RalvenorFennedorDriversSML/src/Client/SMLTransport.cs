@@ -529,7 +529,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
 
     private void ReceiveV2(SMLTransportRxV2Context context)
     {
-      long timeoutCounter = 0;
+      long timeoutCounter = this.ProtocolTimeoutDefault;
 
       while (!context.LastBlockReceived && timeoutCounter > 0)
       {
@@ -551,6 +551,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
           context.IncOrResetEscCounter(b);
         }
         System.Threading.Thread.Sleep(20);
+        timeoutCounter -= 20;
       }
 
       if (!context.LastBlockReceived)
