@@ -129,7 +129,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Cosem.Models
         public CosemConsolidatedValue[] ConsolidatedValues
         {
             get { return _ConsolidatedValues; }
-            set { _ConsolidatedValues = value; NotifyOfPropertyChange("Result"); }
+            set { _ConsolidatedValues = value; NotifyOfPropertyChange("ConsolidatedValues"); }
         }
 
         /// <summary>
