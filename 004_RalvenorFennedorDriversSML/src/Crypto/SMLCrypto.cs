@@ -6,6 +6,7 @@ using Org.BouncyCastle.Crypto.Parameters;
 using Org.BouncyCastle.Crypto.Signers;
 using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Security;
+using Org.BouncyCastle.Utilities;
 using Org.BouncyCastle.Utilities.Encoders;
 
 using System.Security.Cryptography;
@@ -73,10 +74,11 @@ namespace Ralvenor.Fennedor.Drivers.SML.Crypto
             var sig = signer.GenerateSignature(hash);
 
             var result = new SMLSig();
-            // R and S are unsigned minimal-length bytes, not DER, and may be shorter than 32
-            // bytes.
-            result.R = sig[0].ToByteArrayUnsigned();
-            result.S = sig[1].ToByteArrayUnsigned();
+            // R and S are unsigned bytes, not DER, left-padded to the order length (32 bytes on
+            // P-256).
+            var sigLen = (ecParams.N.BitLength + 7) / 8;
+            result.R = BigIntegers.AsUnsignedByteArray(sigLen, sig[0]);
+            result.S = BigIntegers.AsUnsignedByteArray(sigLen, sig[1]);
 
             return result;
         }
