@@ -107,9 +107,9 @@ namespace Ralvenor.Fennedor.Drivers.SML.Data.Models
             {
                 _unit = value;
                 this.NotifyOfPropertyChange("unit");
-                // Reads back the property just assigned; the value, unit and scaler are recomputed
+                // Uses the current value choice; the value, unit and scaler are recomputed
                 // together, so the display stays correct whichever of them is set first.
-                var scaledValue = GetScaledValue(value, scaler, unit);
+                var scaledValue = GetScaledValue(GetImplValueChoice(), scaler, unit);
                 this.NValValue = new NamedValue("value", scaledValue.Value + " " + scaledValue.Unit);
                 this.NValUnit = new NamedValue("unit", scaledValue.Unit);
                 this.NValVal = new NamedValue("value", scaledValue.Value);
@@ -125,10 +125,8 @@ namespace Ralvenor.Fennedor.Drivers.SML.Data.Models
             {
                 _scaler = value;
                 this.NotifyOfPropertyChange("scaler");
-                // Unlike the other setters, this passes the scaler itself as the value, so the
-                // display after setting scaler comes from the scaler, not from the measured value,
-                // until a value setter runs again.
-                var scaledValue = GetScaledValue(value, scaler, unit);
+                // Recomputes the display from the current value choice with the new scaler.
+                var scaledValue = GetScaledValue(GetImplValueChoice(), scaler, unit);
                 this.NValValue = new NamedValue("value", scaledValue.Value + " " + scaledValue.Unit);
                 this.NValUnit = new NamedValue("unit", scaledValue.Unit);
                 this.NValVal = new NamedValue("value", scaledValue.Value);
