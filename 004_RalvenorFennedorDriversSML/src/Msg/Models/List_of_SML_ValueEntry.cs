@@ -25,7 +25,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         {
             get
             {
-                return value_List_Entry.ToList(); ;
+                return value_List_Entry?.ToList(); ;
             }
         }
 
