@@ -422,7 +422,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             // The fill count comes from the stream length at this point, after the start sequence
             // and the escaped payload are in. It covers 0 to 3 zero bytes, and the same number is
             // written into the end sequence below.
-            int padding = (int)stream.Length % 4;
+            int padding = (4 - (int)stream.Length % 4) % 4;
             for (int ii = 0; ii < padding; ii++)
             {
                 stream.WriteByte(0x00);
@@ -721,7 +721,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         /// <param name="clientId">The clientId</param>
         void SetClientId(OctetString clientId)
         {
-            _clientId = SetMember<OctetString>(_serverId, clientId);
+            _clientId = SetMember<OctetString>(_clientId, clientId);
             _SeqArray[0] = _clientId;
         }
 
@@ -741,7 +741,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         /// <param name="username">The username</param>
         void SetUserName(OctetString username)
         {
-            _username = SetMember<OctetString>(_serverId, username);
+            _username = SetMember<OctetString>(_username, username);
             _SeqArray[2] = _username;
         }
 
@@ -751,7 +751,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         /// <param name="password">The password</param>
         void SetPassword(OctetString password)
         {
-            _password = SetMember<OctetString>(_serverId, password);
+            _password = SetMember<OctetString>(_password, password);
             _SeqArray[3] = _password;
         }
 
@@ -761,7 +761,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         /// <param name="listName">The listName</param>
         void SetListName(OctetString listName)
         {
-            _listName = SetMember<OctetString>(_serverId, listName);
+            _listName = SetMember<OctetString>(_listName, listName);
             _SeqArray[4] = _listName;
         }
 
@@ -996,7 +996,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         /// <param name="clientId">The clientId</param>
         void SetClientId(OctetString clientId)
         {
-            _clientId = SetMember<OctetString>(_serverId, clientId);
+            _clientId = SetMember<OctetString>(_clientId, clientId);
             _SeqArray[0] = _clientId;
         }
 
@@ -1753,7 +1753,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         /// <param name="username">The Username</param>
         void SetUserName(OctetString username)
         {
-            _username = SetMember<OctetString>(_serverId, username);
+            _username = SetMember<OctetString>(_username, username);
             _SeqArray[1] = _username;
         }
 
@@ -1763,7 +1763,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         /// <param name="password">The Password</param>
         void SetPassword(OctetString password)
         {
-            _password = SetMember<OctetString>(_serverId, password);
+            _password = SetMember<OctetString>(_password, password);
             _SeqArray[2] = _password;
         }
 
