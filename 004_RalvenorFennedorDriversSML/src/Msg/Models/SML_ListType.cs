@@ -93,7 +93,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             Tag = new Unsigned8((byte)ChoiceTypes.smlTime, Resources.XML_EN_valUnsigned8, "Tag", false);
             // The time is renamed as the choice element, so it is written under the choice
             // variable name.
-            time.SetMetaData(Resources.XML_EN_secIndex, ConstChoiceVarName);
+            time.SetMetaData(Resources.XML_EN_smlTime, ConstChoiceVarName);
             ChoiceObject = time;
             IsAnyValueSet = true;
         }
