@@ -137,6 +137,9 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         public SML_Message(System.IO.MemoryStream stream)
         {
 
+            SetMetaObjName(ConstSMLObjName);
+            CreateMembers();
+
             // Captured before Decode moves the position, so the checksum range starts at the first
             // byte of this message rather than the start of the stream.
             crc_start_position = stream.Position;
