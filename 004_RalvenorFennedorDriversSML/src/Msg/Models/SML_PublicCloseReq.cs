@@ -74,8 +74,9 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         /// <param name="stream">Given stream</param>
         public SML_PublicCloseReq(MemoryStream stream)
         {
-            // This constructor does not call SetMetaObjName or CreateMembers before Decode runs,
-            // so it relies on whatever the base constructor has already set up.
+            // This constructor sets the meta name and creates the members before Decode runs.
+            SetMetaObjName(ConstSMLObjName);
+            CreateMembers();
             Decode(stream);
         }
 
