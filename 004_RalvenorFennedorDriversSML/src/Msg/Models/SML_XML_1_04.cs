@@ -67,6 +67,9 @@ public sealed class SML_XML_1_04 : SMLSequence {
     /// </summary>
     /// <param name="stream">stream containing the BER encoded element</param>
     public SML_XML_1_04(MemoryStream stream) {
+        SetMetaObjName(ConstSMLObjName);
+        SetMetaXmlElementName(Properties.Resources.XML_EN_SML_XML_1_04);
+        CreateMembers();
         // Decoding starts at the stream's current position.
         Decode(stream);
     }
