@@ -123,9 +123,9 @@ namespace SMLTerminal17.Models
 
         private void CheckIsNewServerId()
         {
-            // Name must be set before a non-null Value, otherwise Name.ToString() throws. The
+            // While Name is unset the row is not checked; the Name setter rechecks it. The
             // check is case-sensitive and compares against the hex string in the settings.
-            if (this.Value != null && Name.ToString() == "ServerId")
+            if (this.Value != null && Name?.ToString() == "ServerId")
             {
                 IsNewServerId = this.Value != Properties.Settings.Default.ProtServerIDHex;
             }
