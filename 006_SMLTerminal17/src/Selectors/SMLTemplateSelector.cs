@@ -19,9 +19,9 @@ namespace SMLTerminal17.Selectors
 
                 if (smlReq != null)
                 {
-                    // Reads the byte at index 6 of serverId, so a serverId shorter than seven
-                    // bytes throws here.
-                    if (smlReq.serverId[6] == 0x31)
+                    // Reads the byte at index 6 of serverId; a serverId shorter than seven
+                    // bytes gets the second template.
+                    if (smlReq.serverId != null && smlReq.serverId.Length > 6 && smlReq.serverId[6] == 0x31)
                     {
                         return contentPresenter.FindResource("DataTemplate_1") as DataTemplate;
                     }
