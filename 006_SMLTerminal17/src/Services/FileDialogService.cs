@@ -62,7 +62,7 @@ namespace SMLTerminal17.Services
                 // Path is set
                 folderBrowserDialog.InitialDirectory = startPath;
             }
-            else
+            else if (!string.IsNullOrEmpty(startPath))
             {
                 // A relative path such as "logs" becomes the common documents folder joined with
                 // "logs"; it is only used if that folder exists.
