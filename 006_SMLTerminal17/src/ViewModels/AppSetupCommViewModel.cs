@@ -215,8 +215,8 @@ namespace SMLTerminal17.ViewModels
         }
 
         /// <summary>
-        /// This writes defaults into settings directly, not into the bound properties. The view
-        /// only shows them after the next OnCancel or reload. Channel and device interface are not
+        /// This writes defaults into settings directly, then reloads the bound properties from
+        /// settings so the view shows them. Channel and device interface are not
         /// reset.
         /// </summary>
         public override
@@ -233,6 +233,8 @@ namespace SMLTerminal17.ViewModels
             _Settings.ComTcpAddress = "192.168.1.1";
             _Settings.ComTcpPort = 1000;
             _Settings.ComTcpTimeout = 1000;
+
+            OnCancel(sender, e);
         }
 
         public override
