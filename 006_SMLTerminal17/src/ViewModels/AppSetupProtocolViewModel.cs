@@ -144,7 +144,7 @@ namespace SMLTerminal17.ViewModels
             ServerIdVM.Setup(settings.ProtServerIDHexDefault, true, false);
             ClientIdVM.Setup(settings.ProtClientIDHexDefault, true, false);
             UsernameVM.Setup(settings.ProtUsernameHexDefault, true, false);
-            PasswordVM.Setup(settings.ProtUsernameHexDefault, true, false);
+            PasswordVM.Setup(settings.ProtPasswordHexDefault, true, false);
             SelectedAbortOnErrorCode = settings.ProtAbortOnErrorCodeDefault;
             MethodCallOld = false;
         }
