@@ -166,7 +166,7 @@ namespace SMLTerminal17.ViewModels
                                 throw new ArgumentException("Not a number!");
                             }
                         }
-                        ByteValue = SMLStringEncoding.GetBytes(value);
+                        ByteValue = SMLStringEncoding.GetBytes(editText);
                     }
                     _EditText = editText;
                 }
