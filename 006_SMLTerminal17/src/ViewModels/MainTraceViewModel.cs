@@ -78,12 +78,18 @@ namespace SMLTerminal17.ViewModels
         //===========================================================
         private void _Tracer_IOTraceDataEvent(object sender, IOTraceDataEventArgs e)
         {
-            // Called on whatever thread the tracer raises its event from; the queue is a plain
-            // Queue with no lock around Enqueue here or Dequeue in the worker loop.
-            _TraceDataQueue.Enqueue(e.TraceData);
-            // Auto-reset: one Set wakes one WaitOne, and several Sets before the worker wakes
-            // collapse into one signal, which is why the worker drains the whole queue per wake.
-            _TraceEvent.Set();
+            // Called on whatever thread the tracer raises its event from; the queue is locked
+            // around Enqueue here and Dequeue in the worker loop.
+            lock (_TraceDataQueue)
+            {
+                _TraceDataQueue.Enqueue(e.TraceData);
+                // Auto-reset: one Set wakes one WaitOne, and several Sets before the worker wakes
+                // collapse into one signal, which is why the worker drains the whole queue per wake.
+                if (!disposedValue)
+                {
+                    _TraceEvent.Set();
+                }
+            }
         }
 
         //===========================================================
@@ -104,9 +110,18 @@ namespace SMLTerminal17.ViewModels
                     _TraceEvent.WaitOne();
                     // Drains everything queued, so items enqueued before this wake are not left
                     // waiting for the next signal.
-                    while (_TraceDataQueue.Count > 0)
+                    while (true)
                     {
-                        AddTrace(_TraceDataQueue.Dequeue());
+                        IOTraceData data;
+                        lock (_TraceDataQueue)
+                        {
+                            if (_TraceDataQueue.Count == 0)
+                            {
+                                break;
+                            }
+                            data = _TraceDataQueue.Dequeue();
+                        }
+                        AddTrace(data);
                     }
                 }
             });
@@ -283,7 +298,11 @@ namespace SMLTerminal17.ViewModels
                 {
                     if (_TraceEvent != null)
                     {
-                        _TraceEvent.Dispose();
+                        lock (_TraceDataQueue)
+                        {
+                            disposedValue = true;
+                            _TraceEvent.Dispose();
+                        }
                     }
                         
                 }
