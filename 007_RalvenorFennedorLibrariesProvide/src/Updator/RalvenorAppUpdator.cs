@@ -278,7 +278,14 @@ namespace Ralvenor.Fennedor.Libraries.Providers.Updator
                 webClient = new WebClient();
                 var vm = new DownloadProgressViewModel(webClient, fileName);
                 _WindowManager.ShowWindow(vm);
-                await vm.StartDownloadAsync(this.UpdateUri, this.updateFileName);
+                try
+                {
+                    await vm.StartDownloadAsync(this.UpdateUri, this.updateFileName);
+                }
+                finally
+                {
+                    downloadRunning = false;
+                }
                 if (!vm.IsCancelled)
                 {
                     resultFileName = this.updateFileName;
