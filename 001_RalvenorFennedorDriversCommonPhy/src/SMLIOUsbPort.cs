@@ -47,6 +47,8 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
             if (string.IsNullOrEmpty(_Context.PortName))
                 return;
 
+            if (serialIO != null && serialIO.IsOpen)
+                serialIO.Close(false);
             serialIO = new DriverFTDI
             {
                 PortName = _Context.PortName,
