@@ -204,6 +204,8 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
 
         protected void InitClient(IPAddress remoteIpAddress, int port)
         {
+            if (ClientTcp != null)
+                ClientTcp.Close();
             ClientTcp = new TcpClient();
             RemoteEndPoint = new IPEndPoint(remoteIpAddress, port);
             ServerMode = false;
