@@ -83,7 +83,7 @@ namespace MeterStandIn
                 byte[] frame = _Buffer.Take(frameLength).ToArray();
                 _Buffer.RemoveRange(0, frameLength);
                 if (ProcessFrame(frame))
-                    reply.AddRange(SuccessFrame());
+                    reply.AddRange(SuccessFrame(frame));
             }
             return reply.ToArray();
         }
@@ -117,9 +117,13 @@ namespace MeterStandIn
             }
         }
 
-        private static byte[] SuccessFrame()
+        /// <summary>
+        /// The success frame carries the address the request was sent to (FF AA AA AA AA AA on RS485).
+        /// </summary>
+        private static byte[] SuccessFrame(byte[] request)
         {
-            var frame = new List<byte> { CONST_START_BYTE, 0xAA, 0xAA, 0xAA, 0xAA, 0xAA, 0xAA, CONST_START_BYTE, CONST_CONTROL_SUCCESS, 0x00, 0x00 };
+            var frame = request.Take(8).ToList();
+            frame.AddRange(new byte[] { CONST_CONTROL_SUCCESS, 0x00, 0x00 });
             frame.Add((byte)frame.Sum(x => x));
             frame.Add(CONST_END_BYTE);
             return frame.ToArray();

@@ -32,15 +32,15 @@ namespace SMLTerminal17.Tests.Dlt645
 
         /// <summary>
         /// The service as 006 imports it, and a context as CommandService.GetDlt645Context builds it
-        /// for the optical head (Parity.None: a Linux pty can't reopen with even parity).
+        /// (Parity.None: a Linux pty can't reopen with even parity).
         /// </summary>
-        private static (IDLT645ClientService, DLT645ClientContext) Create(string portName)
+        private static (IDLT645ClientService, DLT645ClientContext) Create(string portName, ComChannelType channel = ComChannelType.Optical)
         {
             var container = new CompositionContainer(new AssemblyCatalog(typeof(DLT645Client).Assembly));
             var tracer = new IOTracer();
             var physicalIO = new SMLIOComPort(tracer);
             physicalIO.Setup(new SMLIOContextComPort() { PortName = portName, Baudrate = 19200, DataBits = 8, Parity = Parity.None, ReceiveTimeout = 1000 });
-            var context = new DLT645ClientContext() { ProtSettings = new ProtocolSettings() { ComChannel = ComChannelType.Optical }, PhysicalIO = physicalIO, Tracer = tracer };
+            var context = new DLT645ClientContext() { ProtSettings = new ProtocolSettings() { ComChannel = channel }, PhysicalIO = physicalIO, Tracer = tracer };
             return (container.GetExportedValue<IDLT645ClientService>(), context);
         }
 
@@ -53,14 +53,16 @@ namespace SMLTerminal17.Tests.Dlt645
             return path;
         }
 
-        [Fact]
-        public void RunFirmwareUpdate_BootLoaderReceivesTheFile()
+        [Theory]
+        [InlineData(ComChannelType.Optical)]
+        [InlineData(ComChannelType.RS485)]
+        public void RunFirmwareUpdate_BootLoaderReceivesTheFile(ComChannelType channel)
         {
             string firmware = WriteFile("fw.bin", 2600);
             string received = Path.Combine(_Dir, "received.bin");
             using (new ClientMeter("dlt645", "--tty", _Pty.PathB, "--out", received))
             {
-                var (service, context) = Create(_Pty.PathA);
+                var (service, context) = Create(_Pty.PathA, channel);
 
                 service.RunFirmwareUpdate(context, firmware);
 
