@@ -203,11 +203,11 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
 
       // add CRC
       var crc = CRC16.Compute(retVal.ToArray());
-      var b2 = BitConverter.GetBytes(crc);
+      var crcBytes = BitConverter.GetBytes(crc);
       // The CRC is appended high byte first. BitConverter gives little-endian bytes on the usual
       // platforms, so index 1 is the high byte.
-      retVal.Add(b2[1]);
-      retVal.Add(b2[0]);
+      retVal.Add(crcBytes[1]);
+      retVal.Add(crcBytes[0]);
 
       return retVal.ToArray();
     }
@@ -305,10 +305,10 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
       {
         _CommIO.Tracer.Trace(
           _CommIO.Tracer.CreateMessage(SourceName, hdlcFRMREx.Message, IOTraceData.Directions.None),
-          1);
+          IOTraceDataDefinition.Errors);
         _CommIO.Tracer.Trace(
           _CommIO.Tracer.CreateMessage(SourceName, Resources.SMLClient_SMLTransport_CloseHdlc, IOTraceData.Directions.None),
-          1);
+          IOTraceDataDefinition.Errors);
 
         try
         {
@@ -422,7 +422,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
     {
       int retries = 0;
       int blockNumber;
-      ushort blockCRC;
+      ushort receivedCRC;
       bool isConfirmed = false;
 
       // REPETITIONS_OF_FILE_I
@@ -441,22 +441,22 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
 
         // The CRC covers all but the last two bytes. For the 32-byte confirmation it sits at
         // offset 30, high byte first.
-        ushort transmittedBlockCRC = CRC16.Compute(response, 0, response.Length - 2);
-        blockCRC = ExtractCRC(response, 30);
+        ushort computedCRC = CRC16.Compute(response, 0, response.Length - 2);
+        receivedCRC = ExtractCRC(response, 30);
 
         // Byte 4 is the V2 identifier, byte 5 is the block byte with the response bit 0x80 set and
         // block number 0, and byte 6 is the file number.
-        if ((transmittedBlockCRC == blockCRC) && 
-          (response[4] == 0x02) && 
+        if ((computedCRC == receivedCRC) && 
+          (response[4] == ESC_V2) && 
           (response[5] == 0x80) && 
           (response[6] == context.FileNumber))
         {
           // The timeout the receiver confirms is at bytes 14 and 15, big-endian. It is swapped to
           // little-endian for BitConverter.
-          byte[] transImeoutBytes = new byte[2];
-          transImeoutBytes[0] = response[15];
-          transImeoutBytes[1] = response[14];
-          context.TimeoutMS = BitConverter.ToUInt16(transImeoutBytes, 0);
+          byte[] transTimeoutBytes = new byte[2];
+          transTimeoutBytes[0] = response[15];
+          transTimeoutBytes[1] = response[14];
+          context.TimeoutMS = BitConverter.ToUInt16(transTimeoutBytes, 0);
 
           // The confirmed block size is at bytes 22 and 23, big-endian.
           byte[] transBlockSizeBytes = new byte[2];
@@ -485,11 +485,11 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
             // sequence, with the CRC at offset 14.
             response = context.PutGetByteHandler(transferUserDataBlock, 16, context.TimeoutMS, false);
 
-            transmittedBlockCRC = CRC16.Compute(response, 0, response.Length - 2);
-            blockCRC = ExtractCRC(response, 14);
+            computedCRC = CRC16.Compute(response, 0, response.Length - 2);
+            receivedCRC = ExtractCRC(response, 14);
 
-            if ((transmittedBlockCRC == blockCRC)
-              && (response[4] == 0x02)
+            if ((computedCRC == receivedCRC)
+              && (response[4] == ESC_V2)
               && (response[6] == context.FileNumber))
             {
               // An acknowledgement echoes the block number with 0x80 set, plus 0x40 on the last
@@ -800,21 +800,21 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
           {
             // Clearing the response (0x80) and last-block (0x40) flags leaves the 6-bit block
             // number.
-            int tmp = b & ~0x80;
-            tmp = tmp & ~0x40;
+            int receivedBlockNumber = b & ~0x80;
+            receivedBlockNumber = receivedBlockNumber & ~0x40;
 
             // Blocks must arrive strictly in sequence. A repeated or skipped number resets the
             // receiver state.
-            if (tmp == IncrementBlockNumber(context.CurrentBlockNumber))
+            if (receivedBlockNumber == IncrementBlockNumber(context.CurrentBlockNumber))
             {
               context.LastBlockNumber = context.CurrentBlockNumber;
-              context.CurrentBlockNumber = tmp;
+              context.CurrentBlockNumber = receivedBlockNumber;
 
               // last block command
               context.IsLastBlock = ((b & 0x40) == 0x40);
             }
             else context.ErrorReset(
-              String.Format("Wrong block number received. Expected '{0}', current '{1}'", IncrementBlockNumber(context.CurrentBlockNumber), tmp));
+              String.Format("Wrong block number received. Expected '{0}', current '{1}'", IncrementBlockNumber(context.CurrentBlockNumber), receivedBlockNumber));
           }
           else if (context.EscV2ByteCounter == 3)
           {
@@ -999,29 +999,29 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
 
     byte[] TransferV2StartSequence(bool isTxBlock, byte fileNumber, byte blockNumber, bool isLastBlock)
     {
-      byte block2 = blockNumber;
+      byte blockByte = blockNumber;
       // Bit 0x80 marks a response (receiver to sender), and 0x40 marks the last block of a file.
-      block2 |= (byte)((isTxBlock) ? 0x00 : 0x80);
-      block2 |= (byte)((isLastBlock) ? 0x40 : 0x00);
+      blockByte |= (byte)((isTxBlock) ? 0x00 : 0x80);
+      blockByte |= (byte)((isLastBlock) ? 0x40 : 0x00);
 
-      return new byte[] { 0x1B, 0x1B, 0x1B, 0x1B, 0x02, block2, fileNumber, 0x01 };
+      return new byte[] { ESC, ESC, ESC, ESC, ESC_V2, blockByte, fileNumber, ESC_V1 };
     }
 
     byte[] TransferV2TimeoutSequence(ushort proposedTimeout)
     {
       var timeoutBytes = BitConverter.GetBytes(proposedTimeout);
-      return new byte[] { 0x1B, 0x1B, 0x1B, 0x1B, 0x03, 0x00, timeoutBytes[1], timeoutBytes[0] };
+      return new byte[] { ESC, ESC, ESC, ESC, ESC_TIMEOUT, 0x00, timeoutBytes[1], timeoutBytes[0] };
     }
 
     byte[] TransferV2BlockSizeSequence(ushort proposedBlockSize)
     {
       var blockSizeBytes = BitConverter.GetBytes(proposedBlockSize);
-      return new byte[] { 0x1B, 0x1B, 0x1B, 0x1B, 0x04, 0x00, blockSizeBytes[1], blockSizeBytes[0] };
+      return new byte[] { ESC, ESC, ESC, ESC, ESC_BLOCKSIZE, 0x00, blockSizeBytes[1], blockSizeBytes[0] };
     }
 
     byte[] TransferV2EndSequence(byte fillBytes)
     {
-      return new byte[] { 0x1B, 0x1B, 0x1B, 0x1B, 0x1A, fillBytes, 0xFF, 0xFF };
+      return new byte[] { ESC, ESC, ESC, ESC, ESC_END, fillBytes, 0xFF, 0xFF };
     }
 
     ushort ExtractCRC(byte[] buffer, int crcPosition)
