@@ -73,31 +73,31 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
         {
             if (data is SMLPublicOpenReq)
             {
-                return ((SML_Request)ToMessage((SMLPublicOpenReq)data));
+                return (ToMessage((SMLPublicOpenReq)data));
             }
             else if (data is SMLPublicCloseReq)
             {
-                return ((SML_Request)ToMessage((SMLPublicCloseReq)data));
+                return (ToMessage((SMLPublicCloseReq)data));
             }
             else if (data is SMLGetProfilePackReq)
             {
-                return ((SML_Request)ToMessage((SMLGetProfilePackReq)data));
+                return (ToMessage((SMLGetProfilePackReq)data));
             }
             else if (data is SMLGetProfileListReq)
             {
-                return ((SML_Request)ToMessage((SMLGetProfileListReq)data));
+                return (ToMessage((SMLGetProfileListReq)data));
             }
             else if (data is SMLGetProcParameterReq)
             {
-                return ((SML_Request)ToMessage((SMLGetProcParameterReq)data));
+                return (ToMessage((SMLGetProcParameterReq)data));
             }
             else if (data is SMLSetProcParameterReq)
             {
-                return ((SML_Request)ToMessage((SMLSetProcParameterReq)data));
+                return (ToMessage((SMLSetProcParameterReq)data));
             }
             else if (data is SMLGetListReq)
             {
-                return ((SML_Request)ToMessage((SMLGetListReq)data));
+                return (ToMessage((SMLGetListReq)data));
             }
             else
             {
@@ -112,31 +112,31 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
         {
             if (msg is SML_PublicOpenReq)
             {
-                return ((SMLDataRequestBase)ToData((SML_PublicOpenReq)msg));
+                return (ToData((SML_PublicOpenReq)msg));
             }
             else if (msg is SML_PublicCloseReq)
             {
-                return ((SMLDataRequestBase)ToData((SML_PublicCloseReq)msg));
+                return (ToData((SML_PublicCloseReq)msg));
             }
             else if (msg is SML_GetProfilePackReq)
             {
-                return ((SMLDataRequestBase)ToData((SML_GetProfilePackReq)msg));
+                return (ToData((SML_GetProfilePackReq)msg));
             }
             else if (msg is SML_GetProfileListReq)
             {
-                return ((SMLDataRequestBase)ToData((SML_GetProfileListReq)msg));
+                return (ToData((SML_GetProfileListReq)msg));
             }
             else if (msg is SML_GetProcParameterReq)
             {
-                return ((SMLDataRequestBase)ToData((SML_GetProcParameterReq)msg));
+                return (ToData((SML_GetProcParameterReq)msg));
             }
             else if (msg is SML_SetProcParameterReq)
             {
-                return ((SMLDataRequestBase)ToData((SML_SetProcParameterReq)msg));
+                return (ToData((SML_SetProcParameterReq)msg));
             }
             else if (msg is SML_GetListReq)
             {
-                return ((SMLDataRequestBase)ToData((SML_GetListReq)msg));
+                return (ToData((SML_GetListReq)msg));
             }
             else
             {
@@ -152,31 +152,31 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
         {
             if (data is SMLPublicOpenRes)
             {
-                return ((SML_Response)ToMessage((SMLPublicOpenRes)data));
+                return (ToMessage((SMLPublicOpenRes)data));
             }
             else if (data is SMLPublicCloseRes)
             {
-                return ((SML_Response)ToMessage((SMLPublicCloseRes)data));
+                return (ToMessage((SMLPublicCloseRes)data));
             }
             else if (data is SMLGetProfilePackRes)
             {
-                return ((SML_Response)ToMessage((SMLGetProfilePackRes)data));
+                return (ToMessage((SMLGetProfilePackRes)data));
             }
             else if (data is SMLGetProfileListRes)
             {
-                return ((SML_Response)ToMessage((SMLGetProfileListRes)data));
+                return (ToMessage((SMLGetProfileListRes)data));
             }
             else if (data is SMLGetProcParameterRes)
             {
-                return ((SML_Response)ToMessage((SMLGetProcParameterRes)data));
+                return (ToMessage((SMLGetProcParameterRes)data));
             }
             else if (data is SMLGetListRes)
             {
-                return ((SML_Response)ToMessage((SMLGetListRes)data));
+                return (ToMessage((SMLGetListRes)data));
             }
             else if (data is SMLAttentionRes)
             {
-                return ((SML_Response)ToMessage((SMLAttentionRes)data));
+                return (ToMessage((SMLAttentionRes)data));
             }
             else
             {
@@ -191,31 +191,31 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
         {
             if (msg is SML_PublicOpenRes)
             {
-                return ((SMLDataResponseBase)ToData((SML_PublicOpenRes)msg));
+                return (ToData((SML_PublicOpenRes)msg));
             }
             else if (msg is SML_PublicCloseRes)
             {
-                return ((SMLDataResponseBase)ToData((SML_PublicCloseRes)msg));
+                return (ToData((SML_PublicCloseRes)msg));
             }
             else if (msg is SML_GetProfilePackRes)
             {
-                return ((SMLDataResponseBase)ToData((SML_GetProfilePackRes)msg));
+                return (ToData((SML_GetProfilePackRes)msg));
             }
             else if (msg is SML_GetProfileListRes)
             {
-                return ((SMLDataResponseBase)ToData((SML_GetProfileListRes)msg));
+                return (ToData((SML_GetProfileListRes)msg));
             }
             else if (msg is SML_GetProcParameterRes)
             {
-                return ((SMLDataResponseBase)ToData((SML_GetProcParameterRes)msg));
+                return (ToData((SML_GetProcParameterRes)msg));
             }
             else if (msg is SML_GetListRes)
             {
-                return ((SMLDataResponseBase)ToData((SML_GetListRes)msg));
+                return (ToData((SML_GetListRes)msg));
             }
             else if (msg is SML_AttentionRes)
             {
-                return ((SMLDataResponseBase)ToData((SML_AttentionRes)msg));
+                return (ToData((SML_AttentionRes)msg));
             }
             else
             {
@@ -311,7 +311,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
             {
                 // An absent SmlVersion means version 1. This mirrors the writer, which omits the
                 // value 1, so a round trip still yields 1.
-                data.smlVersion = (byte)1; // default 
+                data.smlVersion = 1; // default 
             }
 
             return (data);
@@ -1093,10 +1093,10 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
         {
             // The array is copied so that later changes to the caller's buffer cannot alter the
             // encoded message. Null input throws on data.Length.
-            byte[] serverId = new byte[data.Length];
-            Array.Copy(data, serverId, data.Length);
+            byte[] copy = new byte[data.Length];
+            Array.Copy(data, copy, data.Length);
 
-            return (new OctetString(serverId));
+            return (new OctetString(copy));
         }
 
         public static OctetString ToMessage(string data)
@@ -1114,10 +1114,10 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
         {
             // The copy keeps the caller from mutating the message's buffer through the returned
             // array.
-            byte[] serverId = new byte[msg.Value.Length];
-            Array.Copy(msg.Value, serverId, msg.Value.Length);
+            byte[] copy = new byte[msg.Value.Length];
+            Array.Copy(msg.Value, copy, msg.Value.Length);
 
-            return (serverId);
+            return (copy);
         }
 
         public static string ToDataString(OctetString msg) // OctetString
@@ -1147,18 +1147,18 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
         // SML_ObjReqEntry ::= OCTET_STRING
         public static SML_ObjReqEntry ToSMLObjReqEntry(byte[] data) // OctetString
         {
-            byte[] signature = new byte[data.Length];
-            Array.Copy(data, signature, data.Length);
+            byte[] copy = new byte[data.Length];
+            Array.Copy(data, copy, data.Length);
 
-            return (new SML_ObjReqEntry(signature));
+            return (new SML_ObjReqEntry(copy));
         }
 
         public static byte[] ToData(SML_ObjReqEntry msg) // OctetString
         {
-            byte[] signature = new byte[msg.Value.Length];
-            Array.Copy(msg.Value, signature, msg.Value.Length);
+            byte[] copy = new byte[msg.Value.Length];
+            Array.Copy(msg.Value, copy, msg.Value.Length);
 
-            return (signature);
+            return (copy);
         }
 
         // Primitive type Integer8
