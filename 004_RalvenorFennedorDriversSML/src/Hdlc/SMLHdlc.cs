@@ -31,7 +31,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Hdlc
         private HdlcFrmI _IfrmTX;
         private HdlcFrmI _IfrmRX;
         /// <summary>
-        /// Starts at the same values as SetupToDefault; a UA with an empty info field keeps
+        /// Starts at the same values as SetToDefault; a UA with an empty info field keeps
         /// whatever values are current.
         /// </summary>
         private SMLHdlcParameters HdlcParameters = new SMLHdlcParameters() {
@@ -188,10 +188,8 @@ namespace Ralvenor.Fennedor.Drivers.SML.Hdlc
                 throw new SMLHdlcException("Invalid hdlc frame length received.");
             // Opening flag plus length plus closing flag.
             Byte[] bytes = new byte[SegmentSizeInBytes + 2]; // Add 2 Flag character bytes
-            byte[] tmp = SegmentSizeBytes;
-            Buffer.BlockCopy(tmp, 0, bytes, 0, tmp.Length);
-            tmp = balBytes;
-            Buffer.BlockCopy(tmp, 0, bytes, 3, tmp.Length);
+            Buffer.BlockCopy(SegmentSizeBytes, 0, bytes, 0, SegmentSizeBytes.Length);
+            Buffer.BlockCopy(balBytes, 0, bytes, 3, balBytes.Length);
             _Tracer.Trace(_Tracer.CreateHexMessage(HdlcName, bytes, Directions.In), IOTraceDataDefinition.Debug);
             return bytes; 
         }

@@ -179,7 +179,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Hdlc.Frames
                     return (byte)(SeqNo << 5); // rrr 0
                 if (_Kind == Kinds.SSS)
                     return (byte)(SeqNo << 1); // sss 1
-                return (byte)0;
+                return 0;
             }
         }
 
@@ -364,28 +364,28 @@ namespace Ralvenor.Fennedor.Drivers.SML.Hdlc.Frames
         {
             // The minimum of 11 bytes is a header-only frame with both flags; the high nibble 0xA
             // checks frame format type 3.
-            if (bytes == null || bytes.Length < 11 || bytes[0] != 0x7E || bytes[bytes.Length-1] != 0x7E || (bytes[1] & 0xF0) != 0xA0)
+            if (bytes == null || bytes.Length < 11 || bytes[0] != ConstFrameFlag || bytes[bytes.Length-1] != ConstFrameFlag || (bytes[1] & 0xF0) != 0xA0)
                 throw new ApplicationException("Not a valid LMN hdlc frame");
             int ctrl = bytes[7] & ~ConstPFbit;
-            int msb = ctrl & 0x03;
+            int frameTypeBits = ctrl & 0x03;
             // An I-frame has bit 0 clear, so both 00 and 10 in the low two bits classify as I.
-            if (msb == 0x00 || msb ==0x02) // I-frame - expected
+            if (frameTypeBits == 0x00 || frameTypeBits ==0x02) // I-frame - expected
                 return new HdlcFrmI(bytes);
-            else if (msb == 0x01) // S-frame - understood
+            else if (frameTypeBits == 0x01) // S-frame - understood
             {
-                if ((ctrl & 0x0F) == 0x05) // RNR-frame - understood
+                if ((ctrl & 0x0F) == (int)Commands.RNR) // RNR-frame - understood
                     return new HdlcFrmRNR(bytes);
-                else if ((ctrl & 0x0F) == 0x01) // RR-frame - expected
+                else if ((ctrl & 0x0F) == (int)Commands.RR) // RR-frame - expected
                     return new HdlcFrmRR(bytes);
             }
-            else if (msb == 0x03) // U-frame - expected
+            else if (frameTypeBits == 0x03) // U-frame - expected
             {
                 // 0xEF clears the poll/final bit, which the earlier mask has already removed.
-                if ((ctrl & 0xEF) == 0x63) // UA-frame - expected
+                if ((ctrl & 0xEF) == (int)Commands.UA) // UA-frame - expected
                     return new HdlcFrmUA(bytes);
-                else if ((ctrl & 0xEF) == 0x03) // UI-frame - expected
+                else if ((ctrl & 0xEF) == (int)Commands.UI) // UI-frame - expected
                     return new HdlcFrmUI(bytes);
-                else if ((ctrl & 0xEF) == 0x87) // FRMR-frame - expected but not supported
+                else if ((ctrl & 0xEF) == (int)Commands.FRMR) // FRMR-frame - expected but not supported
                     return new HdlcFrmFRMR(bytes);
             }
             // Any other control value, including DISC and DM, returns null, so callers that use
