@@ -14,9 +14,9 @@ namespace Ralvenor.Fennedor.Drivers.SML
         {
             // Reads the attribute from the assembly holding this class; without
             // AssemblyFileVersionAttribute, ver is null and this throws NullReferenceException.
-            var asl = Assembly.GetAssembly(typeof(DriverSML));
-            AssemblyFileVersionAttribute ver = (AssemblyFileVersionAttribute)Attribute.GetCustomAttribute(asl, typeof(AssemblyFileVersionAttribute));
-            return ver.Version.ToString();
+            var assembly = Assembly.GetAssembly(typeof(DriverSML));
+            AssemblyFileVersionAttribute ver = (AssemblyFileVersionAttribute)Attribute.GetCustomAttribute(assembly, typeof(AssemblyFileVersionAttribute));
+            return ver.Version;
         }
 
         /// <summary>
@@ -25,11 +25,11 @@ namespace Ralvenor.Fennedor.Drivers.SML
         /// <returns></returns>
         public static string GetDescription()
         {
-            // Without AssemblyDescriptionAttribute on the assembly, ver is null and reading
+            // Without AssemblyDescriptionAttribute on the assembly, description is null and reading
             // Description throws NullReferenceException.
-            var asl = Assembly.GetAssembly(typeof(DriverSML));
-            AssemblyDescriptionAttribute ver = (AssemblyDescriptionAttribute)Attribute.GetCustomAttribute(asl, typeof(AssemblyDescriptionAttribute));
-            return ver.Description;
+            var assembly = Assembly.GetAssembly(typeof(DriverSML));
+            AssemblyDescriptionAttribute description = (AssemblyDescriptionAttribute)Attribute.GetCustomAttribute(assembly, typeof(AssemblyDescriptionAttribute));
+            return description.Description;
         }
 
     }

@@ -164,14 +164,14 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
             {
                 // Every HDLC request is sent to fixed destination address 0x02 and protocol or
                 // port 0x03.
-                SMLHdlcContext SMLHdlcContext = new SMLHdlcContext
+                SMLHdlcContext hdlcContext = new SMLHdlcContext
                 {
                     PhysicalIO = context.PhysicalIO,
                     DstAddress = 0x02,
                     ProtOrPort = 0x03,
                     Payload = context.PDUToSend,
                 };
-                ret_val = _Transport.TransmitHdlc(SMLHdlcContext);
+                ret_val = _Transport.TransmitHdlc(hdlcContext);
                 if (ret_val < 0)
                 {
                     throw new SMLClientException(_Transport.TransmitErrorMessage);
@@ -192,14 +192,14 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
             int ret_val = -1;
             if (context.IsHDLC)
             {
-                SMLHdlcContext SMLHdlcContext = new SMLHdlcContext
+                SMLHdlcContext hdlcContext = new SMLHdlcContext
                 {
                     PhysicalIO = context.PhysicalIO,
                     DstAddress = 0x02,
                     ProtOrPort = 0x03,
                     Payload = context.PDUToSend
                 };
-                ret_val = await _Transport.TransmitHdlcAsync(SMLHdlcContext);
+                ret_val = await _Transport.TransmitHdlcAsync(hdlcContext);
                 if (ret_val < 0)
                 {
                     throw new SMLClientException(_Transport.TransmitErrorMessage);
@@ -289,8 +289,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
             List<SMLMessage> fileMessages = new List<SMLMessage>();
             foreach (var message in msg.SmlMessages)
             {
-                SMLMessage _message = SMLTF.ToDataMessage(message);
-                fileMessages.Add(_message);
+                fileMessages.Add(SMLTF.ToDataMessage(message));
             }
 
             SMLFile smlFile = new SMLFile() { SmlMessage = fileMessages.ToArray() };

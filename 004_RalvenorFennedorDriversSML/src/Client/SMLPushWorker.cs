@@ -115,8 +115,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
                         List<SMLMessage> fileMessages = new List<SMLMessage>();
                         foreach (var message in msg.SmlMessages)
                         {
-                            SMLMessage _message = SMLTF.ToDataMessage(message);
-                            fileMessages.Add(_message);
+                            fileMessages.Add(SMLTF.ToDataMessage(message));
                         }
 
                         SMLFile smlFile = new SMLFile() { SmlMessage = fileMessages.ToArray() };
@@ -130,11 +129,11 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
                         // directory.
                         if (context.CreateXML)
                         {
-                            string aName = Path.Combine(Directory.GetCurrentDirectory(), "SML_Response.xml");
+                            string fileName = Path.Combine(Directory.GetCurrentDirectory(), "SML_Response.xml");
                             XmlSerializer serializer = new XmlSerializer(typeof(SMLFile));
-                            using (StreamWriter Stream = File.CreateText(aName))
+                            using (StreamWriter writer = File.CreateText(fileName))
                             {
-                                serializer.Serialize(Stream, smlFile);
+                                serializer.Serialize(writer, smlFile);
                             }
                         }
                     }
@@ -147,7 +146,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
                     uint timeout = _V1Receiver.RxTimeout;
                     _V1Receiver.ReadTimeout = 1000;
                     byte[] flush_buffer = new byte[32768];
-                    int len = _V1Receiver.Read(flush_buffer, 0, flush_buffer.Length);
+                    _V1Receiver.Read(flush_buffer, 0, flush_buffer.Length);
                     _V1Receiver.ReadTimeout = timeout;
                 }
             });

@@ -247,7 +247,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
                         context.CheckSum[0] = currentByte;
 
                         // now we have EndSequence found and the crc available, lets check if the message frame was wrong
-                        var sentCRC = (ushort)BitConverter.ToUInt16(context.CheckSum, 0);
+                        var sentCRC = BitConverter.ToUInt16(context.CheckSum, 0);
                         // ComputeEnd is used only after the last covered byte, the fill count.
                         var computedCRC = context.CRC.ComputeEnd();
                         // CheckSum holds low then high byte, so BitConverter on a little-endian

@@ -31,7 +31,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
         public void Reset(Boolean removePutByteHandler)
         {
             if (removePutByteHandler == true) {
-                this.PutByteHandler = (SMLTransportTxV1Context.PutByteDelegate) null;
+                this.PutByteHandler = null;
             }
             this.MessageBytes = new Byte[0];
             this.TimeoutMS = 5000;

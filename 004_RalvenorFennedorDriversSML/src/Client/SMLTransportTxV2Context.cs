@@ -36,7 +36,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
         public void Reset(Boolean removePutGetByteHandler)
         {
             if (removePutGetByteHandler == true) {
-                this.PutGetByteHandler = (SMLTransportTxV2Context.PutGetByteDelegate) null;
+                this.PutGetByteHandler = null;
             }
             // MessageBytes becomes an empty array rather than null.
             this.MessageBytes = new Byte[0];

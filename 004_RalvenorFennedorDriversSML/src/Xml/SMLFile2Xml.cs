@@ -27,7 +27,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Xml
         }
         #endregion
 
-        #region ISMLXmlService Members
+        #region ISMLFile2Xml Members
         /// <summary>
         /// Serializes the specified file.
         /// </summary>
