@@ -116,7 +116,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
             }
 
             // trace the message buffer before adjustments
-            _CommIO.Tracer.Trace(_CommIO.Tracer.CreateHexMessage("SMLTransport", byteSteam.ToArray(), IOTraceData.Directions.In));
+            _CommIO.Tracer.Trace(_CommIO.Tracer.CreateHexMessage(SMLTransport.SourceName, byteSteam.ToArray(), IOTraceData.Directions.In));
 
             // here we have the whole received message buffer
             return context.MessageBuffer.ToArray();
@@ -151,7 +151,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
                     if (context.EscByteCounter == 4)
                     {
                         // after 4 escape bytes check for the V1-Start-Sequence
-                        if (currentByte == 0x01)
+                        if (currentByte == SMLTransport.ESC_V1)
                         {
                             // a V1-01 escape byte
                             context.EscV1ByteCounter++;
@@ -191,7 +191,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
                     if (context.EscByteCounter == 4)
                     {
                         // an escaped escape sequence 1B 1B 1B 1B within the data
-                        if (currentByte == 0x1B)
+                        if (currentByte == SMLTransport.ESC)
                         {
                             // A second run of four 1B means the data held a literal 1B 1B 1B 1B;
                             // only one copy stays.
@@ -206,7 +206,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
                                 context.EscEscByteCounter = 0;
                             }
                         }
-                        else if (currentByte == 0x1A)
+                        else if (currentByte == SMLTransport.ESC_END)
                         {
                             // end stream sequence start 1A
                             context.MessageBuffer.RemoveRange(context.MessageBuffer.Count - (4 + 1), (4 + 1));  // 1B 1B 1B 1B 1A need to be removed

@@ -293,7 +293,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
             if ((EscByteCounter >= 0) && (EscByteCounter < 4))
             {
                 // escape sequence
-                if (b == 0x1B)
+                if (b == SMLTransport.ESC)
                 {
                     EscByteCounter++;
                 }

@@ -64,7 +64,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Hdlc
         {
             // Broadcast UI frame with an empty info field; the reply's source address becomes the
             // destination for every later frame.
-            HdlcFrmUI SNRM_UI_Frm = new HdlcFrmUI(HdlcFrmAdr.ConstBroadcastAddr, 1, new byte[] { } );
+            HdlcFrmUI SNRM_UI_Frm = new HdlcFrmUI(HdlcFrmAdr.ConstBroadcastAddr, HdlcFrmAdr.ConstBroadcastAddrAssign, new byte[] { } );
             _Tracer.Trace(_Tracer.CreateMessage(HdlcName, SNRM_UI_Frm.ToString(), Directions.None), IOTraceDataDefinition.Debug);
             Transmit(SNRM_UI_Frm.Bytes.ToArray());
 
@@ -79,7 +79,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Hdlc
                 // Written back so the caller's context carries the assigned address for later
                 // sessions.
                 context.DstAddress = UA_UI_Frm.SRC.Address;
-                HdlcFrmSNRM SNRM_Frm = new HdlcFrmSNRM(DstAddress, 0x0003);
+                HdlcFrmSNRM SNRM_Frm = new HdlcFrmSNRM(DstAddress, HdlcFrmAdr.ConstUnicastSML_COSEM);
                 _Tracer.Trace(_Tracer.CreateMessage(HdlcName, SNRM_Frm.ToString(), Directions.None), IOTraceDataDefinition.Debug);
                 Transmit(SNRM_Frm.Bytes.ToArray());
 
