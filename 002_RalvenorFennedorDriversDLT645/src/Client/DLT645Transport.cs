@@ -74,7 +74,7 @@ namespace Ralvenor.Fennedor.Drivers.DLT645.Client
                     }
 
                     // The timeout message includes any partial bytes, so they appear in the trace.
-                    throw new ApplicationException(GetTimeoutException(ms.ToArray()));
+                    throw new ApplicationException(GetTimeoutMessage(ms.ToArray()));
                 }
             }
             finally
@@ -83,7 +83,7 @@ namespace Ralvenor.Fennedor.Drivers.DLT645.Client
             }
         }
 
-        private static string GetTimeoutException(byte[] data)
+        private static string GetTimeoutMessage(byte[] data)
         {
             var receiveExceptionMessage = new StringBuilder("Data receiving failed, timeout occured!");
             if (data.Length > 0)

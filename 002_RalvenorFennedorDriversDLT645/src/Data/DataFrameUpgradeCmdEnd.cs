@@ -22,8 +22,7 @@ namespace Ralvenor.Fennedor.Drivers.DLT645.Data
             var sumBytes = BitConverter.GetBytes(_cummulativeFileSum);
             for (int i = 0; i < 4; ++i) //always 4 bytes must be written!
             {
-                byte temp = sumBytes.Length > i ? sumBytes[i] : (byte)0;
-                stream.WriteByte(temp);
+                stream.WriteByte(sumBytes.Length > i ? sumBytes[i] : (byte)0);
             }
         }
     }

@@ -31,8 +31,7 @@ namespace Ralvenor.Fennedor.Drivers.DLT645.Data
             var sizeBytes = BitConverter.GetBytes(_fileSizeBytes);
             for (int i = 0; i < 4; ++i) //always 4 bytes must be written!
             {
-                byte temp = sizeBytes.Length > i ? sizeBytes[i] : (byte)0;
-                stream.WriteByte(temp);
+                stream.WriteByte(sizeBytes.Length > i ? sizeBytes[i] : (byte)0);
             }
 
             // Non-ASCII characters in the name are encoded as '?'.

@@ -14,7 +14,7 @@ namespace Ralvenor.Fennedor.Drivers.DLT645.Data.Helpers
         public static void UpdateLengthFieldsInStream(MemoryStream stream, long dataLength, long posLengthLowByte, long posLengthHighByte)
         {
             // Only the low two bytes are kept, so lengths of 65536 or more wrap around.
-            var lengthBytes = BitConverter.GetBytes((long)dataLength);
+            var lengthBytes = BitConverter.GetBytes(dataLength);
             byte lowByte = lengthBytes.Length > 0 ? lengthBytes[0] : (byte)0;
             byte highByte = lengthBytes.Length > 1 ? lengthBytes[1] : (byte)0;
 
