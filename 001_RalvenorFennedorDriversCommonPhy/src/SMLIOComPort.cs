@@ -160,7 +160,7 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
         public void Send(byte[] bytes)
         {
             CheckPort(true);
-            _Tracer.Trace(_Tracer.CreateHexMessage(PhysicalName, bytes, IOTraceData.Directions.Out), 4);
+            _Tracer.Trace(_Tracer.CreateHexMessage(PhysicalName, bytes, IOTraceData.Directions.Out), IOTraceDataDefinition.Verbose);
             // Die Buffer immer vor dem schreiben löschen
             serialIO.ReadExisting();
             serialIO.Write(bytes, 0, bytes.Length);
@@ -179,8 +179,8 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
             byte[] buffer = new byte[serialIO.BytesToRead];
             if (buffer.Length != 0)
             {
-                var dataRead = serialIO.Read(buffer, 0, buffer.Length);
-                _Tracer.Trace(_Tracer.CreateHexMessage(PhysicalName, buffer, IOTraceData.Directions.In), 4);
+                serialIO.Read(buffer, 0, buffer.Length);
+                _Tracer.Trace(_Tracer.CreateHexMessage(PhysicalName, buffer, IOTraceData.Directions.In), IOTraceDataDefinition.Verbose);
             }
 
             return buffer;
@@ -223,7 +223,7 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
 
                 if (buffer.Length != 0)
                 {
-                    _Tracer.Trace(_Tracer.CreateHexMessage(PhysicalName, buffer, IOTraceData.Directions.In), 4);
+                    _Tracer.Trace(_Tracer.CreateHexMessage(PhysicalName, buffer, IOTraceData.Directions.In), IOTraceDataDefinition.Verbose);
                 }
             }
 

@@ -305,7 +305,7 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
             var trBytes = receivedBytes.ToArray();
             if (trBytes.Length != 0)
             {
-                _Tracer.Trace(_Tracer.CreateHexMessage(SourceName, trBytes, IOTraceData.Directions.In), 4);
+                _Tracer.Trace(_Tracer.CreateHexMessage(SourceName, trBytes, IOTraceData.Directions.In), IOTraceDataDefinition.Verbose);
             }
 
             return trBytes;
@@ -337,7 +337,7 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
                 buffer = new byte[0];
             }
 
-            _Tracer.Trace( _Tracer.CreateHexMessage(SourceName, buffer, IOTraceData.Directions.In), 4);
+            _Tracer.Trace( _Tracer.CreateHexMessage(SourceName, buffer, IOTraceData.Directions.In), IOTraceDataDefinition.Verbose);
             return buffer;
         }
 
@@ -352,7 +352,7 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
         {
             CheckConnection(true);
             ReceiveExisting();
-            _Tracer.Trace(_Tracer.CreateHexMessage(SourceName, bytes, IOTraceData.Directions.Out), 4);
+            _Tracer.Trace(_Tracer.CreateHexMessage(SourceName, bytes, IOTraceData.Directions.Out), IOTraceDataDefinition.Verbose);
             TicksLastWriteMS = GetTicksMs();
             try
             {

@@ -131,7 +131,7 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
         public void Send(byte[] bytes)
         {
             CheckPort(true);
-            _Tracer.Trace(_Tracer.CreateHexMessage(PhysicalName, bytes, IOTraceData.Directions.Out), 4);
+            _Tracer.Trace(_Tracer.CreateHexMessage(PhysicalName, bytes, IOTraceData.Directions.Out), IOTraceDataDefinition.Verbose);
             // Die Buffer immer vor dem schreiben löschen
             serialIO.ReadExisting();
             serialIO.Write(bytes);
@@ -146,7 +146,7 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
             byte[] buffer = serialIO.ReadExisting();
             if (buffer.Length != 0)
             {
-                _Tracer.Trace(_Tracer.CreateHexMessage(PhysicalName, buffer, IOTraceData.Directions.In), 4);
+                _Tracer.Trace(_Tracer.CreateHexMessage(PhysicalName, buffer, IOTraceData.Directions.In), IOTraceDataDefinition.Verbose);
             }
 
             return buffer;
@@ -190,7 +190,7 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
 
                 if (buffer.Length != 0)
                 {
-                    _Tracer.Trace(_Tracer.CreateHexMessage(PhysicalName, buffer, IOTraceData.Directions.In), 4);
+                    _Tracer.Trace(_Tracer.CreateHexMessage(PhysicalName, buffer, IOTraceData.Directions.In), IOTraceDataDefinition.Verbose);
                 }
             }
 
