@@ -216,9 +216,9 @@ namespace Ralvenor.Fennedor.Drivers.FTDI
             set
             {
                 _Parity = value;
-                // Parity.None has the value 0. Any value that is not a known Parity falls back to
-                // no parity, and the property then reads back as None.
-                if ((int)value == 0)
+                // Any value that is not a known Parity falls back to no parity, and the property
+                // then reads back as None.
+                if (value == Parity.None)
                     this.FTParity = FTDataCharacteristicsParity.FT_PARITY_NONE;
                 else if (value == Parity.Even)
                     this.FTParity = FTDataCharacteristicsParity.FT_PARITY_EVEN;
@@ -332,7 +332,7 @@ namespace Ralvenor.Fennedor.Drivers.FTDI
             deviceInfoList = new List<DeviceInfoListItem>();
             for (int index = 0; index < DriverFTDIWrapper.DeviceInfoList.Length; index++)
             {
-                if (((uint)DriverFTDIWrapper.DeviceInfoList[index].Flags == (uint)DeviceInofListItemFlags.DeviceAvailable)
+                if ((DriverFTDIWrapper.DeviceInfoList[index].Flags == DeviceInofListItemFlags.DeviceAvailable)
                     || (DriverFTDIWrapper.DeviceInfoList[index].Flags == DeviceInofListItemFlags.DeviceAvailableAndHighSpeed))
                 {
                     DeviceInfoListItem deviceInfoItem = new DeviceInfoListItem();
@@ -413,13 +413,11 @@ namespace Ralvenor.Fennedor.Drivers.FTDI
             // Drops the "S.", "L.", "D." or "I." prefix. deviceToOpen must be at least two
             // characters long.
             string toOpen = deviceToOpen.Substring(2);
-            int input = 0;
             if (flag == FTOpenFlags.FT_OPEN_BY_LOCATION)
             {
                 // The location id is parsed as a decimal number and passed boxed, where the other
                 // modes pass the string.
-                input = Convert.ToInt32(toOpen);
-                ptrDeviceHandle = DriverFTDIWrapper.OpenEx((uint)flag, (object)input);
+                ptrDeviceHandle = DriverFTDIWrapper.OpenEx((uint)flag, Convert.ToInt32(toOpen));
             }
             else
             {
@@ -599,8 +597,7 @@ namespace Ralvenor.Fennedor.Drivers.FTDI
             checkEnvironment();
             // ASCII encoding gives one byte per character, so the returned character count equals
             // the number of bytes sent.
-            byte[] str = System.Text.Encoding.ASCII.GetBytes(data);
-            DriverFTDIWrapper.Write(ptrDeviceHandle, str);
+            DriverFTDIWrapper.Write(ptrDeviceHandle, System.Text.Encoding.ASCII.GetBytes(data));
             return data.Length;
         }
 

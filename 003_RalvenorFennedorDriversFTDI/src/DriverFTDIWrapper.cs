@@ -40,7 +40,7 @@ namespace Ralvenor.Fennedor.Drivers.FTDI
         private const int NodeSerialOffset = 16;
         private const int NodeDescriptionOffset = 32;
         private static readonly int NodeHandleOffset = 96;
-        private static readonly int NodeSize = 96 + IntPtr.Size;
+        private static readonly int NodeSize = NodeHandleOffset + IntPtr.Size;
 
         private static IntPtr _LibraryHandle = IntPtr.Zero;
 
