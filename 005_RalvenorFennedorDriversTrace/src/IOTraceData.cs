@@ -60,8 +60,7 @@ namespace Ralvenor.Fennedor.Drivers.Trace
         {
             // Timestamp is zero-padded to ten digits and left-aligned in 12 columns; Source is
             // right-aligned in 12, e.g. 42 gives "0000000042".
-            string s = String.Format("{0,-12} {1} {2,12} {3}", Timestamp.ToString("0000000000"), InOut, Source, Message);
-            return s;
+            return String.Format("{0,-12} {1} {2,12} {3}", Timestamp.ToString("0000000000"), InOut, Source, Message);
         }
 
 
