@@ -11,12 +11,12 @@ namespace Ralvenor.Fennedor.Libraries.Providers.Updator.ViewModels
 
         private WebClient _WebClient;
 
-        public DownloadProgressViewModel(WebClient webClient, string copyUrl)
+        public DownloadProgressViewModel(WebClient webClient, string fileName)
         {
             _WebClient = webClient;
             _WebClient.DownloadProgressChanged += DownloadProgressChanged;
             _WebClient.DownloadFileCompleted += DownloadFileCompleted;
-            CopyUrl = copyUrl;
+            CopyUrl = fileName;
             ProgressValue = 0;
         }
 
