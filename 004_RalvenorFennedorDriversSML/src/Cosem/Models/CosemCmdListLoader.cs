@@ -12,18 +12,18 @@ namespace Ralvenor.Fennedor.Drivers.SML.Cosem.Models
         /// </summary>
         public static CosemCommandGroupList DeserializeObject(string filename)
         {
-            CosemCommandGroupList xml_serializable = null;
+            CosemCommandGroupList commandGroupList = null;
 
             using (FileStream fs = new FileStream(filename, FileMode.Open))
             {
-                XmlSerializer xml = new XmlSerializer(typeof(CosemCommandGroupList));
+                XmlSerializer serializer = new XmlSerializer(typeof(CosemCommandGroupList));
                 using (System.Xml.XmlReader xr = System.Xml.XmlReader.Create(fs))
                 {
                     // Deserialization errors are swallowed here, so callers must check for a null
                     // result.
                     try
                     {
-                        xml_serializable= (CosemCommandGroupList)xml.Deserialize(xr);
+                        commandGroupList= (CosemCommandGroupList)serializer.Deserialize(xr);
                     }
                     catch (Exception)
                     {
@@ -31,7 +31,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Cosem.Models
                 }
             }
             
-            return xml_serializable;
+            return commandGroupList;
         }
     }
 }

@@ -30,29 +30,29 @@ namespace Ralvenor.Fennedor.Drivers.SML.Cosem.Models
         /// </summary>
         public static CosemCommand DeepCopy(CosemCommand src)
         {
-            var CosemCommand = new CosemCommand();
+            var copy = new CosemCommand();
 
-            CosemCommand._Name = src.Name;
-            CosemCommand._Header = src.Header;
-            CosemCommand._Obis = new byte[src.Obis.Length];
-            System.Array.Copy(src.Obis, CosemCommand._Obis, CosemCommand._Obis.Length);
-            CosemCommand._ClassId = src.ClassId;
-            CosemCommand._Version = src.Version;
-            CosemCommand._SelectMethodAttribute = src.SelectMethodAttribute;
-            CosemCommand._RunId = src.RunId;
-            CosemCommand._transactionId = src.transactionId;
-            CosemCommand._CommandsAvailable = src.CommandsAvailable;
+            copy._Name = src.Name;
+            copy._Header = src.Header;
+            copy._Obis = new byte[src.Obis.Length];
+            System.Array.Copy(src.Obis, copy._Obis, copy._Obis.Length);
+            copy._ClassId = src.ClassId;
+            copy._Version = src.Version;
+            copy._SelectMethodAttribute = src.SelectMethodAttribute;
+            copy._RunId = src.RunId;
+            copy._transactionId = src.transactionId;
+            copy._CommandsAvailable = src.CommandsAvailable;
             // When src has no consolidated values, the copy keeps null rather than getting an
             // empty array.
             if (src.ConsolidatedValues != null)
             {
-                CosemCommand._ConsolidatedValues = new CosemConsolidatedValue[src.ConsolidatedValues.Length];
-                for (int i = 0; i < CosemCommand._ConsolidatedValues.Length; i++)
+                copy._ConsolidatedValues = new CosemConsolidatedValue[src.ConsolidatedValues.Length];
+                for (int i = 0; i < copy._ConsolidatedValues.Length; i++)
                 {
-                    CosemCommand._ConsolidatedValues[i] = CosemConsolidatedValue.DeepCopy(src.ConsolidatedValues[i]);
+                    copy._ConsolidatedValues[i] = CosemConsolidatedValue.DeepCopy(src.ConsolidatedValues[i]);
                 }
             }
-            return CosemCommand;
+            return copy;
         }
 
         public CosemCommand()

@@ -107,7 +107,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Cosem.Models
                 }
 
                 // The old value is kept so the event can report both old and new.
-                string cache = _Value;
+                string oldValue = _Value;
                 _Value = value;
 
                 NotifyOfPropertyChange("Value");
@@ -116,7 +116,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Cosem.Models
                 // already updated.
                 if (ValueChangedEvent != null)
                 {
-                    ValueChangedEvent(this, new CosemFieldEventArgs(FieldType, cache, value));
+                    ValueChangedEvent(this, new CosemFieldEventArgs(FieldType, oldValue, value));
                 }
             }
         }
