@@ -35,7 +35,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Data.Models
 
 
 
-        #region Unils        
+        #region Utils        
        
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Data.Models
             return ConstUnknown;
         }
 
-        #endregion unils
+        #endregion utils
 
     }
 
@@ -578,7 +578,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Data.Models
         #endregion constr
 
 
-        #region Unils
+        #region Utils
 
         /// <summary>
         /// Shows the chosen value's text, or ConstUnknown when Item is null.
@@ -593,7 +593,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Data.Models
 
 
 
-        #endregion unils
+        #endregion utils
 
     }
 
@@ -712,7 +712,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Data.Models
         /// <summary>
         /// Shown without scaler or unit, because this choice carries neither.
         /// </summary>
-        public NamedValue NmbSmlValue
+        public NamedValue NValSmlValue
         {
             get
             {
@@ -1480,7 +1480,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Data.Models
 
 
 
-        #region Unils
+        #region Utils
 
         /// <summary>
         /// Gives the text of whichever time form is set, or ConstUnknown when none is.
@@ -1493,6 +1493,6 @@ namespace Ralvenor.Fennedor.Drivers.SML.Data.Models
             return ConstUnknown;
         }
 
-        #endregion unils
+        #endregion utils
     }
 }

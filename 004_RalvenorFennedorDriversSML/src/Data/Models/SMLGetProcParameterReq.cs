@@ -13,7 +13,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Data.Models
     [Serializable]
     public class SMLGetProcParameterReq : SMLDataRequest
     {
-        #region Implementation of INamedValue
+        #region Display values
 
         /// <summary>
         /// Display-only pair naming the request type; excluded from XML so it never appears on the

@@ -11,7 +11,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Data.Models
     [Serializable]
     public class SMLGetProfileListReq : SMLDataRequest
     {
-        #region Implementation of INamedValue
+        #region Display values
 
         /// <summary>
         /// Display-only name for this request type.

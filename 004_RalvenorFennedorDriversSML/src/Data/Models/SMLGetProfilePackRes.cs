@@ -11,7 +11,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Data.Models
     [Serializable]
     public class SMLGetProfilePackRes : SMLDataResponse
     {
-        #region Implementation of INamedValue
+        #region Display values
 
         /// <summary>
         /// Display-only name for this response type.

@@ -437,7 +437,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Data.Models
         }
         #endregion
 
-        #region Implementation of INamedValue
+        #region Display values
 
         public NamedValue NValObjName
         {

@@ -59,7 +59,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Data.Models
         public override string ToString()
         {
             var localOffsetSpan = new TimeSpan();
-            var sumOffsetSpan = new TimeSpan();
+            var summerTimeOffsetSpan = new TimeSpan();
 
             if (this.localOffset != null)
             {
@@ -68,15 +68,12 @@ namespace Ralvenor.Fennedor.Drivers.SML.Data.Models
 
             if (this.summerTimeOffset != null)
             {
-                sumOffsetSpan = new TimeSpan(0, 0, (int)this.summerTimeOffset.Value, 0, 0);
+                summerTimeOffsetSpan = new TimeSpan(0, 0, (int)this.summerTimeOffset.Value, 0, 0);
             }
 
-            var result = new DateTime();
             // Negative offsets move the time back; a sum past DateTime bounds throws
             // ArgumentOutOfRangeException.
-            result = this.timestamp + localOffsetSpan + sumOffsetSpan;
-
-            return result.ToString();
+            return (this.timestamp + localOffsetSpan + summerTimeOffsetSpan).ToString();
         }
         #endregion
     }
