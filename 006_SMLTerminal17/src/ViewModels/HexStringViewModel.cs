@@ -54,8 +54,7 @@ namespace SMLTerminal17.ViewModels
             {
                 try
                 {
-                    var barr = strValue.ToByteArray();
-                    _ByteValue = barr;
+                    _ByteValue = strValue.ToByteArray();
                 }
                 catch
                 {
@@ -179,8 +178,7 @@ namespace SMLTerminal17.ViewModels
                         {
                             // Parse exceptions propagate to the caller. On failure neither the
                             // bytes nor the text change.
-                            var barr = value.ToByteArray();
-                            ByteValue = barr;
+                            ByteValue = value.ToByteArray();
                             _EditText = value;
                         }
                         catch { throw; }
