@@ -37,7 +37,7 @@ namespace SMLTerminal17.ViewModels
 	{
 		#region Import context
 
-		private ICommandService _MainViewContext;
+		private ICommandService _CommandService;
 
 		protected IEventAggregator _EventAggregator;
 
@@ -56,12 +56,12 @@ namespace SMLTerminal17.ViewModels
 		#region Constructors
 
 		[ImportingConstructor]
-		public ProgressCosemCmdViewModel(ICommandService mainViewContext,
+		public ProgressCosemCmdViewModel(ICommandService commandService,
 			IEventAggregator eventAggregator)
 			: base()
 		{
-			_MainViewContext = mainViewContext;
-			_MainViewContext.CommandCosemDataEvent += CommandCosemDataHandler;
+			_CommandService = commandService;
+			_CommandService.CommandCosemDataEvent += CommandCosemDataHandler;
 			// The lower-case two-letter language is captured once, at construction.
 			_ISOLanguage = CultureInfo.CurrentCulture.TwoLetterISOLanguageName.ToLower();
 			_EventAggregator = eventAggregator;
@@ -185,12 +185,12 @@ namespace SMLTerminal17.ViewModels
 			{
 				// per archtecture we can do that only as part of a request has been faced
 
-				var newItem = IOItems.Where(r => r.RunId == cmd.RunId).FirstOrDefault();
+				var ioItem = IOItems.Where(r => r.RunId == cmd.RunId).FirstOrDefault();
 				// No matching request entry, for example because it was truncated or the list was
 				// cleared, so the response gets its own entry.
-				if (newItem == null)
+				if (ioItem == null)
 				{
-					newItem = new CmdIOItem()
+					ioItem = new CmdIOItem()
 					{
 						RunId = cmd.RunId,
 						IOType = CmdIOItem.IOTypes.Response,
@@ -199,7 +199,7 @@ namespace SMLTerminal17.ViewModels
 						Obis = cmd.Obis,
 					};
 
-					AddToIOItems(newItem);
+					AddToIOItems(ioItem);
 
 				}
 
@@ -214,7 +214,7 @@ namespace SMLTerminal17.ViewModels
 						consolidatedValue.Tag = SMLData.FormatServerID(consolidatedValue.Tag);
 					}
 
-					newItem.ValueList.Add(new CmdIOItemValue(OvertakeServerId)
+					ioItem.ValueList.Add(new CmdIOItemValue(OvertakeServerId)
 					{
 						Name = consolidatedValue.Name,
 						Value = consolidatedValue.Value,
@@ -222,7 +222,7 @@ namespace SMLTerminal17.ViewModels
 					});
 				}
 
-				// The last entry is selected, not newItem, because the response may have joined an
+				// The last entry is selected, not ioItem, because the response may have joined an
 				// earlier request entry that is no longer last.
 				SelectedIOItem = IOItems[IOItems.Count - 1];
 			}

@@ -41,13 +41,13 @@ namespace SMLTerminal17.ViewModels
             // thread raised the event.
             Application.Current.Dispatcher.BeginInvoke(
                 DispatcherPriority.Render,
-                (Action)(new Action(
+                new Action(
                                 () =>
                                 {
                                     UpdateSmlXmlDocument(e);
                                     return;
                                 }
-                                ))
+                                )
             );
         }
         #endregion EventHandlers
@@ -55,18 +55,18 @@ namespace SMLTerminal17.ViewModels
         #region Methods
         private void UpdateSmlXmlDocument(CommandServiceEventArgs e)
         {
-            // front is the number of lines the new entry adds: one per line feed in the XML, plus
+            // addedLineCount is the number of lines the new entry adds: one per line feed in the XML, plus
             // the header line and the two trailing line feeds. With a maximum of 100, 98 lines
-            // present and 2 line feeds in the XML, front is 5 and i becomes 3, so the first 3
+            // present and 2 line feeds in the XML, addedLineCount is 5 and i becomes 3, so the first 3
             // lines are removed before appending.
-            int front = 3;
+            int addedLineCount = 3;
             int i;
             for (i = 0; i < e.XmlText.Length; i++)
             {
                 if (e.XmlText[i] == (char)0x0A)
-                    front++;
+                    addedLineCount++;
             }
-            i = Math.Min(SmlXmlDocument.LineCount -  Settings.Default.AppXmlWindowLinesMax + front, SmlXmlDocument.LineCount);
+            i = Math.Min(SmlXmlDocument.LineCount -  Settings.Default.AppXmlWindowLinesMax + addedLineCount, SmlXmlDocument.LineCount);
             if (i > 0)
             {
                 // The offset ends after line i, including its delimiter, so only whole lines are
@@ -106,9 +106,9 @@ namespace SMLTerminal17.ViewModels
 
         #region Command
         /// <summary>
-        /// Called in Xaml
+        /// Sends the document as an XML request; no view or code calls it at present.
         /// </summary>
-        public void SenRequestCommand()
+        public void SendRequestCommand()
         {
             // Sends the whole document text, including the headers and earlier entries.
             _CommandService.SendXmlRequest(SmlXmlDocument.Text);

@@ -10,7 +10,7 @@ namespace SMLTerminal17.Views
     /// </summary>
     public partial class ProgressXmlView : UserControl
     {
-        private SearchPanel _SerachPanel;
+        private SearchPanel _SearchPanel;
 
         public ProgressXmlView()
         {
@@ -18,12 +18,12 @@ namespace SMLTerminal17.Views
 
             // Install needs the editor that InitializeComponent creates, so it must come after it;
             // the returned panel is kept so the menu can open it.
-            _SerachPanel = SearchPanel.Install(XmlEditor);
+            _SearchPanel = SearchPanel.Install(XmlEditor);
         }
 
         private void MenuItemSearch_Click(object sender, RoutedEventArgs e)
         {
-            _SerachPanel.Open();
+            _SearchPanel.Open();
         }
     }
 }
