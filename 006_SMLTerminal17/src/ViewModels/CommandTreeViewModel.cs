@@ -25,7 +25,7 @@ namespace SMLTerminal17.ViewModels
         private IEventAggregator _EventAggregator;
         private ICommandService _CommandService;
         private ISMLCosemService _CosemService;
-        private static int n;
+        private static int _InstanceCount;
         private string _Header;
         private bool _IsInUse;
         private bool _IsSelected;
@@ -55,11 +55,11 @@ namespace SMLTerminal17.ViewModels
             _CosemService = cosemService;
             _MenuService = menuService;
             _EventAggregator = eventAggregator;
-            // n counts instances across all trees, so each new view gets a distinct default
+            // _InstanceCount counts instances across all trees, so each new view gets a distinct default
             // header. Header appends " (ListNo+1)". ListNo is still 0 here, so the first instance
             // reads "test 0 (1)".
-            Header = "test " + n.ToString();
-            n++;
+            Header = "test " + _InstanceCount.ToString();
+            _InstanceCount++;
             _EventAggregator.Subscribe(this);
         }
 
@@ -215,8 +215,7 @@ namespace SMLTerminal17.ViewModels
                             // parents are wired. Wiring happens on the replacement, so the
                             // wrapper, not the loaded field, raises selection events and becomes
                             // the parent of its validations.
-                            CosemFieldEditable cfe = CosemFieldEditable.Create(attribute.Fields[i]);
-                            attribute.Fields[i] = cfe;
+                            attribute.Fields[i] = CosemFieldEditable.Create(attribute.Fields[i]);
                             foreach (var validation in attribute.Fields[i].Validations)
                             {
                                 validation.SelectionChangedEvent += SelectionChangedHandler;
@@ -416,11 +415,11 @@ namespace SMLTerminal17.ViewModels
             return true;
         }
 
-        private bool ValidateAttributeForAction(CosemAttribute methodAttributes, string title)
+        private bool ValidateAttributeForAction(CosemAttribute methodAttribute, string title)
         {
             // Validates every field of the one method attribute. The first error is shown and
             // aborts the call.
-            foreach (var field in methodAttributes.Fields)
+            foreach (var field in methodAttribute.Fields)
             {
                 string error = _CosemService.Validate(field.Validation, field.FieldType,
                         field.Value, field.Validations);
@@ -553,7 +552,7 @@ namespace SMLTerminal17.ViewModels
                             a.Access == AccessTypes.rw) != null).ToArray();
                 if (cmds != null && cmds.Length != 0)
                 {
-                    _CommandService.CommandReadAsync(cmds.ToArray());
+                    _CommandService.CommandReadAsync(cmds);
                 }
             }
         }
@@ -653,8 +652,7 @@ namespace SMLTerminal17.ViewModels
                             {
                                 // We create here a copy to make sure the
                                 // curl values are not overwritten when executing async
-                                CosemCommand acmd = CosemCommand.DeepCopy(cmd);
-                                acmds.Add(acmd);
+                                acmds.Add(CosemCommand.DeepCopy(cmd));
                             }
                         }
                     }
