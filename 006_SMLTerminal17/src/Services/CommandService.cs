@@ -186,14 +186,14 @@ namespace SMLTerminal17.Services
 
          Ralvenor.Fennedor.Drivers.SML.Client.SMLClientContext result = new Ralvenor.Fennedor.Drivers.SML.Client.SMLClientContext();
 
-         IPhysicalIO _PhysicalIO = null;
+         IPhysicalIO physicalIO = null;
          SMLTerminal17.Properties.Settings setting = SMLTerminal17.Properties.Settings.Default;
          // The channel is stored as the enum's name string and compared by text; a value matching
          // none of the branches leaves PhysicalIO null in the returned context.
          if (setting.ComChannel == ComChannels.COMPort.ToString())
          {
-            _PhysicalIO = new SMLIOComPort(_Tracer);
-            _PhysicalIO.Setup(new SMLIOContextComPort()
+            physicalIO = new SMLIOComPort(_Tracer);
+            physicalIO.Setup(new SMLIOContextComPort()
             {
                PortName = setting.ComCOMPortname,
                Baudrate = setting.ComCOMBaudrate,
@@ -204,8 +204,8 @@ namespace SMLTerminal17.Services
          }
          else if (setting.ComChannel == ComChannels.USBPort.ToString())
          {
-            _PhysicalIO = new SMLIOUsbPort(_Tracer);
-            _PhysicalIO.Setup(new SMLIOContextUsbPort()
+            physicalIO = new SMLIOUsbPort(_Tracer);
+            physicalIO.Setup(new SMLIOContextUsbPort()
             {
                PortName = setting.ComUSBPortname,
                Baudrate = setting.ComUSBBaudrate,
@@ -216,8 +216,8 @@ namespace SMLTerminal17.Services
          }
          else if (setting.ComChannel == ComChannels.Ethernet.ToString())
          {
-            _PhysicalIO = new SMLIOEthernet(_Tracer);
-            _PhysicalIO.Setup(new SMLIOContextEthernet()
+            physicalIO = new SMLIOEthernet(_Tracer);
+            physicalIO.Setup(new SMLIOContextEthernet()
             {
                Server = setting.ComTcpAddress,
                Port = setting.ComTcpPort,
@@ -233,7 +233,7 @@ namespace SMLTerminal17.Services
          result.Username = SMLUtilities.ToByteArray(setting.ProtUsernameHex);
          result.Password = SMLUtilities.ToByteArray(setting.ProtPasswordHex);
          result.AbortOnErrorCode = setting.ProtAbortOnErrorCode;
-         result.PhysicalIO = _PhysicalIO;
+         result.PhysicalIO = physicalIO;
          // HDLC framing is switched on only when the device interface setting names the optical
          // interface.
          result.IsHDLC = setting.DevInterface == DevInterfaces.OPT.ToString();
@@ -253,7 +253,7 @@ namespace SMLTerminal17.Services
          SMLCosemContext cosemContext = new SMLCosemContext();
          // XML is also built at trace level 5 so it can be traced, but the XML event below is
          // raised only when ProtCreateXML is set.
-         cosemContext.CreateXML = SMLTerminal17.Properties.Settings.Default.ProtCreateXML || _Tracer.TraceLevel == 5;
+         cosemContext.CreateXML = SMLTerminal17.Properties.Settings.Default.ProtCreateXML || _Tracer.TraceLevel == IOTraceDataDefinition.Debug;
          cosemContext.AccessType = CosemAccessTypes.Read;
 
          try
@@ -263,7 +263,7 @@ namespace SMLTerminal17.Services
 
             // The request must be built before the events below, because they read RequestFile and
             // XmlFromReqFile from the context this call fills.
-            var smlRequest = _CosemService.ProcessCosemRequest(cosemContext);
+            _CosemService.ProcessCosemRequest(cosemContext);
             foreach (var cmd in commandList)
             {
                this.OnCommandCosemData(new CommandServiceEventArgs()
@@ -332,7 +332,7 @@ namespace SMLTerminal17.Services
          _AppStatus.UpdateStatus(AppStatus.States.Processing, SMLTerminal17.Properties.Resources.CommandTreeViewModel_StatusMsg_CosemRead);
 
          SMLCosemContext cosemContext = new SMLCosemContext();
-         cosemContext.CreateXML = SMLTerminal17.Properties.Settings.Default.ProtCreateXML || _Tracer.TraceLevel == 5;
+         cosemContext.CreateXML = SMLTerminal17.Properties.Settings.Default.ProtCreateXML || _Tracer.TraceLevel == IOTraceDataDefinition.Debug;
          cosemContext.AccessType = CosemAccessTypes.Read;
 
          try
@@ -340,7 +340,7 @@ namespace SMLTerminal17.Services
             cosemContext.ClientContext = GetClientContext();
             cosemContext.CosemCommandList = commandList;
 
-            var smlRequest = _CosemService.ProcessCosemRequest(cosemContext);
+            _CosemService.ProcessCosemRequest(cosemContext);
             foreach (var cmd in commandList)
             {
                this.OnCommandCosemData(new CommandServiceEventArgs()
@@ -414,7 +414,7 @@ namespace SMLTerminal17.Services
          _AppStatus.UpdateStatus(AppStatus.States.Processing, SMLTerminal17.Properties.Resources.CommandTreeViewModel_StatusMsg_CosemWrite);
 
          var cosemContext = new SMLCosemContext();
-         cosemContext.CreateXML = SMLTerminal17.Properties.Settings.Default.ProtCreateXML || _Tracer.TraceLevel == 5;
+         cosemContext.CreateXML = SMLTerminal17.Properties.Settings.Default.ProtCreateXML || _Tracer.TraceLevel == IOTraceDataDefinition.Debug;
          cosemContext.AccessType = CosemAccessTypes.Write;
 
          try
@@ -487,7 +487,7 @@ namespace SMLTerminal17.Services
          _AppStatus.UpdateStatus(AppStatus.States.Processing, SMLTerminal17.Properties.Resources.CommandTreeViewModel_StatusMsg_CosemAction);
 
          var cosemContext = new SMLCosemContext();
-         cosemContext.CreateXML = SMLTerminal17.Properties.Settings.Default.ProtCreateXML || _Tracer.TraceLevel == 5;
+         cosemContext.CreateXML = SMLTerminal17.Properties.Settings.Default.ProtCreateXML || _Tracer.TraceLevel == IOTraceDataDefinition.Debug;
          // oldVersion selects the ActionOldVersion access type for building the request, while the
          // events below still report plain Action.
          cosemContext.AccessType = oldVersion ? CosemAccessTypes.ActionOldVersion : CosemAccessTypes.Action;
@@ -581,10 +581,9 @@ namespace SMLTerminal17.Services
             }
 
             // Write Boot Switch with SML.104
-            CosemCommand cosemCommand = GetBootSwitchCommand();
             // Order matters: the meter is switched into boot mode over SML first, and DLT645 can
             // only talk to it after that.
-            await this.WriteSmlCommandsAsync(new CosemCommand[] { cosemCommand });
+            await this.WriteSmlCommandsAsync(new CosemCommand[] { GetBootSwitchCommand() });
 
 
             // Wait for initialization (Boot)
@@ -714,12 +713,12 @@ namespace SMLTerminal17.Services
 
          Ralvenor.Fennedor.Drivers.SML.Client.SMLClientContext result = new Ralvenor.Fennedor.Drivers.SML.Client.SMLClientContext();
 
-         IPhysicalIO _PhysicalIO = null;
+         IPhysicalIO physicalIO = null;
          SMLTerminal17.Properties.Settings setting = SMLTerminal17.Properties.Settings.Default;
          if (setting.PushComChannel == ComChannels.COMPort.ToString())
          {
-            _PhysicalIO = new SMLIOComPort(_Tracer);
-            _PhysicalIO.Setup(new SMLIOContextComPort()
+            physicalIO = new SMLIOComPort(_Tracer);
+            physicalIO.Setup(new SMLIOContextComPort()
             {
                PortName = setting.PushCOMPortname,
                Baudrate = setting.PushBaudrate,
@@ -730,8 +729,8 @@ namespace SMLTerminal17.Services
          }
          else if (setting.PushComChannel == ComChannels.USBPort.ToString())
          {
-            _PhysicalIO = new SMLIOUsbPort(_Tracer);
-            _PhysicalIO.Setup(new SMLIOContextUsbPort()
+            physicalIO = new SMLIOUsbPort(_Tracer);
+            physicalIO.Setup(new SMLIOContextUsbPort()
             {
                PortName = setting.PushUSBPortname,
                Baudrate = setting.PushBaudrate,
@@ -747,7 +746,7 @@ namespace SMLTerminal17.Services
 
          }
 
-         result.PhysicalIO = _PhysicalIO;
+         result.PhysicalIO = physicalIO;
 
          return result;
       }
