@@ -99,7 +99,7 @@ namespace SMLTerminal17
 			// Errors are traced with level argument 1; all other states use the tracer's default
 			// level.
 			if( state == AppStatus.States.Error )
-				_Tracer.Trace( _Tracer.CreateMessage( "SMLTerminal" , message , Ralvenor.Fennedor.Drivers.Trace.IOTraceData.Directions.None ) , 1 );
+				_Tracer.Trace( _Tracer.CreateMessage( "SMLTerminal" , message , Ralvenor.Fennedor.Drivers.Trace.IOTraceData.Directions.None ) , Ralvenor.Fennedor.Drivers.Trace.IOTraceDataDefinition.Errors );
 			else
 				_Tracer.Trace( _Tracer.CreateMessage( "SMLTerminal" , message , Ralvenor.Fennedor.Drivers.Trace.IOTraceData.Directions.None ) );
 
@@ -115,10 +115,10 @@ namespace SMLTerminal17
 			// apart by Kind.
 			_EventAggregator.PublishOnUIThread(new Messages.AppStatusMessage() { Kind = Messages.AppStatusMessage.Kinds.Push , ActiveStatus = pushState , Message = "" });
 		}
-		public void UpdateContinuousReadStatus(AppStatus.ActiveStates continuiusState)
+		public void UpdateContinuousReadStatus(AppStatus.ActiveStates continuousState)
 		{
-			CurrentContState = continuiusState;
-			_EventAggregator.PublishOnUIThread(new Messages.AppStatusMessage() { Kind = Messages.AppStatusMessage.Kinds.ContinousRead , ActiveStatus = continuiusState , Message = ""});
+			CurrentContState = continuousState;
+			_EventAggregator.PublishOnUIThread(new Messages.AppStatusMessage() { Kind = Messages.AppStatusMessage.Kinds.ContinousRead , ActiveStatus = continuousState , Message = ""});
 		}
 	}
 }

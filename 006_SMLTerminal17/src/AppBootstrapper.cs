@@ -62,20 +62,20 @@ namespace SMLTerminal17
 
 				// "[KeyPressed Enter]" gives {"KeyPressed", "Enter"}; a null separator array
 				// splits on whitespace. A missing second word throws IndexOutOfRangeException.
-				string[] sepData = triggerText.Replace("[", string.Empty).Replace("]", string.Empty).Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-				if (sepData[0] == "KeyPressed")
+				string[] triggerWords = triggerText.Replace("[", string.Empty).Replace("]", string.Empty).Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+				if (triggerWords[0] == "KeyPressed")
 				{
 					// Key names parse case-insensitively. An unknown name throws
 					// ArgumentException.
-					Key key = (Key)Enum.Parse(typeof(Key), sepData[1], true);
+					Key key = (Key)Enum.Parse(typeof(Key), triggerWords[1], true);
 					return new Caliburn.Micro.KeyBinding.Input.KeyTrigger() { Key = key };
 				}
-				else  if (sepData[0] == "Gesture")
+				else  if (triggerWords[0] == "Gesture")
 				{
-					Caliburn.Micro.KeyBinding.Input.MultiKeyGesture ges = (Caliburn.Micro.KeyBinding.Input.MultiKeyGesture)new Caliburn.Micro.KeyBinding.Input.MultiKeyGestureConverter().ConvertFrom(sepData[1]);
+					Caliburn.Micro.KeyBinding.Input.MultiKeyGesture gesture = (Caliburn.Micro.KeyBinding.Input.MultiKeyGesture)new Caliburn.Micro.KeyBinding.Input.MultiKeyGestureConverter().ConvertFrom(triggerWords[1]);
 					// Only the modifiers and first key of the first sequence are used; later keys
 					// of the gesture are ignored.
-					return new Caliburn.Micro.KeyBinding.Input.KeyTrigger() { Modifiers = ges.KeySequences[0].Modifiers, Key = ges.KeySequences[0].Keys[0] };
+					return new Caliburn.Micro.KeyBinding.Input.KeyTrigger() { Modifiers = gesture.KeySequences[0].Modifiers, Key = gesture.KeySequences[0].Keys[0] };
 				}
 				else
 					return baseTriggerCreator(target, triggerText);

@@ -24,7 +24,7 @@ namespace SMLTerminal17
 	[Export(typeof(ISysCapability))]
 	public class AppSysCapability : ISysCapability
 	{
-		static int[] _ComBaudrates = null;
+		static int[] _ComCOMBaudrates = null;
 		static int[] _ComUSBBaudrates = null;
 		static int[] _PushBaudrates = null;
 		SerialItem[] _ComCOMPorts = null;
@@ -37,9 +37,9 @@ namespace SMLTerminal17
 		// capabilities defined by implementation
 		public int[] ComCOMBaudrates { get { 
 				// The COM and USB lists go up to 921600; the push list stops at 115200.
-				if( _ComBaudrates == null )
-					_ComBaudrates = new int[] { 300 , 600 , 1200 , 2400 , 4800 , 9600 , 19200 , 38400 , 57600 , 115200 , 921600};
-				return _ComBaudrates; 
+				if( _ComCOMBaudrates == null )
+					_ComCOMBaudrates = new int[] { 300 , 600 , 1200 , 2400 , 4800 , 9600 , 19200 , 38400 , 57600 , 115200 , 921600};
+				return _ComCOMBaudrates; 
 		} }
 		public int[] ComUSBBaudrates { get { 
 				if( _ComUSBBaudrates == null )

@@ -14,7 +14,7 @@ namespace SMLTerminal17.Converters
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            List<CosemAttribute> LView = new List<CosemAttribute>();
+            List<CosemAttribute> visibleAttributes = new List<CosemAttribute>();
 
             // Any value that is not a CosemAttribute array, including null, yields an empty list
             // rather than an error.
@@ -24,12 +24,12 @@ namespace SMLTerminal17.Converters
                 {
                     if(ca.Access != AccessTypes.NONE)
                     {
-                        LView.Add(ca);
+                        visibleAttributes.Add(ca);
                     }
                 }
             }
 
-            return LView;
+            return visibleAttributes;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

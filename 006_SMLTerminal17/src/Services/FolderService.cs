@@ -163,7 +163,7 @@ namespace SMLTerminal17.Services
         /// </summary>
         public string CheckCreateFolder(string path)
         {
-            string lret = null;
+            string error = null;
             var fullPath = string.Empty;
             try
             {
@@ -186,10 +186,10 @@ namespace SMLTerminal17.Services
             }
             catch (Exception ex)
             {
-                lret = ex.Message;
+                error = ex.Message;
             }
 
-            return lret;
+            return error;
         }
 
         private static string GetUserFolderMsg(string folder, string msg)

@@ -25,9 +25,6 @@ namespace SMLTerminal17.ViewModels
             AssemblyProductAttribute attributeProduct = (AssemblyProductAttribute)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyProductAttribute));
             AssemblyDescriptionAttribute attributeDescription = (AssemblyDescriptionAttribute)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyDescriptionAttribute));
             AssemblyFileVersionAttribute attributeFileVersion = (AssemblyFileVersionAttribute)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyFileVersionAttribute));
-            // This is read but not shown. The displayed SML version comes from
-            // DriverSML.GetVersion() instead.
-            AssemblyFileVersionAttribute attributeFileVersionLibSML = (AssemblyFileVersionAttribute)Attribute.GetCustomAttribute(Assembly.GetAssembly(typeof(SMLClient)), typeof(AssemblyFileVersionAttribute));
             // The license is fetched from the IoC container. If it is not registered, the "as"
             // cast gives null and the next line throws inside the constructor.
             AppLicense license = IoC.GetInstance(typeof(AppLicense), null) as AppLicense;

@@ -31,7 +31,7 @@ namespace SMLTerminal17.ViewModels
         int _SelectedLogLevelFile; // store index
 
         string _AppCommandListFolder;
-        string _AppCommandListDefault;
+        string _AppCommandListFileName;
 
         string _AppXmlRequestFolder;
         string _AppXmlRequestDefault;
@@ -138,10 +138,10 @@ namespace SMLTerminal17.ViewModels
         }
         public string AppCommandListDefault
         {
-            get { return _AppCommandListDefault; }
+            get { return _AppCommandListFileName; }
             set
             {
-                _AppCommandListDefault = value;
+                _AppCommandListFileName = value;
                 NotifyOfPropertyChange(nameof(AppCommandListDefault));
             }
         }
@@ -263,11 +263,11 @@ namespace SMLTerminal17.ViewModels
         public void CommandListFolderExecute()
         {
             // The folder dialog starts at the saved folder, not at the edited value.
-            string initPath = _FiledialogService.GetFolderName( settings.AppCommandListFileFolder, Properties.Resources.AppSetupMainViewModel_AppCommandFileListFolder_SelectFolder );
+            string selectedFolder = _FiledialogService.GetFolderName( settings.AppCommandListFileFolder, Properties.Resources.AppSetupMainViewModel_AppCommandFileListFolder_SelectFolder );
             // An empty result, such as a cancelled dialog, keeps the current folder.
-            if (!string.IsNullOrEmpty(initPath))
+            if (!string.IsNullOrEmpty(selectedFolder))
             {
-                AppCommandFileListFolder = initPath;
+                AppCommandFileListFolder = selectedFolder;
             }
         }
         /// <summary>
@@ -275,10 +275,10 @@ namespace SMLTerminal17.ViewModels
         /// </summary>
         public void XmlRequestFolderExecute()
         {
-            string initPath = _FiledialogService.GetFolderName( settings.AppXmlRequestFolder, Properties.Resources.AppSetupMainViewModel_AppXmlRequestFolder_SelectFolder );
-            if (!string.IsNullOrEmpty(initPath))
+            string selectedFolder = _FiledialogService.GetFolderName( settings.AppXmlRequestFolder, Properties.Resources.AppSetupMainViewModel_AppXmlRequestFolder_SelectFolder );
+            if (!string.IsNullOrEmpty(selectedFolder))
             {
-                AppXmlRequestFolder = initPath;
+                AppXmlRequestFolder = selectedFolder;
             }
         }
         /// <summary>
@@ -286,10 +286,10 @@ namespace SMLTerminal17.ViewModels
         /// </summary>
         public void LoggingFolderExecute()
         {
-            string initPath = _FiledialogService.GetFolderName( settings.AppLogFileFolder, Properties.Resources.AppSetupMainViewModel_AppLoggingFolder_SelectFolder );
-            if (!string.IsNullOrEmpty(initPath))
+            string selectedFolder = _FiledialogService.GetFolderName( settings.AppLogFileFolder, Properties.Resources.AppSetupMainViewModel_AppLoggingFolder_SelectFolder );
+            if (!string.IsNullOrEmpty(selectedFolder))
             {
-                AppLogFileFolder = initPath;
+                AppLogFileFolder = selectedFolder;
             }
         }
         #endregion Commands

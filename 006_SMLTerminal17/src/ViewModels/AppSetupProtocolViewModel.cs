@@ -346,14 +346,14 @@ namespace SMLTerminal17.ViewModels
             set
             {
                 _SelectedTabItem = value;
-                Notify();
+                LoadSelectedTab();
             }
         }
         /// <summary>
         /// Passes the index as text, so the tab's Load receives non-null data and keeps its current
         /// edits. Indexes outside the key array are ignored.
         /// </summary>
-        private void Notify()
+        private void LoadSelectedTab()
         {
             if (_SelectedTabItem < 0 || _SelectedTabItem > _ViewModels.Count-1 )
                 return;

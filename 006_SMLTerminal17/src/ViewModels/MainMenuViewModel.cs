@@ -244,8 +244,8 @@ namespace SMLTerminal17.ViewModels
 
         public void AppAboutOnWeb()
         {
-            var sa = new RalvenorAppUpdator(_WindowManager);
-            sa.OpenWeb();
+            var updater = new RalvenorAppUpdator(_WindowManager);
+            updater.OpenWeb();
         }
 
         public void CommCommandRead()
@@ -551,29 +551,29 @@ namespace SMLTerminal17.ViewModels
             }
         }
 
-        public void ToolbarVisibillity(int toolbarName)
+        public void ToolbarVisibillity(int toolbarNo)
         {
-            if (toolbarName == 1)
+            if (toolbarNo == 1)
             {
                 ToolbarChannelChecked = !ToolbarChannelChecked;
             }
-            else if (toolbarName == 2)
+            else if (toolbarNo == 2)
             {
                 ToolbarSerialChecked = !ToolbarSerialChecked;
             }
-            else if (toolbarName == 3)
+            else if (toolbarNo == 3)
             {
                 ToolbarComUSBChecked = !ToolbarComUSBChecked;
             }
-            else if (toolbarName == 4)
+            else if (toolbarNo == 4)
             {
                 ToolbarEthernetChecked = !ToolbarEthernetChecked;
             }
-            else if (toolbarName == 5)
+            else if (toolbarNo == 5)
             {
                 ToolbarProtocolChecked = !ToolbarProtocolChecked;
             }
-            else if (toolbarName == 6)
+            else if (toolbarNo == 6)
             {
                 ToolbarCommandChecked = !ToolbarCommandChecked;
             }
@@ -581,20 +581,20 @@ namespace SMLTerminal17.ViewModels
 
         public async void AppCheckForUpdate()
         {
-            var sa = new RalvenorAppUpdator(_WindowManager);
+            var updater = new RalvenorAppUpdator(_WindowManager);
 
             AppLicense appLicense = (AppLicense)IoC.GetInstance(typeof(AppLicense), null);
 
             try
             {
-                if (sa.ProcessUpdateInfoDefault(appLicense.License, false) == true)
+                if (updater.ProcessUpdateInfoDefault(appLicense.License, false) == true)
                 {
-                    bool? doUpdate = sa.CompareToNewVersion(Assembly.GetExecutingAssembly());
+                    bool? doUpdate = updater.CompareToNewVersion(Assembly.GetExecutingAssembly());
 
                     // Update available
                     if (doUpdate.HasValue && doUpdate.Value == true)
                     {
-                        System.Diagnostics.Process.Start(await sa.Download(null));
+                        System.Diagnostics.Process.Start(await updater.Download(null));
                         System.Windows.Application.Current.Shutdown();
                     }
                 }
@@ -602,12 +602,12 @@ namespace SMLTerminal17.ViewModels
             catch (Exception ex)
             {
                 var msg = new StringBuilder();
-                var x = ex;
-                msg.AppendFormat("{0}\n", x.Message);
-                while (x.InnerException != null)
+                var inner = ex;
+                msg.AppendFormat("{0}\n", inner.Message);
+                while (inner.InnerException != null)
                 {
-                    x = x.InnerException;
-                    msg.AppendFormat("{0}\n", x.Message);
+                    inner = inner.InnerException;
+                    msg.AppendFormat("{0}\n", inner.Message);
                 }
                 _MessageService.ShowErrorBox(msg.ToString(),
                                             "SMLTerminal17 Update");

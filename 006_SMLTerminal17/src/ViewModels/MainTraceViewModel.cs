@@ -247,18 +247,18 @@ namespace SMLTerminal17.ViewModels
         //===========================================================
         public void TraceCopyAll()
         {
-            StringBuilder SelectedTraceData = new StringBuilder();
+            StringBuilder allTraceData = new StringBuilder();
             foreach (IOTraceData item in TraceDataList)
             {
-                SelectedTraceData.AppendFormat("{0}\n", item.ToString());
+                allTraceData.AppendFormat("{0}\n", item.ToString());
                 // Clears every item's selection as a side effect, the same as copying only the
                 // selected items.
                 item.IsSelected = false;
             }
-            if (SelectedTraceData.Length > 0)
+            if (allTraceData.Length > 0)
             {
                 Clipboard.Clear();
-                Clipboard.SetText(SelectedTraceData.ToString());
+                Clipboard.SetText(allTraceData.ToString());
             }
         }
 

@@ -213,9 +213,7 @@ namespace SMLTerminal17.ViewModels
             get { return _SelectedTabIndex; }
             set
             {
-                // The value is already an int, so this conversion leaves it unchanged.
-                var obj = Convert.ToInt32(value);
-                _SelectedTabIndex = obj;
+                _SelectedTabIndex = value;
                 NotifyOfPropertyChange(() => SelectedTabIndex);
             }
         }
@@ -226,13 +224,13 @@ namespace SMLTerminal17.ViewModels
         /// <summary>
         /// 關閉 CommandTree
         /// </summary>
-        /// <param name="p"></param>
-        public void CloseTabItem(Object p)
+        /// <param name="listNo"></param>
+        public void CloseTabItem(Object listNo)
         {
             // 取得指令列表的 No
-            var pid = Convert.ToInt32(p);
+            var index = Convert.ToInt32(listNo);
             // 釋放指令列表
-            TabItemList[pid].UnloadCommandFile();
+            TabItemList[index].UnloadCommandFile();
         }
         #endregion [ Public Method ]
     }
