@@ -45,10 +45,10 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             SetMetaData(ConstSMLObjName, xmlElemName, varName, isOptional);
         }
 
-        public List_of_SML_PeriodEntry(List<SML_PeriodEntry> periodListEntriesy)
+        public List_of_SML_PeriodEntry(List<SML_PeriodEntry> periodListEntries)
         {
             SetMetaObjName(ConstSMLObjName);
-            SetValue(periodListEntriesy);
+            SetValue(periodListEntries);
         }
 
         #endregion
@@ -58,14 +58,14 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         /// Each entry gets its element name and an indexed variable name in list order before the
         /// array is stored.
         /// </summary>
-        private void SetValue(List<SML_PeriodEntry> periodListEntriesy)
+        private void SetValue(List<SML_PeriodEntry> periodListEntries)
         {
             int itemNo = 0;
-            foreach (var entry in periodListEntriesy)
+            foreach (var entry in periodListEntries)
             {
                 entry.SetMetaData(Properties.Resources.XML_EN_period_List_Entry, BuildVarName(Properties.Resources.XML_EN_period_List_Entry, itemNo++));
             }
-            period_List_Entry = periodListEntriesy.ToArray();
+            period_List_Entry = periodListEntries.ToArray();
             // The typed array and _SeqArray are the same array, so the base sequence logic sees
             // these entries.
             _SeqArray = period_List_Entry;

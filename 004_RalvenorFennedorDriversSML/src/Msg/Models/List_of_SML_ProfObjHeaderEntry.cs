@@ -45,10 +45,10 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             SetMetaData(ConstSMLObjName, xmlElemNames, varName, isOptional);
         }
 
-        public List_of_SML_ProfObjHeaderEntry(List<SML_ProfObjHeaderEntry> objectListEntries)
+        public List_of_SML_ProfObjHeaderEntry(List<SML_ProfObjHeaderEntry> profObjHeaderEntries)
         {
             SetMetaObjName(ConstSMLObjName);
-            SetValue(objectListEntries);
+            SetValue(profObjHeaderEntries);
         }
 
         #endregion
@@ -58,14 +58,14 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         /// Each entry gets its element name and an indexed variable name in list order before the
         /// array is stored.
         /// </summary>
-        private void SetValue(List<SML_ProfObjHeaderEntry> objectListEntries)
+        private void SetValue(List<SML_ProfObjHeaderEntry> profObjHeaderEntries)
         {
             int itemNo = 0;
-            foreach (var entry in objectListEntries)
+            foreach (var entry in profObjHeaderEntries)
             {
                 entry.SetMetaData(Properties.Resources.XML_EN_header_List_Entry, BuildVarName(Properties.Resources.XML_EN_header_List_Entry, itemNo++));
             }
-            header_List_Entry = objectListEntries.ToArray();
+            header_List_Entry = profObjHeaderEntries.ToArray();
             // The typed array and _SeqArray are the same array, so the base sequence logic sees
             // these entries.
             _SeqArray = header_List_Entry;

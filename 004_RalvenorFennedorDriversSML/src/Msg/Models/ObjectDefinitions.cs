@@ -382,10 +382,10 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
 
             // The messages are encoded into a separate buffer first, so that the escaping below
             // can scan every payload byte before it reaches the frame.
-            MemoryStream mnew = new MemoryStream();
+            MemoryStream payload = new MemoryStream();
             foreach (SMLObject o in _SeqArray)
             {
-                o.Encode().WriteTo(mnew);
+                o.Encode().WriteTo(payload);
             }
 
             // Escape stuffing. The count tracks how many 0x1b bytes have appeared in a row. Each
@@ -393,7 +393,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             // payload 1B 1B 1B 1B 05 goes out as 1B 1B 1B 1B 1B 1B 1B 1B 05, so the receiver never
             // mistakes payload for a frame boundary.
             int count = 0;
-            foreach (byte b in mnew.ToArray())
+            foreach (byte b in payload.ToArray())
             {
                 stream.WriteByte(b);
                 if (b == 0x1b)
@@ -471,7 +471,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         /// </summary>
         public override void Decode(MemoryStream stream)
         {
-            List<SML_Message> ml = new List<SML_Message>();
+            List<SML_Message> messages = new List<SML_Message>();
             Int32 ii = 0;
             while (stream.Position < stream.Length)
             {
@@ -479,10 +479,10 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
                 // the names that SetValue assigns.
                 SML_Message item = new SML_Message(Resources.XML_EN_SmlMessage, BuildVarName(ii++), false);
                 item.Decode(stream);
-                ml.Add(item);
+                messages.Add(item);
             }
-            IsAnyValueSet = ml.Count > 0;
-            _SmlMessage = ml.ToArray();
+            IsAnyValueSet = messages.Count > 0;
+            _SmlMessage = messages.ToArray();
             _SeqArray = _SmlMessage;
         }
 

@@ -15,21 +15,21 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         /// </summary>
         protected Int64 ToValue(MemoryStream stream, int length)
         {
-            byte[] same = new byte[8];
-            if ((length < 1) || (length > same.Length)) throw new SMLDecodeException("Integer length out of range");
-            byte[] nbe = new byte[length];
-            int ds = 0;
-            stream.Read(nbe, 0, nbe.Length);
+            byte[] littleEndianBytes = new byte[8];
+            if ((length < 1) || (length > littleEndianBytes.Length)) throw new SMLDecodeException("Integer length out of range");
+            byte[] bigEndianBytes = new byte[length];
+            int destIndex = 0;
+            stream.Read(bigEndianBytes, 0, bigEndianBytes.Length);
             // A set top bit on the first byte means a negative value, so the upper bytes are
             // filled with 0xFF before copying.
-            if ((nbe[0] & 0x80) == 0x80)
+            if ((bigEndianBytes[0] & 0x80) == 0x80)
             {
-                for (int nn = 0; nn < same.Length; nn++) same[nn] = 0xff;
+                for (int fillIndex = 0; fillIndex < littleEndianBytes.Length; fillIndex++) littleEndianBytes[fillIndex] = 0xff;
             }
             // Reverses the byte order into little-endian, which BitConverter expects on common
             // platforms.
-            for (int ss = nbe.Length - 1; ss >= 0; ss--) same[ds++] = nbe[ss];
-            return BitConverter.ToInt64(same, 0);
+            for (int sourceIndex = bigEndianBytes.Length - 1; sourceIndex >= 0; sourceIndex--) littleEndianBytes[destIndex++] = bigEndianBytes[sourceIndex];
+            return BitConverter.ToInt64(littleEndianBytes, 0);
         }
 
         public override string ToString()

@@ -233,7 +233,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         /// <param name="status">The status.</param>
         /// <param name="periodList">The period_ list.</param>
         /// <param name="rawdata">The rawdata.</param>
-        /// <param name="profileSignature">The period signature.</param>
+        /// <param name="periodSignature">The period signature.</param>
         public SML_GetProfileListRes(
                 OctetString serverId,
                 SML_Time actTime,
@@ -243,7 +243,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
                 Unsigned64 status,
                 List_of_SML_PeriodEntry periodList,
                 OctetString rawdata,
-                SML_Signature profileSignature)
+                SML_Signature periodSignature)
                 : this()
         {
             // Each setter replaces both the field and its _SeqArray slot. The calls can run in any
@@ -256,7 +256,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             SetStatus(status);
             SetPeriod_List(periodList);
             SetRawdata(rawdata);
-            SetPeriodSignature(profileSignature);
+            SetPeriodSignature(periodSignature);
         }
 
         /// <summary>
@@ -321,9 +321,9 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             _SeqArray[7] = _rawdata;
         }
 
-        private void SetPeriodSignature(SML_Signature profileSignature)
+        private void SetPeriodSignature(SML_Signature periodSignature)
         {
-            _periodSignature = SetMember(_periodSignature, profileSignature);
+            _periodSignature = SetMember(_periodSignature, periodSignature);
             // Slot 8 holds the signature, the last field of the sequence.
             _SeqArray[8] = _periodSignature;
         }

@@ -58,7 +58,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             }
             set
             {
-                SetSeverId(value);
+                SetServerId(value);
             }
         }
 
@@ -225,7 +225,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         {
             // The call to this() has already built the members, so each setter here only replaces
             // a placeholder and its slot.
-            SetSeverId(serverId);
+            SetServerId(serverId);
             SetActTime(actTime);
             SetRegPeriod(regPeriod);
             SetParameterTreePath(parameterTreePath);
@@ -239,7 +239,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         /// SetMember gets the current placeholder and the new value, and its result becomes the
         /// field. The same object is written to slot 0.
         /// </summary>
-        private void SetSeverId(OctetString serverId)
+        private void SetServerId(OctetString serverId)
         {
             _serverId = SetMember(_serverId, serverId);
             _SeqArray[0] = _serverId;

@@ -81,22 +81,22 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         /// <summary>
         ///     SML_ProcParValus
         /// </summary>
-        /// <param name="smlPiriodEntry">
+        /// <param name="smlPeriodEntry">
         ///     <see cref="SML_PeriodEntry" />
         /// </param>
-        public SML_ProcParValue(SML_PeriodEntry smlPiriodEntry) : base()
+        public SML_ProcParValue(SML_PeriodEntry smlPeriodEntry) : base()
         {
             SetMetaObjName(ConstSMLObjName);
             XMLChoiceElementNames = ChoiceXMLElemNames;
-            SetSmlPeriodEntry(smlPiriodEntry);
+            SetSmlPeriodEntry(smlPeriodEntry);
         }
 
-        private void SetSmlPeriodEntry(SML_PeriodEntry smlPiriodEntry)
+        private void SetSmlPeriodEntry(SML_PeriodEntry smlPeriodEntry)
         {
             // Tag 2 matches ChoiceTypes.smlPeriodEntry.
             Tag = new Unsigned8(2, Resources.XML_EN_valUnsigned8, "Tag", false);
-            smlPiriodEntry.SetMetaData(Resources.XML_EN_smlPeriodEntry, ConstChoiceVarName);
-            ChoiceObject = smlPiriodEntry;
+            smlPeriodEntry.SetMetaData(Resources.XML_EN_smlPeriodEntry, ConstChoiceVarName);
+            ChoiceObject = smlPeriodEntry;
             IsAnyValueSet = true;
         }
 

@@ -75,7 +75,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         public SML_TreePath ParameterTreePath
         {
             get => _parameterTreePath;
-            set => SetParameterTrrePath(value);
+            set => SetParameterTreePath(value);
         }
 
         /// <summary>
@@ -84,7 +84,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         public SML_Tree ParameterTree
         {
             get => _parameterTree;
-            set => SetParameterTreee(value);
+            set => SetParameterTree(value);
         }
 
         /// <summary>
@@ -123,8 +123,8 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             SetServerId(serverId);
             SetUserName(username);
             SetPassword(password);
-            SetParameterTrrePath(parameterTreePath);
-            SetParameterTreee(parameterTree);
+            SetParameterTreePath(parameterTreePath);
+            SetParameterTree(parameterTree);
         }
 
         private void SetServerId(OctetString serverId)
@@ -146,14 +146,14 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             _SeqArray[2] = _password;
         }
 
-        private void SetParameterTrrePath(SML_TreePath parameterTreePath)
+        private void SetParameterTreePath(SML_TreePath parameterTreePath)
         {
             _parameterTreePath = SetMember(_parameterTreePath, parameterTreePath);
             // Slot 3 holds the tree path, which is mandatory.
             _SeqArray[3] = _parameterTreePath;
         }
 
-        private void SetParameterTreee(SML_Tree parameterTree)
+        private void SetParameterTree(SML_Tree parameterTree)
         {
             _parameterTree = SetMember(_parameterTree, parameterTree);
             // Slot 4 holds the parameter tree, which is mandatory.

@@ -135,7 +135,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         /// This parses "yyyy-MM-ddTHH:mm:ss" into seconds since 1970-01-01. The input must split
         /// into exactly 6 numeric fields.
         /// </summary>
-        private uint SecondsFormXmlDateTime(string s)
+        private uint SecondsFromXmlDateTime(string s)
         {
             string[] fields = s.Split(new[] {'-', 'T', ':'}, StringSplitOptions.RemoveEmptyEntries);
             if (fields.Length != 6)
@@ -148,7 +148,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         }
 
         /// <summary>
-        /// This is the reverse of SecondsFormXmlDateTime. For example, 86400 becomes
+        /// This is the reverse of SecondsFromXmlDateTime. For example, 86400 becomes
         /// "1970-01-02T00:00:00".
         /// </summary>
         private string FormatXmlDateTime(uint secIndex)

@@ -61,13 +61,13 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         }
         #region Konstruktoren
 
-        public SML_TimestampedValue(SML_Time time, SML_Status status, SML_SimpleValue cosemValue)
+        public SML_TimestampedValue(SML_Time time, SML_Status status, SML_SimpleValue simpleValue)
         {
             SetMetaObjName(ConstSMLObjName);
             CreateMembers();
             SetTime(time);
             SetStatus(status);
-            SetSimpleValue(cosemValue);
+            SetSimpleValue(simpleValue);
         }
 
         /// <summary>

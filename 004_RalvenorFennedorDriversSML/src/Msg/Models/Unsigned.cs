@@ -85,16 +85,16 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
 
         public override void Decode(MemoryStream stream)
         {
-            UInt32 tt_byte;
-            tt_byte = (UInt32)stream.ReadByte();
+            UInt32 tlField;
+            tlField = (UInt32)stream.ReadByte();
             // 0x01 is the "not present" marker. It is accepted only for optional members, and in
             // that case the value stays unset.
-            if ((!IsOptional) && (tt_byte == 0x01))
+            if ((!IsOptional) && (tlField == 0x01))
             {
                 throw new SMLDecodeException(String.Format(Ralvenor.Fennedor.Drivers.SML.Properties.Resources.SMLDecodeException_MemberNotOptional, VarName, SMLObjectName));
             }
 
-            if (tt_byte == 0x01)
+            if (tlField == 0x01)
             {
                 return;
             }
@@ -102,7 +102,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             IsAnyValueSet = true;
             // Only the type nibble is checked. Any unsigned TL byte (0x6N) is accepted, so a wider
             // or narrower field on the wire is still read here.
-            if ((tt_byte & 0x60) != 0x60)
+            if ((tlField & 0x60) != 0x60)
             {
                 throw new SMLDecodeException("Not a Unsigned value");
             }
@@ -110,7 +110,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             // The low nibble counts the TL byte itself. That gives N-1 data bytes with shifts from
             // (N-2)*8 down to 0. Example: 0x63 reads 2 bytes, shifted by 8 and then by 0.
             _UIntValue = 0;
-            for (int i = (int)((tt_byte & 0x0F) - 1) - 1; i >= 0; i--)
+            for (int i = (int)((tlField & 0x0F) - 1) - 1; i >= 0; i--)
             {
                 // The mask keeps only the low byte, so a -1 returned at the end of the stream adds
                 // 0xFF.
@@ -194,20 +194,20 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
 
         public override void Decode(MemoryStream stream)
         {
-            UInt32 tt_byte;
-            tt_byte = (UInt32)stream.ReadByte();
-            if ((!IsOptional) && (tt_byte == 0x01))
+            UInt32 tlField;
+            tlField = (UInt32)stream.ReadByte();
+            if ((!IsOptional) && (tlField == 0x01))
             {
                 throw new SMLDecodeException(String.Format(Ralvenor.Fennedor.Drivers.SML.Properties.Resources.SMLDecodeException_MemberNotOptional, VarName, SMLObjectName));
             }
 
-            if (tt_byte == 0x01)
+            if (tlField == 0x01)
             {
                 return;
             }
 
             IsAnyValueSet = true;
-            if ((tt_byte & 0x60) != 0x60)
+            if ((tlField & 0x60) != 0x60)
             {
                 throw new SMLDecodeException("Not a Unsigned value");
             }
@@ -215,7 +215,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             _UIntValue = 0;
             // Example: TL 0x65 gives (5-1)-1 = 3, so four bytes are read with shifts 24, 16, 8 and
             // 0.
-            for (int i = (int)((tt_byte & 0x0F) - 1) - 1; i >= 0; i--)
+            for (int i = (int)((tlField & 0x0F) - 1) - 1; i >= 0; i--)
             {
                 _UIntValue |= (((UInt64)stream.ReadByte()) & 0x000000FF) << i * 8;
             }
@@ -301,20 +301,20 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
 
         public override void Decode(MemoryStream stream)
         {
-            UInt32 tt_byte;
-            tt_byte = (UInt32)stream.ReadByte();
-            if ((!IsOptional) && (tt_byte == 0x01))
+            UInt32 tlField;
+            tlField = (UInt32)stream.ReadByte();
+            if ((!IsOptional) && (tlField == 0x01))
             {
                 throw new SMLDecodeException(String.Format(Ralvenor.Fennedor.Drivers.SML.Properties.Resources.SMLDecodeException_MemberNotOptional, VarName, SMLObjectName));
             }
 
-            if (tt_byte == 0x01)
+            if (tlField == 0x01)
             {
                 return;
             }
 
             IsAnyValueSet = true;
-            if ((tt_byte & 0x60) != 0x60)
+            if ((tlField & 0x60) != 0x60)
             {
                 throw new SMLDecodeException("Not a Unsigned value");
             }
@@ -322,7 +322,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             _UIntValue = 0;
             // Example: TL 0x69 gives i from 7 down to 0, so eight bytes are read with shifts 56
             // down to 0.
-            for (int i = (int)((tt_byte & 0x0F) - 1) - 1; i >= 0; i--)
+            for (int i = (int)((tlField & 0x0F) - 1) - 1; i >= 0; i--)
             {
                 _UIntValue |= (((UInt64)stream.ReadByte()) & 0x000000FF) << i * 8;
             }
@@ -401,21 +401,21 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
 
         public override void Decode(MemoryStream stream)
         {
-            UInt32 tt_byte;
-            tt_byte = (UInt32)stream.ReadByte();
-            if ((!IsOptional) && (tt_byte == 0x01))
+            UInt32 tlField;
+            tlField = (UInt32)stream.ReadByte();
+            if ((!IsOptional) && (tlField == 0x01))
             {
                 throw new SMLDecodeException(String.Format(Ralvenor.Fennedor.Drivers.SML.Properties.Resources.SMLDecodeException_MemberNotOptional, VarName, SMLObjectName));
             }
 
-            if (tt_byte == 0x01)
+            if (tlField == 0x01)
             {
                 return;
             }
 
             IsAnyValueSet = true;
             // Unlike the wider types, this type accepts only the exact TL byte 0x62, not any 0x6N.
-            if (tt_byte != 0x62)
+            if (tlField != 0x62)
             {
                 throw new SMLDecodeException("Not a Unsigned value");
             }

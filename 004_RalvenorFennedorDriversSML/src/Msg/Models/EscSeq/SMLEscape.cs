@@ -345,14 +345,14 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models.EscSeq
         {
             // After 63 the number goes back to 1, not 0, and the top two flag bits are kept.
             // Example: byte 0x7F (last-block flag set, block 63) becomes 0x41.
-            byte bl = (byte)(escSequence[1] & 0x3F);
-            bl++;
-            if (bl > 63)
+            byte blockNumber = (byte)(escSequence[1] & 0x3F);
+            blockNumber++;
+            if (blockNumber > 63)
             {
-                bl = 1;
+                blockNumber = 1;
             }
-            escSequence[1] = (byte)((escSequence[1] & 0xC0) | (uint)bl);
-            return bl;
+            escSequence[1] = (byte)((escSequence[1] & 0xC0) | (uint)blockNumber);
+            return blockNumber;
         }
 
 
