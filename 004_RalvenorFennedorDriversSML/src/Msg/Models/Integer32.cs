@@ -141,7 +141,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             // The low bits count the type-length byte itself, so 0x55 gives 5 - 1 = 4 value bytes.
             int valueLength = ((int)tl & ConstLengthMask) - 1;
 
-            _IntValue = (long)ToValue(stream, valueLength);
+            _IntValue = ToValue(stream, valueLength);
 
         }
         #endregion

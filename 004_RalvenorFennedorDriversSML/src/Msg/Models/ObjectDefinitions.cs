@@ -237,8 +237,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             // The byte read from the stream selects the member. Tag 1 is the only known choice.
             // Any other tag throws a decode exception that reports the tag value and this object's
             // name.
-            ChoiceTypes myTag = (ChoiceTypes)tagValue;
-            switch (myTag)
+            switch ((ChoiceTypes)tagValue)
             {
                 case ChoiceTypes.scalerUnit:
                     SetScalerUnit(new SML_CosemScalerUnit());
@@ -362,9 +361,9 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         }
 
         /// <summary>
-        /// Encode open3096 message (v1 style)
+        /// Encode SML transport protocol version 1 message (v1 style)
         /// </summary>
-        /// <returns>A new memory stream containing the entire message in open3096 style</returns>
+        /// <returns>A new memory stream containing the entire message in SML transport protocol version 1 style</returns>
         private MemoryStream EncodeTransferProtocolVersion1(MemoryStream stream)
         {
             // Start of a version 1 frame: four escape bytes (0x1b) followed by four 0x01 bytes.

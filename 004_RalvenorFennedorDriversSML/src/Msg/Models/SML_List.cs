@@ -134,9 +134,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         /// </summary>
         protected override SMLObject CreateElement(int n)
         {
-            SML_ListEntry obj = new SML_ListEntry(Resources.XML_EN_valListEntry, BuildVarName(Resources.XML_EN_valListEntry, n), false);
-
-            return obj;
+            return new SML_ListEntry(Resources.XML_EN_valListEntry, BuildVarName(Resources.XML_EN_valListEntry, n), false);
         }
 
         /// <summary>

@@ -76,7 +76,7 @@ public sealed class SML_Value : SMLChoiceTag8 {
         // Each typed setter rewrites the given object's XML metadata to the element name of its
         // alternative. The caller's object is changed, not copied.
         state.SetMetaData(Properties.Resources.XML_EN_valBoolean, ConstChoiceVarName);
-        ChoiceObject = (SMLObject)state;
+        ChoiceObject = state;
         IsAnyValueSet = true;
     }
 
@@ -92,7 +92,7 @@ public sealed class SML_Value : SMLChoiceTag8 {
     }
     private void SetOctetString(OctetString value) {
         value.SetMetaData(Properties.Resources.XML_EN_valByteList, ConstChoiceVarName);
-        ChoiceObject = (SMLObject)value;
+        ChoiceObject = value;
         IsAnyValueSet = true;
     }
 
@@ -108,7 +108,7 @@ public sealed class SML_Value : SMLChoiceTag8 {
     }
     private void SetUnsigned8(Unsigned8 value) {
         value.SetMetaData(Properties.Resources.XML_EN_valUnsigned8, ConstChoiceVarName);
-        ChoiceObject = (SMLObject)value;
+        ChoiceObject = value;
         IsAnyValueSet = true;
     }
 
@@ -124,7 +124,7 @@ public sealed class SML_Value : SMLChoiceTag8 {
     }
     private void SetUnsigned16(Unsigned16 value) {
         value.SetMetaData(Properties.Resources.XML_EN_valUnsigned16, ConstChoiceVarName);
-        ChoiceObject = (SMLObject)value;
+        ChoiceObject = value;
         IsAnyValueSet = true;
     }
 
@@ -140,7 +140,7 @@ public sealed class SML_Value : SMLChoiceTag8 {
     }
     private void SetUnsigned32(Unsigned32 value) {
         value.SetMetaData(Properties.Resources.XML_EN_valUnsigned32, ConstChoiceVarName);
-        ChoiceObject = (SMLObject)value;
+        ChoiceObject = value;
         IsAnyValueSet = true;
     }
 
@@ -156,7 +156,7 @@ public sealed class SML_Value : SMLChoiceTag8 {
     }
     private void SetUnsigned64(Unsigned64 value) {
         value.SetMetaData(Properties.Resources.XML_EN_valUnsigned64, ConstChoiceVarName);
-        ChoiceObject = (SMLObject)value;
+        ChoiceObject = value;
         IsAnyValueSet = true;
     }
 
@@ -172,7 +172,7 @@ public sealed class SML_Value : SMLChoiceTag8 {
     }
     private void SetInteger8(Integer8 value) {
         value.SetMetaData(Properties.Resources.XML_EN_valInteger8, ConstChoiceVarName);
-        ChoiceObject = (SMLObject)value;
+        ChoiceObject = value;
         IsAnyValueSet = true;
     }
 
@@ -188,7 +188,7 @@ public sealed class SML_Value : SMLChoiceTag8 {
     }
     private void SetInteger16(Integer16 value) {
         value.SetMetaData(Properties.Resources.XML_EN_valInteger16, ConstChoiceVarName);
-        ChoiceObject = (SMLObject)value;
+        ChoiceObject = value;
         IsAnyValueSet = true;
     }
 
@@ -204,7 +204,7 @@ public sealed class SML_Value : SMLChoiceTag8 {
     }
     private void SetInteger32(Integer32 value) {
         value.SetMetaData(Properties.Resources.XML_EN_valInteger32, ConstChoiceVarName);
-        ChoiceObject = (SMLObject)value;
+        ChoiceObject = value;
         IsAnyValueSet = true;
     }
 
@@ -220,7 +220,7 @@ public sealed class SML_Value : SMLChoiceTag8 {
     }
     private void SetInteger64(Integer64 value) {
         value.SetMetaData(Properties.Resources.XML_EN_valInteger64, ConstChoiceVarName);
-        ChoiceObject = (SMLObject)value;
+        ChoiceObject = value;
         IsAnyValueSet = true;
     }
 

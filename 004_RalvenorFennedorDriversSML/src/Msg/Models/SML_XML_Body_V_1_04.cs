@@ -66,7 +66,7 @@ public sealed class SML_XML_Body_V_1_04 : SMLChoiceTag8 {
     private void SetFile(SML_File file) {
         // The given file is renamed to the smlFile element. The caller's object is changed.
         file.SetMetaData(Properties.Resources.XML_EN_smlFile, ConstChoiceVarName);
-        ChoiceObject = (SMLObject)file;
+        ChoiceObject = file;
         IsAnyValueSet = true;
     }
 
@@ -82,7 +82,7 @@ public sealed class SML_XML_Body_V_1_04 : SMLChoiceTag8 {
     }
     private void SetMessage(SML_Message message) {
         message.SetMetaData(Properties.Resources.XML_EN__smlMessage, ConstChoiceVarName);
-        ChoiceObject = (SMLObject)message;
+        ChoiceObject = message;
         IsAnyValueSet = true;
     }
 
