@@ -85,9 +85,9 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         /// </summary>
         private void SetPublicOpenRequest(SML_PublicOpenReq request)
         {
-            // 0x100 has to equal ChoiceTypes.PublicOpenRequest. The tags are repeated as literals
-            // in each setter, so changing the enum alone does not change what is encoded.
-            Tag = new Unsigned16(0x100, Resources.XML_EN_valUnsigned16, "Tag", false);
+            // Each setter takes its tag from ChoiceTypes, so what is encoded and what
+            // CreateChoiceObject accepts are always the same numbers.
+            Tag = new Unsigned16((ushort)ChoiceTypes.PublicOpenRequest, Resources.XML_EN_valUnsigned16, "Tag", false);
             // This overwrites any metadata the caller gave the object, because inside a choice its
             // element name is decided by the tag.
             request.SetMetaData(Resources.XML_EN_OpenRequest, ConstChoiceVarName);
@@ -104,7 +104,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         }
         private void SetPublicOpenResponse(SML_PublicOpenRes response)
         {
-            Tag = new Unsigned16(0x101, Resources.XML_EN_valUnsigned16, "Tag", false);
+            Tag = new Unsigned16((ushort)ChoiceTypes.PublicOpenResponse, Resources.XML_EN_valUnsigned16, "Tag", false);
             response.SetMetaData(Resources.XML_EN_OpenResponse, ConstChoiceVarName);
             ChoiceObject = response;
             IsAnyValueSet = true;
@@ -119,7 +119,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         }
         private void SetPublicCloseRequest(SML_PublicCloseReq request)
         {
-            Tag = new Unsigned16(0x200, Resources.XML_EN_valUnsigned16, "Tag", false);
+            Tag = new Unsigned16((ushort)ChoiceTypes.PublicCloseRequest, Resources.XML_EN_valUnsigned16, "Tag", false);
             request.SetMetaData(Resources.XML_EN_CloseRequest, ConstChoiceVarName);
             ChoiceObject = request;
             IsAnyValueSet = true;
@@ -134,7 +134,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         }
         private void SetPublicCloseResponse(SML_PublicCloseRes response)
         {
-            Tag = new Unsigned16(0x201, Resources.XML_EN_valUnsigned16, "Tag", false);
+            Tag = new Unsigned16((ushort)ChoiceTypes.PublicCloseResponse, Resources.XML_EN_valUnsigned16, "Tag", false);
             response.SetMetaData(Resources.XML_EN_CloseResponse, ConstChoiceVarName);
             ChoiceObject = response;
             IsAnyValueSet = true;
@@ -149,7 +149,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         }
         private void SetGetProfilePackRequest(SML_GetProfilePackReq request)
         {
-            Tag = new Unsigned16(0x300, Resources.XML_EN_valUnsigned16, "Tag", false);
+            Tag = new Unsigned16((ushort)ChoiceTypes.GetProfilePackRequest, Resources.XML_EN_valUnsigned16, "Tag", false);
             request.SetMetaData(Resources.XML_EN_GetProfilePackRequest, ConstChoiceVarName);
             ChoiceObject = request;
             IsAnyValueSet = true;
@@ -164,7 +164,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         }
         private void SetGetProfilePackResponse(SML_GetProfilePackRes response)
         {
-            Tag = new Unsigned16(0x301, Resources.XML_EN_valUnsigned16, "Tag", false);
+            Tag = new Unsigned16((ushort)ChoiceTypes.GetProfilePackResponse, Resources.XML_EN_valUnsigned16, "Tag", false);
             response.SetMetaData(Resources.XML_EN_GetProfilePackResponse, ConstChoiceVarName);
             ChoiceObject = response;
             IsAnyValueSet = true;
@@ -178,7 +178,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         }
         private void SetGetProfileListRequest(SML_GetProfileListReq request)
         {
-            Tag = new Unsigned16(0x400, Resources.XML_EN_valUnsigned16, "Tag", false);
+            Tag = new Unsigned16((ushort)ChoiceTypes.GetProfileListRequest, Resources.XML_EN_valUnsigned16, "Tag", false);
             request.SetMetaData(Resources.XML_EN_GetProfileListRequest, ConstChoiceVarName);
             ChoiceObject = request;
             IsAnyValueSet = true;
@@ -193,7 +193,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         }
         private void SetGetProfileListResponse(SML_GetProfileListRes response)
         {
-            Tag = new Unsigned16(0x401, Resources.XML_EN_valUnsigned16, "Tag", false);
+            Tag = new Unsigned16((ushort)ChoiceTypes.GetProfileListResponse, Resources.XML_EN_valUnsigned16, "Tag", false);
             response.SetMetaData(Resources.XML_EN_GetProfileListResponse, ConstChoiceVarName);
             ChoiceObject = response;
             IsAnyValueSet = true;
@@ -207,7 +207,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         }
         private void SetGetProcParameterRequest(SML_GetProcParameterReq request)
         {
-            Tag = new Unsigned16(0x500, Resources.XML_EN_valUnsigned16, "Tag", false);
+            Tag = new Unsigned16((ushort)ChoiceTypes.GetProcParameterRequest, Resources.XML_EN_valUnsigned16, "Tag", false);
             request.SetMetaData(Resources.XML_EN_GetProcParameterRequest, ConstChoiceVarName);
             ChoiceObject = request;
             IsAnyValueSet = true;
@@ -222,7 +222,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         }
         private void SetGetProcParameterResponse(SML_GetProcParameterRes response)
         {
-            Tag = new Unsigned16(0x501, Resources.XML_EN_valUnsigned16, "Tag", false);
+            Tag = new Unsigned16((ushort)ChoiceTypes.GetProcParameterResponse, Resources.XML_EN_valUnsigned16, "Tag", false);
             response.SetMetaData(Resources.XML_EN_GetProcParameterResponse, ConstChoiceVarName);
             ChoiceObject = response;
             IsAnyValueSet = true;
@@ -236,7 +236,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         }
         private void SetSetProcParameterRequest(SML_SetProcParameterReq request)
         {
-            Tag = new Unsigned16(0x600, Resources.XML_EN_valUnsigned16, "Tag", false);
+            Tag = new Unsigned16((ushort)ChoiceTypes.SetProcParameterRequest, Resources.XML_EN_valUnsigned16, "Tag", false);
             request.SetMetaData(Resources.XML_EN_SetProcParameterRequest, ConstChoiceVarName);
             ChoiceObject = request;
             IsAnyValueSet = true;
@@ -250,7 +250,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         }
         private void SetGetListRequest(SML_GetListReq request)
         {
-            Tag = new Unsigned16(0x700, Resources.XML_EN_valUnsigned16, "Tag", false);
+            Tag = new Unsigned16((ushort)ChoiceTypes.GetListRequest, Resources.XML_EN_valUnsigned16, "Tag", false);
             request.SetMetaData(Resources.XML_EN_GetListRequest, ConstChoiceVarName);
             ChoiceObject = request;
             IsAnyValueSet = true;
@@ -265,7 +265,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         }
         private void SetGetListResponse(SML_GetListRes response)
         {
-            Tag = new Unsigned16(0x701, Resources.XML_EN_valUnsigned16, "Tag", false);
+            Tag = new Unsigned16((ushort)ChoiceTypes.GetListResponse, Resources.XML_EN_valUnsigned16, "Tag", false);
             response.SetMetaData(Resources.XML_EN_GetListResponse, ConstChoiceVarName);
             ChoiceObject = response;
             IsAnyValueSet = true;
@@ -279,7 +279,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         }
         private void SetAttentionResponse(SML_AttentionRes response)
         {
-            Tag = new Unsigned16(0xFF01, Resources.XML_EN_valUnsigned16, "Tag", false);
+            Tag = new Unsigned16((ushort)ChoiceTypes.AttentionResponse, Resources.XML_EN_valUnsigned16, "Tag", false);
             response.SetMetaData(Resources.XML_EN_AttentionResponse, ConstChoiceVarName);
             ChoiceObject = response;
             IsAnyValueSet = true;

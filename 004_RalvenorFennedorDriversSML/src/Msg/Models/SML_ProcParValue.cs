@@ -69,7 +69,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         {
             // Tag 1 matches ChoiceTypes.smlValue; encoding and decoding both rely on this number,
             // so it has to stay in line with the enum.
-            Tag = new Unsigned8(1, Resources.XML_EN_valUnsigned8, "Tag", false);
+            Tag = new Unsigned8((byte)ChoiceTypes.smlValue, Resources.XML_EN_valUnsigned8, "Tag", false);
             // The child takes the smlValue element name and the shared choice variable name, so
             // its XML name always matches the alternative that was chosen.
             smlValue.SetMetaData(Resources.XML_EN_smlValue, ConstChoiceVarName);
@@ -94,7 +94,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         private void SetSmlPeriodEntry(SML_PeriodEntry smlPeriodEntry)
         {
             // Tag 2 matches ChoiceTypes.smlPeriodEntry.
-            Tag = new Unsigned8(2, Resources.XML_EN_valUnsigned8, "Tag", false);
+            Tag = new Unsigned8((byte)ChoiceTypes.smlPeriodEntry, Resources.XML_EN_valUnsigned8, "Tag", false);
             smlPeriodEntry.SetMetaData(Resources.XML_EN_smlPeriodEntry, ConstChoiceVarName);
             ChoiceObject = smlPeriodEntry;
             IsAnyValueSet = true;
@@ -116,7 +116,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         private void SetSmlTupelEntry(SML_TupelEntry smlTupelEntry)
         {
             // Tag 3 matches ChoiceTypes.smlTupelEntry.
-            Tag = new Unsigned8(3, Resources.XML_EN_valUnsigned8, "Tag", false);
+            Tag = new Unsigned8((byte)ChoiceTypes.smlTupelEntry, Resources.XML_EN_valUnsigned8, "Tag", false);
             smlTupelEntry.SetMetaData(Resources.XML_EN_smlTupelEntry, ConstChoiceVarName);
             ChoiceObject = smlTupelEntry;
             IsAnyValueSet = true;
@@ -138,7 +138,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         private void SetSmlTime(SML_Time smlTime)
         {
             // Tag 4 matches ChoiceTypes.smlTime.
-            Tag = new Unsigned8(4, Resources.XML_EN_valUnsigned8, "Tag", false);
+            Tag = new Unsigned8((byte)ChoiceTypes.smlTime, Resources.XML_EN_valUnsigned8, "Tag", false);
             smlTime.SetMetaData(Resources.XML_EN_smlTime, ConstChoiceVarName);
             ChoiceObject = smlTime;
             IsAnyValueSet = true;
@@ -164,7 +164,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         {
             // Tag 5 matches ChoiceTypes.smlListEntry. Calling this again replaces both the current
             // tag and the current choice object.
-            Tag = new Unsigned8(5, Resources.XML_EN_valUnsigned8, "Tag", false);
+            Tag = new Unsigned8((byte)ChoiceTypes.smlListEntry, Resources.XML_EN_valUnsigned8, "Tag", false);
             smlListEntry.SetMetaData(Resources.XML_EN_smlListEntry, ConstChoiceVarName);
             ChoiceObject = smlListEntry;
             IsAnyValueSet = true;
