@@ -84,11 +84,11 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             IsAnyValueSet = true;
             // This only checks that bits 0x50 are set, so other types with those bits, such as
             // 0x72, also pass this test.
-            if ((tlField & 0x50) != 0x50) throw new SMLDecodeException("Not a Integer value");
+            if ((tlField & ConstTLInteger) != ConstTLInteger) throw new SMLDecodeException("Not a Integer value");
             // The length nibble includes the tag-length byte itself, so one is subtracted. A sent
             // width shorter than 2 is sign-extended, and a longer one is cut off when read through
             // Value.
-            length = ((int)(tlField & 0x0f)) - 1;
+            length = ((int)(tlField & ConstLengthMask)) - 1;
             _IntValue = ToValue(stream, length);
         }
     }

@@ -133,7 +133,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
 
             // Only the upper bits are checked, so a shorter signed integer is also accepted and
             // read here.
-            if ((tl & 0x50) != 0x50)
+            if ((tl & ConstTLInteger) != ConstTLInteger)
             {
                 throw new SMLDecodeException("Not a Integer value");
             }

@@ -132,7 +132,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
 
             // Only the upper bits are tested, so shorter signed integers such as 0x52 or 0x55 are
             // also accepted.
-            if ((tl & 0x50) != 0x50)
+            if ((tl & ConstTLInteger) != ConstTLInteger)
             {
                 throw new SMLDecodeException("Not a Integer value");
             }

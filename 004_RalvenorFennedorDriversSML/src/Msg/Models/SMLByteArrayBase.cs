@@ -118,14 +118,14 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
 
             IsAnyValueSet = true;
             if ((tlField & 0x70) >> 4 != ConstTLOctetString) throw new SMLDecodeException("Not a OctetString value");
-            i = (int)tlField & 0x0f;
+            i = (int)tlField & ConstLengthMask;
             // Continuation bytes must carry type bits zero; each adds four more length bits.
             while ((tlField & 0x80) == 0x80)
             {
                 length++;
                 tlField = (uint)stream.ReadByte();
                 if (((tlField) & 0x70) >> 4 != 0) throw new SMLDecodeException("Not a OctetString value");
-                i = (i << 4) | (int)(tlField & 0x0f);
+                i = (i << 4) | (int)(tlField & ConstLengthMask);
             }
             // The encoded length includes the tag-length bytes, so they are subtracted to get the
             // data length. A result below zero or beyond the bytes left in the stream is rejected.

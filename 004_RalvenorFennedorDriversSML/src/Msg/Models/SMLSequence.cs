@@ -40,7 +40,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             // Type nibble 7 means a list; anything else is reported with the byte and stream
             // position.
             if ((tlField & 0x70) >> 4 != 0x07) throw new SMLDecodeException(String.Format(Ralvenor.Fennedor.Drivers.SML.Properties.Resources.SMLDecodeException_UnExpectedDataType, tlField.ToString("X2"), stream.Position, SMLObjectName));
-            i = (int)tlField & 0xf;
+            i = (int)tlField & ConstLengthMask;
             while ((tlField & 0x80) == 0x80)
             {
                 length++;
@@ -48,7 +48,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
                 if ((tlField & 0x70) >> 4 != 0) throw new SMLDecodeException(String.Format(Ralvenor.Fennedor.Drivers.SML.Properties.Resources.SMLDecodeException_UnExpectedDataType, tlField.ToString("X2"), stream.Position, SMLObjectName));
                 // Each continuation byte adds four lower bits to the element count. Unlike octet
                 // strings, this count does not include the tag-length bytes.
-                i = (i << 4) | (int)(tlField & 0x0f);
+                i = (i << 4) | (int)(tlField & ConstLengthMask);
             }
             // A fixed sequence must receive exactly as many elements as it declares; members are
             // then decoded in declaration order.

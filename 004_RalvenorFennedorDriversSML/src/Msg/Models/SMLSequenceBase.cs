@@ -44,7 +44,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
                         // The first byte carries the list type 0x70, plus 0x80 when more length
                         // bytes follow. For 20 elements this writes 0xF1 0x04.
                         if (i > 1) PartDataField = 0xf0;
-                        else PartDataField = 0x70;
+                        else PartDataField = ConstTLListOf;
                     }
                     stream.WriteByte((byte)((PartDataField & 0xff) | ((_SeqArray.Length >> ((j - 1) * 4)) & 0x0f)));
                 }

@@ -23,13 +23,13 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             if (IsOptional && (tlField == ConstTLOptional)) return;
             IsAnyValueSet = true;
             if ((tlField & 0x70) >> 4 != 0x07) throw new SMLDecodeException(String.Format(Properties.Resources.SMLDecodeException_UnExpectedDataType, new object[] { tlField.ToString("X2"), stream.Position, SMLObjectName, "List Of" }));
-            i = (int)tlField & 0xf;
+            i = (int)tlField & ConstLengthMask;
             while ((tlField & 0x80) == 0x80)
             {
                 length++;
                 tlField = (byte)stream.ReadByte();
                 if ((tlField & 0x70) >> 4 != 0) throw new SMLDecodeException(String.Format(Properties.Resources.SMLDecodeException_UnExpectedDataType, new object[] { tlField.ToString("X2"), stream.Position, SMLObjectName, "List Of" }));
-                i = (i << 4) | (int)(tlField & 0x0f);
+                i = (i << 4) | (int)(tlField & ConstLengthMask);
             }
 
             // The count is checked against the bytes left, since every element needs at least one

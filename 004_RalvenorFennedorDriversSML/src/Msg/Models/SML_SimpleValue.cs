@@ -252,20 +252,20 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             // Masking with 0x70 ignores the top bit, so both 0x0? and 0x8? count as octet strings.
             // This test runs first, so any byte with bits 4 to 6 clear never reaches the other
             // branches.
-            if ((tl_field & 0x70) == 0x00) // ist OctetString
+            if ((tl_field & 0x70) == ConstTLOctetString) // ist OctetString
             {
                 SetOctetString(new OctetString());
             }
-            else if ((tl_field & 0xF0) == 0x40) // ist boolean
+            else if ((tl_field & 0xF0) == ConstTLBoolean) // ist boolean
             {
                 SetBoolean(new Bool());
             }
-            else if ((tl_field & 0x70) == 0x50) // ist Integer
+            else if ((tl_field & 0x70) == ConstTLInteger) // ist Integer
             {
                 // Data byte counts are rounded up to the next supported width. 0x04 (3 bytes) and
                 // 0x05 (4 bytes) both decode as 32-bit, and 0x06 to 0x09 (5 to 8 bytes) decode as
                 // 64-bit.
-                switch (tl_field & 0x0F)
+                switch (tl_field & ConstLengthMask)
                 {
                     case 0x02:
                         SetInteger8(new Integer8());
@@ -289,11 +289,11 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
                         throw new SMLDecodeException(SMLObjectName + " invalid length field");
                 }
             }
-            else if ((tl_field & 0x70) == 0x60) // ist Unsigned
+            else if ((tl_field & 0x70) == ConstTLUnsigned) // ist Unsigned
             {
                 // The same rounding applies as for Integer. For example, 0x65 means 4 data bytes,
                 // which decodes as Unsigned32.
-                switch (tl_field & 0x0F)
+                switch (tl_field & ConstLengthMask)
                 {
                     case 0x02:
                         SetUnsigned8(new Unsigned8());

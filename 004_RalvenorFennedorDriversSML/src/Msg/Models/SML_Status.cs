@@ -140,9 +140,9 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         {
             // Unlike the other choices, this check masks the full high nibble, so only 0x6? is
             // accepted and 0xE? is refused.
-            if ((tl_field & 0xF0) == 0x60) // ist Unsigned
+            if ((tl_field & 0xF0) == ConstTLUnsigned) // ist Unsigned
             {
-                switch (tl_field & 0x0F)
+                switch (tl_field & ConstLengthMask)
                 {
                     case 0x02:
                         SetStatus8(new Unsigned8());

@@ -77,7 +77,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             // An optional value that was never set is written as the single byte 0x01.
             if (IsOptional && !IsAnyValueSet)
             {
-                retVal.WriteByte(0x01);
+                retVal.WriteByte(ConstTLOptional);
                 return retVal;
             }
 
@@ -100,22 +100,22 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
 
             // A 0x01 byte marks an absent value, and that is only allowed when the member is
             // optional.
-            if (!IsOptional && (tl_field == 0x01))
+            if (!IsOptional && (tl_field == ConstTLOptional))
                 throw new SMLDecodeException(SMLObjectName + " is not optional");
 
-            if (tl_field == 0x01) return;
+            if (tl_field == ConstTLOptional) return;
 
             IsAnyValueSet = true;
 
             // This test only checks that bits 5 and 6 are set, so TL bytes such as 0x7? or 0xE?
             // also pass.
-            if ((tl_field & 0x60) != 0x60)
+            if ((tl_field & ConstTLUnsigned) != ConstTLUnsigned)
                 throw new SMLDecodeException("Not a Unsigned value");
 
             _UIntValue = 0;
             // The number of data bytes is the length nibble minus the TL byte. For 0x65 the loop
             // starts at i = 3, so the first byte lands in bits 24 to 31.
-            for (int i = (int) ((tl_field & 0x0F) - 1 - 1); i >= 0; i--)
+            for (int i = (int) ((tl_field & ConstLengthMask) - 1 - 1); i >= 0; i--)
             {
                 _UIntValue = _UIntValue | (UInt32) ((stream.ReadByte() & 0xFF) << (8*i));
             }

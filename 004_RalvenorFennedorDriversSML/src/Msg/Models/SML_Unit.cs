@@ -93,7 +93,7 @@ public sealed class SML_Unit : SMLUnsignedBase {
         // check optional encoding
         if (IsOptional && (this.IsAnyValueSet == false)) {
             // 0x01 is the marker for an absent optional element. Nothing else is written.
-            encodedStream.WriteByte(0x01);
+            encodedStream.WriteByte(ConstTLOptional);
             return encodedStream;
         }
         // check mandatory but missing value
@@ -119,13 +119,13 @@ public sealed class SML_Unit : SMLUnsignedBase {
         // read tl-field
         uint tl_field = (uint)(stream.ReadByte());
         // check on optional tag in stream
-        if ((IsOptional == false) && (tl_field == 0x01)) {
+        if ((IsOptional == false) && (tl_field == ConstTLOptional)) {
             // A 0x01 marker in a mandatory position is rejected before it could be taken as
             // absence.
             throw new SMLDecodeException(SMLObjectName + " is not optional");
         }
         // handle optional tag
-        if (tl_field == 0x01) {
+        if (tl_field == ConstTLOptional) {
             // Absent optional: IsAnyValueSet stays false and no further byte is consumed.
             return;
         }

@@ -276,21 +276,21 @@ public sealed class SML_Value : SMLChoiceTag8 {
     /// </summary>
     protected override void CreateChoiceObject(byte tl_field) {
         // type = OctetString
-        if ((tl_field & 0b01110000) == 0b0000_0000) {
+        if ((tl_field & 0b01110000) == ConstTLOctetString) {
             // Bit 7 is masked out, so OctetString TL bytes with bit 7 set also land here.
             SetOctetString(new OctetString(true));
         }
         // type = boolean
-        else if ((tl_field & 0b1111_0000) == 0b0100_0000) {
+        else if ((tl_field & 0b1111_0000) == ConstTLBoolean) {
             // Unlike the other branches, bit 7 is part of this test, so a boolean TL byte with bit
             // 7 set reaches the final else.
             SetBoolean(new Bool());
         }
         // type = signed Int
-        else if ((tl_field & 0b01110000) == 0b0101_0000) {
+        else if ((tl_field & 0b01110000) == ConstTLInteger) {
             // The length nibble counts the TL byte too. Length 2 means 1 data byte, 5 means 4 and
             // 9 means 8. Shorter lengths map to the next wider type.
-            switch (tl_field & 0b1111) {
+            switch (tl_field & ConstLengthMask) {
             case 0b0010:
                 SetInteger8(new Integer8());
                 break;
@@ -313,8 +313,8 @@ public sealed class SML_Value : SMLChoiceTag8 {
             }
         }
         // type = Unsigned Int
-        else if ((tl_field & 0b01110000) == 0b0110_0000) {
-            switch (tl_field & 0b1111) {
+        else if ((tl_field & 0b01110000) == ConstTLUnsigned) {
+            switch (tl_field & ConstLengthMask) {
             case 0b0010:
                 SetUnsigned8(new Unsigned8());
                 break;
@@ -337,7 +337,7 @@ public sealed class SML_Value : SMLChoiceTag8 {
             }
         }
         // type = list
-        else if ((tl_field & 0b01110000) == 0b0111_0000) {
+        else if ((tl_field & 0b01110000) == ConstTLListOf) {
             SetListType(new SML_ListType());
         }
         // not found

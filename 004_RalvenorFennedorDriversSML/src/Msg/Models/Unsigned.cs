@@ -67,7 +67,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             if (IsOptional && !IsAnyValueSet)
             {
                 // Optional value and no value set
-                stream.WriteByte(0x01);
+                stream.WriteByte(ConstTLOptional);
                 return (stream);
             }
 
@@ -77,7 +77,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             }
 
             // Bytes are written most significant first. Example: 0x1234 becomes 63 12 34.
-            stream.WriteByte(0x63);
+            stream.WriteByte(ConstTLField);
             stream.WriteByte((byte)(_UIntValue >> 8));
             stream.WriteByte((byte)(_UIntValue >> 0));
             return (stream);
@@ -89,12 +89,12 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             tlField = (UInt32)stream.ReadByte();
             // 0x01 is the "not present" marker. It is accepted only for optional members, and in
             // that case the value stays unset.
-            if ((!IsOptional) && (tlField == 0x01))
+            if ((!IsOptional) && (tlField == ConstTLOptional))
             {
                 throw new SMLDecodeException(String.Format(Ralvenor.Fennedor.Drivers.SML.Properties.Resources.SMLDecodeException_MemberNotOptional, VarName, SMLObjectName));
             }
 
-            if (tlField == 0x01)
+            if (tlField == ConstTLOptional)
             {
                 return;
             }
@@ -102,7 +102,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             IsAnyValueSet = true;
             // Only the type nibble is checked. Any unsigned TL byte (0x6N) is accepted, so a wider
             // or narrower field on the wire is still read here.
-            if ((tlField & 0x60) != 0x60)
+            if ((tlField & ConstTLUnsigned) != ConstTLUnsigned)
             {
                 throw new SMLDecodeException("Not a Unsigned value");
             }
@@ -110,7 +110,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             // The low nibble counts the TL byte itself. That gives N-1 data bytes with shifts from
             // (N-2)*8 down to 0. Example: 0x63 reads 2 bytes, shifted by 8 and then by 0.
             _UIntValue = 0;
-            for (int i = (int)((tlField & 0x0F) - 1) - 1; i >= 0; i--)
+            for (int i = (int)((tlField & ConstLengthMask) - 1) - 1; i >= 0; i--)
             {
                 // The mask keeps only the low byte, so a -1 returned at the end of the stream adds
                 // 0xFF.
@@ -174,7 +174,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             if (IsOptional && !IsAnyValueSet)
             {
                 // Optional value and no value set
-                stream.WriteByte(0x01);
+                stream.WriteByte(ConstTLOptional);
                 return (stream);
             }
 
@@ -184,7 +184,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             }
 
             // Most significant byte first. Example: 0x01020304 becomes 65 01 02 03 04.
-            stream.WriteByte(0x65);
+            stream.WriteByte(ConstTLField);
             stream.WriteByte((byte)(_UIntValue >> 24));
             stream.WriteByte((byte)(_UIntValue >> 16));
             stream.WriteByte((byte)(_UIntValue >> 8));
@@ -196,18 +196,18 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         {
             UInt32 tlField;
             tlField = (UInt32)stream.ReadByte();
-            if ((!IsOptional) && (tlField == 0x01))
+            if ((!IsOptional) && (tlField == ConstTLOptional))
             {
                 throw new SMLDecodeException(String.Format(Ralvenor.Fennedor.Drivers.SML.Properties.Resources.SMLDecodeException_MemberNotOptional, VarName, SMLObjectName));
             }
 
-            if (tlField == 0x01)
+            if (tlField == ConstTLOptional)
             {
                 return;
             }
 
             IsAnyValueSet = true;
-            if ((tlField & 0x60) != 0x60)
+            if ((tlField & ConstTLUnsigned) != ConstTLUnsigned)
             {
                 throw new SMLDecodeException("Not a Unsigned value");
             }
@@ -215,7 +215,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             _UIntValue = 0;
             // Example: TL 0x65 gives (5-1)-1 = 3, so four bytes are read with shifts 24, 16, 8 and
             // 0.
-            for (int i = (int)((tlField & 0x0F) - 1) - 1; i >= 0; i--)
+            for (int i = (int)((tlField & ConstLengthMask) - 1) - 1; i >= 0; i--)
             {
                 _UIntValue |= (((UInt64)stream.ReadByte()) & 0x000000FF) << i * 8;
             }
@@ -277,7 +277,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             if (IsOptional && !IsAnyValueSet)
             {
                 // Optional value and no value set
-                stream.WriteByte(0x01);
+                stream.WriteByte(ConstTLOptional);
                 return (stream);
             }
 
@@ -287,7 +287,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             }
 
             // The eight value bytes follow the TL byte, most significant first.
-            stream.WriteByte(0x69);
+            stream.WriteByte(ConstTLField);
             stream.WriteByte((byte)(_UIntValue >> 56));
             stream.WriteByte((byte)(_UIntValue >> 48));
             stream.WriteByte((byte)(_UIntValue >> 40));
@@ -303,18 +303,18 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         {
             UInt32 tlField;
             tlField = (UInt32)stream.ReadByte();
-            if ((!IsOptional) && (tlField == 0x01))
+            if ((!IsOptional) && (tlField == ConstTLOptional))
             {
                 throw new SMLDecodeException(String.Format(Ralvenor.Fennedor.Drivers.SML.Properties.Resources.SMLDecodeException_MemberNotOptional, VarName, SMLObjectName));
             }
 
-            if (tlField == 0x01)
+            if (tlField == ConstTLOptional)
             {
                 return;
             }
 
             IsAnyValueSet = true;
-            if ((tlField & 0x60) != 0x60)
+            if ((tlField & ConstTLUnsigned) != ConstTLUnsigned)
             {
                 throw new SMLDecodeException("Not a Unsigned value");
             }
@@ -322,7 +322,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             _UIntValue = 0;
             // Example: TL 0x69 gives i from 7 down to 0, so eight bytes are read with shifts 56
             // down to 0.
-            for (int i = (int)((tlField & 0x0F) - 1) - 1; i >= 0; i--)
+            for (int i = (int)((tlField & ConstLengthMask) - 1) - 1; i >= 0; i--)
             {
                 _UIntValue |= (((UInt64)stream.ReadByte()) & 0x000000FF) << i * 8;
             }
@@ -384,7 +384,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             if (IsOptional && !IsAnyValueSet)
             {
                 // Optional value and no value set
-                stream.WriteByte(0x01);
+                stream.WriteByte(ConstTLOptional);
                 return (stream);
             }
 
@@ -393,7 +393,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
                 throw new SMLEncodeException(String.Format(Ralvenor.Fennedor.Drivers.SML.Properties.Resources.SMLEncodeException_NoValueSet, VarName, SMLObjectName));
             }
 
-            stream.WriteByte(0x62);
+            stream.WriteByte(ConstTLField);
             // The mask keeps only the low byte. Value is a byte, so no bits are lost here.
             stream.WriteByte((byte)(_UIntValue & 0x00000000000000FF));
             return (stream);
@@ -403,19 +403,19 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         {
             UInt32 tlField;
             tlField = (UInt32)stream.ReadByte();
-            if ((!IsOptional) && (tlField == 0x01))
+            if ((!IsOptional) && (tlField == ConstTLOptional))
             {
                 throw new SMLDecodeException(String.Format(Ralvenor.Fennedor.Drivers.SML.Properties.Resources.SMLDecodeException_MemberNotOptional, VarName, SMLObjectName));
             }
 
-            if (tlField == 0x01)
+            if (tlField == ConstTLOptional)
             {
                 return;
             }
 
             IsAnyValueSet = true;
             // Unlike the wider types, this type accepts only the exact TL byte 0x62, not any 0x6N.
-            if (tlField != 0x62)
+            if (tlField != ConstTLField)
             {
                 throw new SMLDecodeException("Not a Unsigned value");
             }
