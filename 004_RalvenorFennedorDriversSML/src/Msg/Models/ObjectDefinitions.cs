@@ -369,14 +369,14 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             // Start of a version 1 frame: four escape bytes (0x1b) followed by four 0x01 bytes.
             // These eight bytes are written before any payload so that a receiver can find where
             // the frame begins.
-            stream.WriteByte(0x1b);
-            stream.WriteByte(0x1b);
-            stream.WriteByte(0x1b);
-            stream.WriteByte(0x1b);
-            stream.WriteByte(0x01);
-            stream.WriteByte(0x01);
-            stream.WriteByte(0x01);
-            stream.WriteByte(0x01);
+            stream.WriteByte(EscSeq.SMLEscBase.ConstESC);
+            stream.WriteByte(EscSeq.SMLEscBase.ConstESC);
+            stream.WriteByte(EscSeq.SMLEscBase.ConstESC);
+            stream.WriteByte(EscSeq.SMLEscBase.ConstESC);
+            stream.WriteByte(EscSeq.SMLEscBase.ConstESCBeginMessageVersion1);
+            stream.WriteByte(EscSeq.SMLEscBase.ConstESCBeginMessageVersion1);
+            stream.WriteByte(EscSeq.SMLEscBase.ConstESCBeginMessageVersion1);
+            stream.WriteByte(EscSeq.SMLEscBase.ConstESCBeginMessageVersion1);
 
 
             // The messages are encoded into a separate buffer first, so that the escaping below
@@ -395,19 +395,19 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             foreach (byte b in payload.ToArray())
             {
                 stream.WriteByte(b);
-                if (b == 0x1b)
+                if (b == EscSeq.SMLEscBase.ConstESC)
                 {
                     count++;
-                    if (count == 4)
+                    if (count == EscSeq.SMLEscBase.ConstESCLength)
                     {
                         // The count restarts after each stuffed group. Eight payload 0x1b bytes in
                         // a row therefore produce two separate stuffed groups, not one overlapping
                         // group.
                         count = 0;
-                        stream.WriteByte(0x1b);
-                        stream.WriteByte(0x1b);
-                        stream.WriteByte(0x1b);
-                        stream.WriteByte(0x1b);
+                        stream.WriteByte(EscSeq.SMLEscBase.ConstESC);
+                        stream.WriteByte(EscSeq.SMLEscBase.ConstESC);
+                        stream.WriteByte(EscSeq.SMLEscBase.ConstESC);
+                        stream.WriteByte(EscSeq.SMLEscBase.ConstESC);
                     }
                 }
                 else
@@ -429,11 +429,11 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
 
             // End sequence: four escape bytes, then 0x1a, then the fill count. The CRC that
             // follows covers everything written so far, including these six bytes.
-            stream.WriteByte(0x1b);
-            stream.WriteByte(0x1b);
-            stream.WriteByte(0x1b);
-            stream.WriteByte(0x1b);
-            stream.WriteByte(0x1a);
+            stream.WriteByte(EscSeq.SMLEscBase.ConstESC);
+            stream.WriteByte(EscSeq.SMLEscBase.ConstESC);
+            stream.WriteByte(EscSeq.SMLEscBase.ConstESC);
+            stream.WriteByte(EscSeq.SMLEscBase.ConstESC);
+            stream.WriteByte(EscSeq.SMLEscBase.ConstESCEndMessage);
             stream.WriteByte((byte)padding);
 
             // BitConverter follows the machine's byte order. On little-endian hosts, crc[1] is the

@@ -788,9 +788,9 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models.EscSeq
                 return false;
             }
 
-            byte[] bytesESC = new byte[4];
+            byte[] bytesESC = new byte[ConstESCLength];
             long pos = stream.Position;
-            stream.Read(bytesESC, 0, 4);
+            stream.Read(bytesESC, 0, ConstESCLength);
             // The position is restored so callers can decode the sequence from its first byte.
             stream.Seek(pos, SeekOrigin.Begin);
 
@@ -799,7 +799,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models.EscSeq
 
         public static bool IsEscape(byte[] bytesESC)
         {
-            if (bytesESC.Length != 4)
+            if (bytesESC.Length != ConstESCLength)
             {
                 return false;
             }
