@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Ralvenor.Fennedor.Drivers.DLT645.Data.Helpers;
 
 namespace Ralvenor.Fennedor.Drivers.DLT645.Worker
 {
@@ -66,7 +67,7 @@ namespace Ralvenor.Fennedor.Drivers.DLT645.Worker
                     continue;
                 if (i == response.Length - 2)
                 {
-                    if ((byte)response.Take(i).Sum(b => (int)b) != response[i])
+                    if (DataProtHelper.CalculateChecksum(new MemoryStream(response, 0, i)) != response[i])
                         throw new ApplicationException("Response received which is not a SUCCESS response! Expected: " + exceptionMsg);
                     continue;
                 }
