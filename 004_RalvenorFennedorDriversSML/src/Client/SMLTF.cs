@@ -580,8 +580,16 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
             data.parameterTreePath = ToDataSMLTreePath(msg.ParameterTreePath);
             data.header_List = SMLTF.ToData(msg.Header_List);
             data.period_List = SMLTF.ToData(msg.Period_List);
-            data.rawdata = SMLTF.ToData(msg.Rawdata);
-            data.profileSignature = SMLTF.ToData(msg.ProfileSignature);
+
+            if (msg.Rawdata.IsAnyValueSet)
+            {
+                data.rawdata = SMLTF.ToData(msg.Rawdata);
+            }
+
+            if (msg.ProfileSignature.IsAnyValueSet)
+            {
+                data.profileSignature = SMLTF.ToData(msg.ProfileSignature);
+            }
 
             return (data);
         }
@@ -721,8 +729,16 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
             data.valTime = new SMLTime(){ Item = ToChoiceDataSMLTime(msg.ValTime.ChoiceObject) };
             data.status = SMLTF.ToData(msg.Status);
             data.period_List = SMLTF.ToData(msg.PeriodList);
-            data.rawdata = SMLTF.ToData(msg.Rawdata);
-            data.periodSignature = SMLTF.ToData(msg.PeriodSignature);
+
+            if (msg.Rawdata.IsAnyValueSet)
+            {
+                data.rawdata = SMLTF.ToData(msg.Rawdata);
+            }
+
+            if (msg.PeriodSignature.IsAnyValueSet)
+            {
+                data.periodSignature = SMLTF.ToData(msg.PeriodSignature);
+            }
 
             return (data);
         }
@@ -1629,7 +1645,11 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
             data.valTime = new SMLTime() { Item = ToChoiceDataSMLTime(msg.ValTime.ChoiceObject) };
             data.status = SMLTF.ToData(msg.Status);
             data.value_List = ToData(msg.ValueList);
-            data.periodSignature = SMLTF.ToData(msg.PeriodSignature);
+
+            if (msg.PeriodSignature.IsAnyValueSet)
+            {
+                data.periodSignature = SMLTF.ToData(msg.PeriodSignature);
+            }
 
             return (data);
         }
@@ -1675,7 +1695,11 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
         {
             var data = new SMLValueEntry();
             data.SetImplValueChoice(ToChoiceDataSMLValue(msg.Value.ChoiceObject));
-            data.valueSignature = SMLTF.ToData(msg.ValueSignature); ;
+
+            if (msg.ValueSignature.IsAnyValueSet)
+            {
+                data.valueSignature = SMLTF.ToData(msg.ValueSignature);
+            }
 
             return (data);
         }
@@ -1805,6 +1829,10 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
 
                 return (v);
             }
+            else if (data is SMLListEntry)
+            {
+                return (ToMessage((SMLListEntry)data));
+            }
             else
             {
                 return (null);
@@ -1831,7 +1859,6 @@ namespace Ralvenor.Fennedor.Drivers.SML.Client
             }
             else if (msg is SML_ListEntry)
             {
-                // A list entry is accepted on read, although the writer has no matching branch.
                 return (ToData((SML_ListEntry)msg));
             }
             else

@@ -264,11 +264,9 @@ namespace Ralvenor.Fennedor.Drivers.SML.Xml
         /// <exception cref="System.Exception"></exception>
         private SMLXML104 DeserializeXmlText(string xmlText)
         {
-            // Create memory stream from xml source coded as unicode.
-            using (var xmlStream = new MemoryStream(System.Text.Encoding.Unicode.GetBytes(xmlText)))
+            // Read the xml source as text, so the encoding it declares does not matter.
+            using (var xmlStream = new StringReader(xmlText))
             {
-                // The XML text is encoded as UTF-16 bytes; XmlReader detects the encoding from the
-                // byte order mark that the bytes start with.
                 XmlSerializer dserializer = new XmlSerializer(typeof(SMLXML104));
 
                 // Create new instance of XmlReader with default settings.

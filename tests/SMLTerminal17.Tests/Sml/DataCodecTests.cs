@@ -99,6 +99,7 @@ namespace SMLTerminal17.Tests.Sml
                     period_List = new[] { new SMLProfObjPeriodEntry { valTime = time, status = 1, value_List = new[] { new SMLValueEntry { valUnsigned32 = 777, valueSignature = new byte[] { 5 } } }, periodSignature = new byte[] { 6 } } },
                     rawdata = new byte[] { 7 }, profileSignature = new byte[] { 8 },
                 },
+                new SMLSetProcParameterReq { serverId = serverId, parameterTreePath = new[] { obis }, parameterTree = new SMLTree { parameterName = obis, parameterValue = new SMLProcParValue { Item = entry } } },
                 new SMLAttentionRes { serverId = serverId, attentionNo = "8181C7C7FE03".ToByteArray(), attentionMsg = "no server", attentionDetails = tree },
                 new SMLPublicCloseReq(),
                 new SMLPublicCloseRes(),
@@ -111,6 +112,54 @@ namespace SMLTerminal17.Tests.Sml
             var file2Xml = new SMLFile2Xml(new IOTracer());
             Assert.Equal(file2Xml.Serialize(new SMLFile { SmlMessage = messages.ToArray() }), file2Xml.Serialize(new SMLFile { SmlMessage = back.ToArray() }));
             Assert.Equal(wire, Encode(back));
+        }
+
+        [Fact]
+        public void MeterAnswers_WithoutRawdataAndSignatures_OrWithAnEmptyByteList_DecodeToData()
+        {
+            byte[] serverId = "0A0149534B00047A5544".ToByteArray();
+            byte[] obis = { 1, 0, 1, 8, 0, 255 };
+            var time = new SMLTime(99u);
+            var bodies = new SMLDataReqResBase[]
+            {
+                new SMLGetProfileListRes { serverId = serverId, actTime = time, regPeriod = 900, parameterTreePath = new[] { obis }, valTime = time, status = 8, period_List = new[] { new SMLPeriodEntry { objName = obis, unit = 27, scaler = 0, valInteger32 = -5 } }, rawdata = new byte[] { 9 }, periodSignature = new byte[] { 3 } },
+                new SMLGetProfilePackRes
+                {
+                    serverId = serverId, actTime = time, regPeriod = 900, parameterTreePath = new[] { obis },
+                    header_List = new[] { new SMLProfObjHeaderEntry { objName = obis, unit = 30, scaler = -1 } },
+                    period_List = new[] { new SMLProfObjPeriodEntry { valTime = time, status = 1, value_List = new[] { new SMLValueEntry { valUnsigned32 = 777, valueSignature = new byte[] { 5 } } }, periodSignature = new byte[] { 6 } } },
+                    rawdata = new byte[] { 7 }, profileSignature = new byte[] { 8 },
+                },
+                new SMLGetListRes { serverId = serverId, valList = new[] { new SMLListEntry { objName = obis, smlList = new SMLListType { Item = new SMLTimestampedValue { smlTime = time, status8 = 1, valByteList = new byte[] { 1 } } } } } },
+            };
+            List<SML_Message> wire = bodies.Select(b => SMLTF.ToSMLMessage(new SMLMessage { transactionId = new byte[] { 1 }, groupNo = 0, abortOnError = 0, Item = b })).ToList();
+
+            // The answers as a meter usually sends them: rawdata and every signature left out.
+            var list = (SML_GetProfileListRes)wire[0].MessageBody.ChoiceObject;
+            wire[0].MessageBody.SetChoiceObject(new SML_GetProfileListRes(list.ServerId, list.ActTime, list.RegPeriod, list.ParameterTreePath, list.ValTime, list.Status, list.PeriodList, null, null));
+            var pack = (SML_GetProfilePackRes)wire[1].MessageBody.ChoiceObject;
+            SML_ProfObjPeriodEntry period = pack.Period_List.ProfObjPeriodEntries[0];
+            var values = new List_of_SML_ValueEntry(new List<SML_ValueEntry> { new SML_ValueEntry(period.ValueList.ValueListEntries[0].Value, null) });
+            var periods = new List_of_SML_ProfObjPeriodEntry(new List<SML_ProfObjPeriodEntry> { new SML_ProfObjPeriodEntry(period.ValTime, period.Status, values, null) });
+            wire[1].MessageBody.SetChoiceObject(new SML_GetProfilePackRes(pack.ServerId, pack.ActTime, pack.RegPeriod, pack.ParameterTreePath, pack.Header_List, periods, null, null));
+            // An empty byte list in a timestamped value, written as the single byte 01.
+            var listType = (SML_ListType)((SML_GetListRes)wire[2].MessageBody.ChoiceObject).ValList.ListEntries[0].Value.ChoiceObject;
+            ((SML_TimestampedValue)listType.ChoiceObject).SmlSimpleValue.SetChoiceObject(new OctetString(new byte[0]));
+
+            List<SMLMessage> back = Decode(new SML_File(wire).Encode().ToArray());
+
+            var listRes = Assert.IsType<SMLGetProfileListRes>(back[0].Item);
+            Assert.Equal(-5, listRes.period_List[0].valInteger32);
+            Assert.Null(listRes.rawdata);
+            Assert.Null(listRes.periodSignature);
+            var packRes = Assert.IsType<SMLGetProfilePackRes>(back[1].Item);
+            Assert.Equal(777u, packRes.period_List[0].value_List[0].valUnsigned32);
+            Assert.Null(packRes.period_List[0].value_List[0].valueSignature);
+            Assert.Null(packRes.period_List[0].periodSignature);
+            Assert.Null(packRes.rawdata);
+            Assert.Null(packRes.profileSignature);
+            var timestamped = (SMLTimestampedValue)Assert.IsType<SMLGetListRes>(back[2].Item).valList[0].smlList.Item;
+            Assert.Empty(timestamped.valByteList);
         }
 
         [Fact]

@@ -77,6 +77,15 @@ namespace SMLTerminal17.Tests.Sml
             Assert.Throws<SML104XmlException>(() => xml.CreateClientRequest(ctx));
         }
 
+        [Fact]
+        public void RequestXml_WithUtf8Declaration_IsRead()
+        {
+            SML104Xml xml = Compose(out SML104XmlContext ctx);
+            ctx.XmlSourceText = "<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n<SML_XML_1_04 xmlns=\"http://www.sym2.org\"><smlXmlBody><smlMessage><CloseRequest /></smlMessage></smlXmlBody></SML_XML_1_04>";
+
+            Assert.IsType<SMLPublicCloseReq>(Assert.Single(xml.CreateClientRequest(ctx).SmlMessage).Item);
+        }
+
         private static byte[] Body(SMLMessage message)
         {
             return SMLTF.ToSMLMessage(message).MessageBody.Encode().ToArray();

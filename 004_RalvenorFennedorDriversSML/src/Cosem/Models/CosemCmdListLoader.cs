@@ -14,7 +14,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Cosem.Models
         {
             CosemCommandGroupList commandGroupList = null;
 
-            using (FileStream fs = new FileStream(filename, FileMode.Open))
+            using (FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read))
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(CosemCommandGroupList));
                 using (System.Xml.XmlReader xr = System.Xml.XmlReader.Create(fs))

@@ -303,7 +303,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             _actTime = new SML_Time(Resources.XML_EN_actTime, "actTime", false);
             _regPeriod = new Unsigned32(Resources.XML_EN_regPeriod, "regPeriod", false);
             _parameterTreePath = new SML_TreePath(Resources.XML_EN_parameterTreePath, "parameterTreePath", false);
-            _header_List = new List_of_SML_ProfObjHeaderEntry(Resources.XML_EN_value_List, "header_List", false);
+            _header_List = new List_of_SML_ProfObjHeaderEntry(Resources.XML_EN_header_List, "header_List", false);
             _period_List = new List_of_SML_ProfObjPeriodEntry(Resources.XML_EN_period_List, "period_List", false);
             _rawdata = new OctetString(Resources.XML_EN_rawdata, "rawdata", true);
             _profileSignature = new SML_Signature(Resources.XML_EN_profileSignature, "profileSignature", true);

@@ -254,7 +254,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
             // branches.
             if ((tl_field & 0x70) == ConstTLOctetString) // ist OctetString
             {
-                SetOctetString(new OctetString());
+                SetOctetString(new OctetString(true));
             }
             else if ((tl_field & 0xF0) == ConstTLBoolean) // ist boolean
             {
