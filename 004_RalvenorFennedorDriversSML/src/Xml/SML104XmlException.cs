@@ -8,12 +8,8 @@ namespace Ralvenor.Fennedor.Drivers.SML.Xml
     [Serializable]
     public class SML104XmlException : Exception
     {
-        /// <summary>
-        /// The default message reads "SML cosem exception" instead of the xml prefix used by the
-        /// other constructor.
-        /// </summary>
         public SML104XmlException()
-            : base("SML cosem exception")
+            : base("SML xml exception")
         {
         }
 

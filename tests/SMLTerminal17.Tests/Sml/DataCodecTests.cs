@@ -67,6 +67,24 @@ namespace SMLTerminal17.Tests.Sml
         }
 
         [Fact]
+        public void DecodedAnswers_AreTracedAndShownAtTheirValuesWidth()
+        {
+            byte[] frame = PublishedTelegram.ToByteArray();
+            byte[] payload = frame.Skip(8).Take(frame.Length - 16 - frame[frame.Length - 3]).ToArray();
+            var file = new SML_File();
+            file.Decode(new MemoryStream(payload));
+
+            // The trace text of each received message, as SMLClient writes it: a scaler of -1 is one byte.
+            string trace = string.Concat(file.SmlMessages.Select(m => m.ToString()));
+            Assert.Contains("Integer8(FF)", trace);
+
+            var timestamped = new SMLTimestampedValue { smlTime = new SMLTime(7u), status8 = 1, valByteList = new byte[] { 0x49, 0x53, 0x4B } };
+            var answer = new SMLMessage { transactionId = new byte[] { 1 }, groupNo = 0, abortOnError = 0, Item = new SMLGetListRes { serverId = new byte[] { 1 }, valList = new[] { new SMLListEntry { objName = new byte[] { 1, 0, 0, 0, 9, 255 }, smlList = new SMLListType { Item = timestamped } } } } };
+            SMLMessage back = Decode(Encode(new[] { answer })).Single();
+            Assert.Equal("49534B", ((SMLTimestampedValue)((SMLGetListRes)back.Item).valList[0].smlList.Item).Value);
+        }
+
+        [Fact]
         public void EachMessageType_GoesDataWireDataUnchanged()
         {
             byte[] serverId = "0A0149534B00047A5544".ToByteArray();

@@ -163,7 +163,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Data.Models
             set
             {
                 _CRC = value;
-                this.NotifyOfPropertyChange("CRC");
+                this.NotifyOfPropertyChange("Crc16");
             }
         }
 

@@ -252,8 +252,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Data.Models
         }
 
         /// <summary>
-        /// A byte list is shown by its ToString, which gives the array type name rather than its
-        /// contents.
+        /// Shown without scaler or unit, as the value carries neither; a byte list as hex nibbles.
         /// </summary>
         public string Value
         {
@@ -261,7 +260,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Data.Models
                 var choice = this.GetImplValueChoice();
                 if (choice != null)
                 {
-                    return choice.ToString();
+                    return GetScaledValue(choice, null, null).Value;
                 }
                 else
                 {

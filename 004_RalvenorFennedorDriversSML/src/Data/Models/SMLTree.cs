@@ -40,7 +40,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Data.Models
         }
 
         /// <summary>
-        /// Throws NullReferenceException when parameterValue is null.
+        /// Shows ConstNA when parameterValue is null, as a node that has only children.
         /// </summary>
         [XmlIgnore]
         public NamedValue NValParameterValue
@@ -48,7 +48,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Data.Models
             get
             {
                 return new NamedValue("parameterValue",
-                    parameterValue.ToString());
+                    parameterValue != null ? parameterValue.ToString() : ConstNA);
             }
         }
 

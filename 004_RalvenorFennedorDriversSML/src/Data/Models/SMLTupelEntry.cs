@@ -299,9 +299,8 @@ namespace Ralvenor.Fennedor.Drivers.SML.Data.Models
         {
             get
             {
-                // Throws NullReferenceException when secIndex is null.
                 return new NamedValue("secIndex",
-                    this.secIndex.ToString());
+                    this.secIndex != null ? this.secIndex.ToString() : ConstNA);
             }
         }
 

@@ -46,12 +46,12 @@ namespace Ralvenor.Fennedor.Drivers.SML.Hdlc.Frames
             CMD = cmd;
         }
 
-        /// <summary>
-        /// The sequence and poll/final arguments are not stored; only the command is kept.
-        /// </summary>
         public HdlcCtrl(Types cmd, int rrr, bool pf, int sss)
         {
             CMD = cmd;
+            RRR = (byte)rrr;
+            PF = pf;
+            SSS = (byte)sss;
         }   
     }
 

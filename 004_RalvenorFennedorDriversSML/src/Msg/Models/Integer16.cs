@@ -55,7 +55,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
 
         protected override string ValueHex(long value)
         {
-            return value.ToString("X4");
+            return ((short)value).ToString("X4");
         }
 
         public override MemoryStream Encode()

@@ -70,7 +70,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         /// </summary>
         protected override string ValueHex(long value)
         {
-            return value.ToString("X8");
+            return ((int)value).ToString("X8");
         }
 
         #endregion

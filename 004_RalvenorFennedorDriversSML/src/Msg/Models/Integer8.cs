@@ -134,7 +134,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         /// </summary>
         protected override string ValueHex(long value)
         {
-            return value.ToString("X2");
+            return ((sbyte)value).ToString("X2");
         }
     }
 }

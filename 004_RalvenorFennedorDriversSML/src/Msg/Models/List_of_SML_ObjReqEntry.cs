@@ -25,7 +25,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         {
             get
             {
-                return object_List_Entry.ToList(); ;
+                return object_List_Entry?.ToList(); ;
             }
         }
 

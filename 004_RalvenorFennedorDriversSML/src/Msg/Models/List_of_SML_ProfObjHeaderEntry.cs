@@ -25,7 +25,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         {
             get
             {
-                return header_List_Entry.ToList(); ;
+                return header_List_Entry?.ToList(); ;
             }
         }
 

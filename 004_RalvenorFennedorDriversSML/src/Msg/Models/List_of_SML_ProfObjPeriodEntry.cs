@@ -25,7 +25,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         {
             get
             {
-                return period_List_Entry.ToList(); ;
+                return period_List_Entry?.ToList(); ;
             }
         }
 

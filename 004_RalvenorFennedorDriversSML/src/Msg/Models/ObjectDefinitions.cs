@@ -460,6 +460,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         /// <param name="stream">The memory stream containing this object (and eventually others)</param>
         public SML_File(MemoryStream stream)
         {
+            SetMetaObjName(ConstSMLObjName);
             Decode(stream);
         }
 

@@ -106,6 +106,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models
         {
             // Builds the list straight from encoded data. The entries come from Decode, not from a
             // constructor argument.
+            SetMetaObjName(ConstSMLObjName);
             Decode(stream);
         }
         #endregion

@@ -63,8 +63,7 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models.Context
         /// </summary>
         public void Reset()
         {
-            // ServerID and FileID are deliberately left untouched here, unlike
-            // ContextUnattached.Reset, which clears ServerID.
+            // ServerID and FileID are deliberately left untouched here.
             FirstTranssactionID = "";
             RequestMessages = new SML_Request[0];
             SMLFileRequest = null;
@@ -139,8 +138,6 @@ namespace Ralvenor.Fennedor.Drivers.SML.Msg.Models.Context
         /// </summary>
         public void Reset()
         {
-            // Unlike ContextAttached, this clears ServerID. FileID is kept.
-            ServerID = "";
             ResponesMessages = new SML_Response[0];
             SMLFileReceived = null;
             PDUToSend = new byte[0];
