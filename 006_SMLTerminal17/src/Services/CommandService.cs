@@ -757,8 +757,7 @@ namespace SMLTerminal17.Services
       /// <param name="parameter"></param>
       public void StartPushMessageReceiving(PushParameter parameter)
       {
-         // Marked running before the setup; if the setup fails, the catch below reports an error
-         // but does not set the push status back.
+         // Marked running before the setup; if the setup fails, the catch below sets it back.
          _AppStatus.UpdatePushStatus(AppStatus.ActiveStates.Running);
 
          _CurrentPushContext = new SMLPushContext();
@@ -776,6 +775,7 @@ namespace SMLTerminal17.Services
          {
             // Called even when the failure happened before receiving started.
             _SmlClientService.StopReceivingPushMessages();
+            _AppStatus.UpdatePushStatus(AppStatus.ActiveStates.Idle);
 
             _AppStatus.UpdateStatus(AppStatus.States.Error, ex.Message);
          }
@@ -801,6 +801,7 @@ namespace SMLTerminal17.Services
          {
             // Unsubscribes itself so the old context no longer calls back after a later start.
             _CurrentPushContext.PushMessageReceivedEvent -= this.PushMessageReceivedHandler;
+            _SmlClientService.StopReceivingPushMessages();
            _AppStatus.UpdatePushStatus(AppStatus.ActiveStates.Idle);
 
            _AppStatus.UpdateStatus(AppStatus.States.Error, e.Message);

@@ -59,11 +59,11 @@ namespace SMLTerminal17.Services
             {
                 RalvenorAppFolder.CreateMainAppFolder();
                 this.CommandListFolderDefault = RalvenorAppFolder.CreateMainSubFolder(this.settings.AppCommandListFileFolderDefault);
-                // CommandListFolder and LoggingFolder start out on the default setting; the
-                // user-setting folders are applied later by CreateUserFolders.
+                // CommandListFolder, XmlRequestFolder and LoggingFolder start out on the default
+                // setting; the user-setting folders are applied later by CreateUserFolders.
                 this.CommandListFolder = RalvenorAppFolder.CreateMainSubFolder(this.settings.AppCommandListFileFolderDefault);
                 this.XmlRequestFolderDefault = RalvenorAppFolder.CreateMainSubFolder(this.settings.AppXmlRequestFolderDefault);
-                this.XmlRequestFolder = RalvenorAppFolder.CreateMainSubFolder(this.settings.AppXmlRequestFolder);
+                this.XmlRequestFolder = RalvenorAppFolder.CreateMainSubFolder(this.settings.AppXmlRequestFolderDefault);
                 this.LoggingFolderDefault = RalvenorAppFolder.CreateMainSubFolder(this.settings.AppLogFileFolderDefault);
                 this.LoggingFolder = RalvenorAppFolder.CreateMainSubFolder(this.settings.AppLogFileFolderDefault);
 

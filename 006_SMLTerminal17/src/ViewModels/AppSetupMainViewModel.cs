@@ -209,9 +209,8 @@ namespace SMLTerminal17.ViewModels
             SelectedLogLevel = settings.AppLogLevelDefault;
             SelectedLogLevelFile = settings.AppLogLevelFileDefault ;
 
-            // Defaults reach the tracer at once, without waiting for OK, and use the default
-            // folder setting directly rather than the folder service.
-            _Tracer.Setup(settings.AppLogFileFolderDefault, settings.AppLogFileNameDefault, settings.AppLogLevelDefault, settings.AppLogLevelFileDefault);
+            // Defaults reach the tracer at once, without waiting for OK.
+            _Tracer.Setup(_FolderService.LoggingFolderDefault, settings.AppLogFileNameDefault, settings.AppLogLevelDefault, settings.AppLogLevelFileDefault);
 
         }
         public override void OnOk(object sender, EventArgs e)

@@ -86,13 +86,12 @@ namespace SMLTerminal17.ViewModels
 
 
         /// <summary>
-        /// The limit defaults come from the *Default settings. CreateXML is not reset: it is
-        /// reloaded from its stored value.
+        /// The limit defaults come from the *Default settings; CreateXML defaults to off.
         /// </summary>
         public override
         void OnDefault(object sender, EventArgs e)
         {
-            CreateXML = settings.ProtCreateXML;
+            CreateXML = false;
             AppCosemWindowItemsMax = settings.AppCosemWindowItemsMaxDefault;
             AppPushWindowItemsMax = settings.AppPushWindowItemsMaxDefault;
             AppLogWindowItemsMax = settings.AppLogWindowItemsMaxDefault;

@@ -172,9 +172,9 @@ namespace SMLTerminal17.ViewModels
                 Header = result.Header;
                 InitCommandGroups(result.CosemCommandGroups);
                 NotifyOfPropertyChange(()=>CommandGroups);
-                // The selection is cleared because the old item belongs to the previous tree. Menu
-                // flags are not recomputed until the next selection or status change.
-                _SelectedTreeItem = null;
+                // The selection is cleared because the old item belongs to the previous tree; the
+                // handler recomputes the menu flags.
+                SelectionChangedHandler(null, EventArgs.Empty);
                 IsInUse = true;
             }
             catch (Exception ex)
@@ -187,7 +187,7 @@ namespace SMLTerminal17.ViewModels
         public void UnloadCommandFile()
         {
             CommandGroups = null;
-            _SelectedTreeItem = null;
+            SelectionChangedHandler(null, EventArgs.Empty);
             IsInUse = false;
         }
 

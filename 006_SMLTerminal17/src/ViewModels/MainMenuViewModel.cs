@@ -198,7 +198,7 @@ namespace SMLTerminal17.ViewModels
 
         public void SaveXmlRequestAs()
         {
-            string fileName = _DialogService.SaveFile(_FolderService.XmlRequestFolder, "xml", Resources.MainMenuViewModel_SaveXmlRequestHeader);
+            string fileName = _DialogService.SaveFile(_FolderService.XmlRequestFolder, ".xml", Resources.MainMenuViewModel_SaveAsXmlRequestHeader);
 
             // Save File under a new Name; a cancelled dialog gives an empty name and saves nothing
             if (!string.IsNullOrEmpty(fileName))

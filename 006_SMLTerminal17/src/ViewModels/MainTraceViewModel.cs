@@ -50,15 +50,15 @@ namespace SMLTerminal17.ViewModels
             // The handler is attached here and never detached, so the tracer keeps this view model
             // alive for as long as the tracer itself lives.
             _Tracer = tracer;
-            _Tracer.IOTraceDataEvent += _Tracer_IOTraceDataEvent;
             IsPrintableFormat = Properties.Settings.Default.TracePrintableFormat;
             // The tracer's format flag is set from the saved setting before any trace data
             // arrives, so the first messages already use the chosen format.
             _Tracer.FormatToPrintableString = IsPrintableFormat;
-            // The queue and the wait event are created after the event is attached; the tracer
-            // must not raise a trace event before this point or the handler would find them null.
+            // The queue and the wait event are created before the event is attached, so the
+            // handler never finds them null.
             _TraceDataQueue = new Queue<IOTraceData>();
             _TraceEvent = new AutoResetEvent(false);
+            _Tracer.IOTraceDataEvent += _Tracer_IOTraceDataEvent;
             // Captured on the constructing thread; the worker loop in TraceTask runs on a pool
             // thread and calls AddTrace directly rather than through this dispatcher.
             _Dispatcher = Dispatcher.CurrentDispatcher;
