@@ -27,6 +27,15 @@ namespace SMLTerminal17.Tests.Sml
             "0284A8D9DA5B10E50A727F842C62B4BE092A92DC43DBFA4FD7B9C1FFBDE8423C4FE85EA05D3FBFF0B02545A83A2DF113" +
             "D9010101630C1100760500FA0F5C620062007263020171016361A2001B1B1B1B1A005B22";
 
+        /// <summary>
+        /// The SML file inside a transport frame: without the escape and begin bytes, the fill
+        /// bytes and the end sequence with its CRC.
+        /// </summary>
+        private static byte[] Payload(byte[] frame)
+        {
+            return frame.Skip(8).Take(frame.Length - 16 - frame[frame.Length - 3]).ToArray();
+        }
+
         private static List<SMLMessage> Decode(byte[] payload)
         {
             var file = new SML_File();
@@ -43,8 +52,7 @@ namespace SMLTerminal17.Tests.Sml
         public void PublishedTelegram_DecodesToItsValuesAndReencodesByteForByte()
         {
             byte[] frame = PublishedTelegram.ToByteArray();
-            int fill = frame[frame.Length - 3];
-            byte[] payload = frame.Skip(8).Take(frame.Length - 16 - fill).ToArray();
+            byte[] payload = Payload(frame);
 
             List<SMLMessage> messages = Decode(payload);
 
@@ -69,10 +77,8 @@ namespace SMLTerminal17.Tests.Sml
         [Fact]
         public void DecodedAnswers_AreTracedAndShownAtTheirValuesWidth()
         {
-            byte[] frame = PublishedTelegram.ToByteArray();
-            byte[] payload = frame.Skip(8).Take(frame.Length - 16 - frame[frame.Length - 3]).ToArray();
             var file = new SML_File();
-            file.Decode(new MemoryStream(payload));
+            file.Decode(new MemoryStream(Payload(PublishedTelegram.ToByteArray())));
 
             // The trace text of each received message, as SMLClient writes it: a scaler of -1 is one byte.
             string trace = string.Concat(file.SmlMessages.Select(m => m.ToString()));
