@@ -131,7 +131,7 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
 
         /// <summary>
         /// Runs a polling loop every 30 ms: accept one client, wait until it sends data, raise
-        /// DataReceivedEvent once, then drop the client and wait for the next.
+        /// DataReceivedEvent once, then close the client and wait for the next.
         /// </summary>
         public void StartServer()
         {
@@ -173,8 +173,10 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
                                 errorMsg = ex.Message;
                             }
                             OnDataReceived(new SMLIOEventArgs(data, errorMsg));
-                            // The reference is dropped without closing the connection, and only
-                            // one burst of data is handled per connection.
+                            // Only one burst of data is handled per connection, which is then
+                            // closed.
+                            ClientTcpStream.Close();
+                            ClientTcp.Close();
                             ClientTcpStream = null;
                             ClientTcp = null;
                         }
@@ -393,6 +395,7 @@ namespace Ralvenor.Fennedor.Drivers.CommonPhyIO
             {
                 if (disposing)
                 {
+                    StopServer();
                     if (ClientTcpStream != null)
                         ClientTcpStream.Dispose();
                     if( ClientTcp != null )

@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Net;
@@ -81,6 +82,41 @@ namespace SMLTerminal17.Tests.Phy
             {
                 listener.Stop();
             }
+        }
+
+        [Fact]
+        public void EthernetServer_HandsOnAConnectionsData_ClosesIt_AndStopsOnDispose()
+        {
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+
+            var server = new SMLIOEthernet(PhyTracer.Create(new List<string>()));
+            var received = new BlockingCollection<byte[]>();
+            server.DataReceivedEvent += (s, e) => received.Add(e.Bytes);
+            server.InitServer(port);
+            server.StartServer();
+
+            // The loop starts listening on its own thread.
+            TcpClient peer = null;
+            Assert.True(SpinWait.SpinUntil(() => { try { peer = new TcpClient("127.0.0.1", port); return true; } catch (SocketException) { return false; } }, 5000));
+            using (peer)
+            {
+                NetworkStream stream = peer.GetStream();
+                stream.ReadTimeout = 5000;
+                stream.Write(new byte[] { 0x1B, 0x1B, 0x1B });
+                Assert.True(received.TryTake(out byte[] data, 5000));
+                Assert.Equal(new byte[] { 0x1B, 0x1B, 0x1B }, data);
+                // The server closes the connection once its data is handed on.
+                Assert.Equal(0, stream.Read(new byte[1]));
+            }
+
+            // Disposed while the loop runs: the listener stops and the port is free again.
+            server.Dispose();
+            var again = new TcpListener(IPAddress.Loopback, port);
+            again.Start();
+            again.Stop();
         }
     }
 }
