@@ -92,6 +92,11 @@ namespace SMLTerminal17.Services
 
       private Task _ContinuousReadTask;
 
+      /// <summary>
+      /// Counts the started loops; a loop whose number is no longer the latest leaves.
+      /// </summary>
+      private int _ContinuousReadLoopNo;
+
       #endregion
       #endregion
 
@@ -601,6 +606,7 @@ namespace SMLTerminal17.Services
          catch (Exception ex)
          {
             this._Tracer.Trace(this._Tracer.CreateMessage("SML Terminal", "Error in Firmware Update: " + ex.Message, Ralvenor.Fennedor.Drivers.Trace.IOTraceData.Directions.None));
+            throw;
          }
       }
 
@@ -919,11 +925,12 @@ namespace SMLTerminal17.Services
 
       public Task ContinuousReadTask(CosemCommand[] commandList)
       {
+         int loopNo = ++this._ContinuousReadLoopNo;
          return Task.Run(() =>
          {
             // The flag is checked once per cycle, so a read already under way always finishes
-            // before the loop stops.
-            while (this.IsContinuousRead)
+            // before the loop stops. A loop that a later start replaced stops the same way.
+            while (this.IsContinuousRead && loopNo == this._ContinuousReadLoopNo)
             {
                var start = _Tracer.TicksMS;
                try
