@@ -15,8 +15,8 @@ namespace Ralvenor.Fennedor.Libraries.Providers.Updator
     public class RalvenorAppUpdator : IDisposable
     {
         public const string ConstWebInfoUrl = "http://www.appvendor.example";
-        public const string ConstUpdateInfoUrl = "http://appvendor.example/uploads/media/app-update-info.xml";
-        public const string ConstProductUpdateInfoUrl = "http://appvendor.example/uploads/media/updates/";
+        public const string ConstUpdateInfoUrl = "https://appvendor.example/uploads/media/app-update-info.xml";
+        public const string ConstProductUpdateInfoUrl = "https://appvendor.example/uploads/media/updates/";
 
         public delegate void ApplicationCloseDelegate();
 
@@ -170,6 +170,8 @@ namespace Ralvenor.Fennedor.Libraries.Providers.Updator
                     //Seeking the change log
                     if (found)
                     {
+                        // The update file is run after its download, so it is taken over https only.
+                        if (this.UpdateUri.Scheme != Uri.UriSchemeHttps) throw new ApplicationException("The update file is not offered over https: " + this.UpdateUri);
                         string addr = "";
                         if (this.ChangeHistFile != null)
                         {

@@ -24,7 +24,7 @@ namespace Ralvenor.Fennedor.Libraries.Providers.UpdatorMvvmLight.Controller
         /// </param>
         public bool CheckForUpdates(string productname, string version, string licfunctionality, string company = "")
         {
-            _commonData.ApplicationXmlUrl = "http://updates.example/uploads/media/updates/" + productname.Replace(" ", "-").ToLower() + ".xml";
+            _commonData.ApplicationXmlUrl = "https://updates.example/uploads/media/updates/" + productname.Replace(" ", "-").ToLower() + ".xml";
             _commonData.ApplicationNameToSearchFor = string.IsNullOrEmpty(company) 
                 ? ("ralvenor-" + productname + "-" + version + "-" + licfunctionality).ToLower()
                 : ("ralvenor-" + productname + "-" + version + "-" + licfunctionality + "(" + company +")" ).ToLower();
@@ -89,6 +89,12 @@ namespace Ralvenor.Fennedor.Libraries.Providers.UpdatorMvvmLight.Controller
                 if (!_commonData.UpdateAvailable)
                 {
                     throw new ApplicationException("No update information found for " + _commonData.ApplicationNameToSearchFor);
+                }
+
+                // The update file is run after its download, so it is taken over https only.
+                if (_commonData.UpdateUri.Scheme != Uri.UriSchemeHttps)
+                {
+                    throw new ApplicationException("The update file is not offered over https: " + _commonData.UpdateUri);
                 }
 
                 DownloadChangeHistoryFileContent();

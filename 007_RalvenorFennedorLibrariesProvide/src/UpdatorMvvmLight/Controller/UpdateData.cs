@@ -4,7 +4,7 @@ namespace Ralvenor.Fennedor.Libraries.Providers.UpdatorMvvmLight.Controller
 {
     public class UpdateData
     {
-        public const string ConstProductUpdateInfoUrl = "http://updates.example/uploads/media/updates/"; 
+        public const string ConstProductUpdateInfoUrl = "https://updates.example/uploads/media/updates/"; 
 
         public string ApplicationXmlUrl { get; set; } = string.Empty;
 

@@ -45,7 +45,7 @@ namespace Ralvenor.Fennedor.Libraries.Providers.UpdatorMvvmLight.Controller
         private void WebClient_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
             _commonData.DownloadWasCancelled = e.Cancelled;
-            this.DownloadCompleted?.Invoke(this, e.Cancelled);
+            this.DownloadCompleted?.Invoke(this, e.Cancelled || e.Error != null);
         }
 
         private void WebClient_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)

@@ -54,6 +54,7 @@ namespace Ralvenor.Fennedor.Libraries.Providers.UpdatorMvvmLight.ViewModels
             }
             finally
             {
+                _canceled = false;
                 Downloader.DownloadProgressChanged -= Downloader_DownloadProgressChanged;
                 Downloader.DownloadCompleted -= Downloader_DownloadCompleted;
             }
