@@ -117,7 +117,7 @@ namespace Ralvenor.Fennedor.Libraries.Providers.UpdatorMvvmLight.Controller
             {
                 _commonData.UpdateUri = new Uri(latestVersionElement.Attribute("url").Value);
                 _commonData.NewVersion = latestVersionElement.Attribute("version").Value;
-                _commonData.ChangeHistFile = latestVersionElement.Attribute("hist").Value;
+                _commonData.ChangeHistFile = latestVersionElement.Attribute("hist")?.Value;
             }
 
             _commonData.UpdateAvailable = latestVersionElement != null;
