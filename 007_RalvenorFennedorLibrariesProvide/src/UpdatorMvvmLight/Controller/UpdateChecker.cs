@@ -24,7 +24,7 @@ namespace Ralvenor.Fennedor.Libraries.Providers.UpdatorMvvmLight.Controller
         /// </param>
         public bool CheckForUpdates(string productname, string version, string licfunctionality, string company = "")
         {
-            _commonData.ApplicationXmlUrl = "https://updates.example/uploads/media/updates/" + productname.Replace(" ", "-").ToLower() + ".xml";
+            _commonData.ApplicationXmlUrl = UpdateData.ConstProductUpdateInfoUrl + productname.Replace(" ", "-").ToLower() + ".xml";
             _commonData.ApplicationNameToSearchFor = string.IsNullOrEmpty(company) 
                 ? ("ralvenor-" + productname + "-" + version + "-" + licfunctionality).ToLower()
                 : ("ralvenor-" + productname + "-" + version + "-" + licfunctionality + "(" + company +")" ).ToLower();
